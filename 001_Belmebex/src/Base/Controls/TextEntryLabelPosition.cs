@@ -1,0 +1,11 @@
+namespace Belmebex.Base.Controls
+{
+    public enum TextEntryLabelPosition
+    {
+        /// <summary>
+        /// BesideTextBox is the default.
+        /// </summary>
+        BesideTextBox,
+        AboveTextBox
+    }
+}

@@ -1,0 +1,12 @@
+namespace Belmebex.Connectivity
+{
+    /// <summary>
+    /// Unknown is the default.
+    /// </summary>
+    public enum AuthType
+    {
+        Unknown,
+        SQL,
+        NT
+    }
+}

@@ -1,0 +1,11 @@
+using Belmebex.Especs.Projects;
+
+namespace Belmebex.Integration.Keynotes {
+	/// <summary>
+	/// SectionKeynote is 0 and is the default.
+	/// </summary>
+	public enum KeynoteType {
+		SectionKeynote,
+		AnnotationKeynote
+	}
+}
