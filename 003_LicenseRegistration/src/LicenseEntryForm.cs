@@ -12,10 +12,7 @@ using Belmebex.Utilities;
 using Belmebex.UserPermissions.Dalc;
 using Belmebex.LicensingService;
 using System.Security.Cryptography;
-using Belmebex.DynamicSpec.Dalc;
 using Belmebex.UserPermissions;
-using Belmebex.MasterSpec.Dalc;
-using Belmebex.Base.SpecDocument;
 using System.ServiceModel;
 using LicenseRegistration.Forms;
 
@@ -647,21 +644,21 @@ namespace LicenseRegistration
             this.checkBoxP_Create.Checked = permissions.GetHavePermission(PermissionsItemType.Project, PermissionsActionType.Create);
             this.checkBoxP_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.Project, PermissionsActionType.Delete);
 
-            this.checkBoxPS_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.ProjectSetting, PermissionsActionType.Modify);
+            this.checkBoxPS_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.ProjectSettings, PermissionsActionType.Modify);
 
-            this.checkBoxKN_Create.Checked = permissions.GetHavePermission(PermissionsItemType.Keynote, PermissionsActionType.Create);
-            this.checkBoxKN_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.Keynote, PermissionsActionType.Modify);
-            this.checkBoxKN_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.Keynote, PermissionsActionType.Delete);
+            this.checkBoxKN_Create.Checked = permissions.GetHavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Create);
+            this.checkBoxKN_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Modify);
+            this.checkBoxKN_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Delete);
             this.checkBoxKN_All.Checked = this.checkBoxKN_Create.Checked && this.checkBoxKN_Modify.Checked && this.checkBoxKN_Delete.Checked;
          
-            this.checkBoxSG_Create.Checked = permissions.GetHavePermission(PermissionsItemType.StyleGuide, PermissionsActionType.Create);
-            this.checkBoxSG_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.StyleGuide, PermissionsActionType.Modify);
-            this.checkBoxSG_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.StyleGuide, PermissionsActionType.Delete);
+            this.checkBoxSG_Create.Checked = permissions.GetHavePermission(PermissionsItemType.StyleGuides, PermissionsActionType.Create);
+            this.checkBoxSG_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.StyleGuides, PermissionsActionType.Modify);
+            this.checkBoxSG_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.StyleGuides, PermissionsActionType.Delete);
             this.checkBoxSG_All.Checked = this.checkBoxSG_Create.Checked && this.checkBoxSG_Modify.Checked && this.checkBoxSG_Delete.Checked;
 
-            this.checkBoxB_Create.Checked = permissions.GetHavePermission(PermissionsItemType.Binding, PermissionsActionType.Create);
-            this.checkBoxB_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.Binding, PermissionsActionType.Modify);
-            this.checkBoxB_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.Binding, PermissionsActionType.Delete);
+            this.checkBoxB_Create.Checked = permissions.GetHavePermission(PermissionsItemType.Bindings, PermissionsActionType.Create);
+            this.checkBoxB_Modify.Checked = permissions.GetHavePermission(PermissionsItemType.Bindings, PermissionsActionType.Modify);
+            this.checkBoxB_Delete.Checked = permissions.GetHavePermission(PermissionsItemType.Bindings, PermissionsActionType.Delete);
             this.checkBoxB_All.Checked = this.checkBoxB_Create.Checked && this.checkBoxB_Modify.Checked && this.checkBoxB_Delete.Checked;
 
             this.buttonUpdate.Enabled = false;
@@ -757,19 +754,19 @@ namespace LicenseRegistration
             permissions.SetHavePermission(PermissionsItemType.Project, PermissionsActionType.Create, this.checkBoxP_Create.Checked);
             permissions.SetHavePermission(PermissionsItemType.Project, PermissionsActionType.Delete, this.checkBoxP_Delete.Checked);
 
-            permissions.SetHavePermission(PermissionsItemType.ProjectSetting, PermissionsActionType.Modify, this.checkBoxPS_Modify.Checked);
+            permissions.SetHavePermission(PermissionsItemType.ProjectSettings, PermissionsActionType.Modify, this.checkBoxPS_Modify.Checked);
 
-            permissions.SetHavePermission(PermissionsItemType.Keynote, PermissionsActionType.Create, this.checkBoxKN_Create.Checked);
-            permissions.SetHavePermission(PermissionsItemType.Keynote, PermissionsActionType.Modify, this.checkBoxKN_Modify.Checked);
-            permissions.SetHavePermission(PermissionsItemType.Keynote, PermissionsActionType.Delete, this.checkBoxKN_Delete.Checked);
+            permissions.SetHavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Create, this.checkBoxKN_Create.Checked);
+            permissions.SetHavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Modify, this.checkBoxKN_Modify.Checked);
+            permissions.SetHavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Delete, this.checkBoxKN_Delete.Checked);
 
-            permissions.SetHavePermission(PermissionsItemType.StyleGuide, PermissionsActionType.Create, this.checkBoxSG_Create.Checked);
-            permissions.SetHavePermission(PermissionsItemType.StyleGuide, PermissionsActionType.Modify, this.checkBoxSG_Modify.Checked);
-            permissions.SetHavePermission(PermissionsItemType.StyleGuide, PermissionsActionType.Delete, this.checkBoxSG_Delete.Checked);
+            permissions.SetHavePermission(PermissionsItemType.StyleGuides, PermissionsActionType.Create, this.checkBoxSG_Create.Checked);
+            permissions.SetHavePermission(PermissionsItemType.StyleGuides, PermissionsActionType.Modify, this.checkBoxSG_Modify.Checked);
+            permissions.SetHavePermission(PermissionsItemType.StyleGuides, PermissionsActionType.Delete, this.checkBoxSG_Delete.Checked);
 
-            permissions.SetHavePermission(PermissionsItemType.Binding, PermissionsActionType.Create, this.checkBoxB_Create.Checked);
-            permissions.SetHavePermission(PermissionsItemType.Binding, PermissionsActionType.Modify, this.checkBoxB_Modify.Checked);
-            permissions.SetHavePermission(PermissionsItemType.Binding, PermissionsActionType.Delete, this.checkBoxB_Delete.Checked);
+            permissions.SetHavePermission(PermissionsItemType.Bindings, PermissionsActionType.Create, this.checkBoxB_Create.Checked);
+            permissions.SetHavePermission(PermissionsItemType.Bindings, PermissionsActionType.Modify, this.checkBoxB_Modify.Checked);
+            permissions.SetHavePermission(PermissionsItemType.Bindings, PermissionsActionType.Delete, this.checkBoxB_Delete.Checked);
             if (this.comboBoxUser.Text == "All")
             {
                 PermissionsDalc.DeleteGroupPermissions(groupid);

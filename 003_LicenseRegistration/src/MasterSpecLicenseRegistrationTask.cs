@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Belmebex.Base;
 using Belmebex.Connectivity;
+using Servers = Belmebex.Connectivity.Servers;
 using Belmebex.Especs;
 using Belmebex.Licensing;
 using Belmebex.LicensingService;
@@ -111,19 +112,19 @@ namespace LicenseRegistration
         /// </summary>
         static readonly Dictionary<MasterSpecLicenseBits, MasterSpecContentLibraryFlags> FullLengthLicenseBitsToLibraryFlags = new Dictionary<MasterSpecLicenseBits, MasterSpecContentLibraryFlags>
         {
-            { MasterSpecLicenseBits.FullLengthAscBasic, MasterSpecContentLibraryFlags.Basic_ASC },
-            { MasterSpecLicenseBits.FullLengthAscBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ASC | MasterSpecContentLibraryFlags.Supplemental_ASC },
-            { MasterSpecLicenseBits.FullLengthEleBasic, MasterSpecContentLibraryFlags.Basic_ELE },
-            { MasterSpecLicenseBits.FullLengthEleBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ELE | MasterSpecContentLibraryFlags.Supplemental_ELE },
-            { MasterSpecLicenseBits.FullLengthLandscape, MasterSpecContentLibraryFlags.Basic_LANDSCAPE | MasterSpecContentLibraryFlags.Supplemental_LANDSCAPE },
-            { MasterSpecLicenseBits.FullLengthMeBasic, MasterSpecContentLibraryFlags.Basic_ME },
-            { MasterSpecLicenseBits.FullLengthMeBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ME | MasterSpecContentLibraryFlags.Supplemental_ME },
-            { MasterSpecLicenseBits.FullLengthMechBasic, MasterSpecContentLibraryFlags.Basic_MECH },
-            { MasterSpecLicenseBits.FullLengthMechBasicAndSupp, MasterSpecContentLibraryFlags.Basic_MECH | MasterSpecContentLibraryFlags.Supplemental_MECH },
-            { MasterSpecLicenseBits.FullLengthSclBasic, MasterSpecContentLibraryFlags.Basic_SCL },
-            { MasterSpecLicenseBits.FullLengthSclBasicAndSupp, MasterSpecContentLibraryFlags.Basic_SCL | MasterSpecContentLibraryFlags.Supplemental_SCL },
-            { MasterSpecLicenseBits.FullLengthStructrual, MasterSpecContentLibraryFlags.Basic_STRUC },
-            { MasterSpecLicenseBits.FullSiteCivil, MasterSpecContentLibraryFlags.Basic_SITE_CIV }
+            { MasterSpecLicenseBits.FullLengthAscBasic, MasterSpecContentLibraryFlags.ASC },
+            { MasterSpecLicenseBits.FullLengthAscBasicAndSupp, MasterSpecContentLibraryFlags.ASC | MasterSpecContentLibraryFlags.ASC_S },
+            { MasterSpecLicenseBits.FullLengthEleBasic, MasterSpecContentLibraryFlags.ELEC },
+            { MasterSpecLicenseBits.FullLengthEleBasicAndSupp, MasterSpecContentLibraryFlags.ELEC | MasterSpecContentLibraryFlags.ELEC_S },
+            { MasterSpecLicenseBits.FullLengthLandscape, MasterSpecContentLibraryFlags.LAND | MasterSpecContentLibraryFlags.LAND_S },
+            { MasterSpecLicenseBits.FullLengthMeBasic, MasterSpecContentLibraryFlags.ME },
+            { MasterSpecLicenseBits.FullLengthMeBasicAndSupp, MasterSpecContentLibraryFlags.ME | MasterSpecContentLibraryFlags.ME_S },
+            { MasterSpecLicenseBits.FullLengthMechBasic, MasterSpecContentLibraryFlags.MECH },
+            { MasterSpecLicenseBits.FullLengthMechBasicAndSupp, MasterSpecContentLibraryFlags.MECH | MasterSpecContentLibraryFlags.MECH_S },
+            { MasterSpecLicenseBits.FullLengthSclBasic, MasterSpecContentLibraryFlags.SCL },
+            { MasterSpecLicenseBits.FullLengthSclBasicAndSupp, MasterSpecContentLibraryFlags.SCL | MasterSpecContentLibraryFlags.SCL_S },
+            { MasterSpecLicenseBits.FullLengthStructrual, MasterSpecContentLibraryFlags.STR },
+            { MasterSpecLicenseBits.FullSiteCivil, MasterSpecContentLibraryFlags.CIVIL }
         };
 
         /// <summary>
@@ -132,12 +133,12 @@ namespace LicenseRegistration
         /// </summary>
         static readonly Dictionary<MasterSpecLicenseBits, MasterSpecContentLibraryFlags> OutlineLicenseBitsToLibraryFlags = new Dictionary<MasterSpecLicenseBits, MasterSpecContentLibraryFlags>
         {
-            { MasterSpecLicenseBits.OutlineAscBasic, MasterSpecContentLibraryFlags.Basic_ASC },
-            { MasterSpecLicenseBits.OutlineAscBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ASC | MasterSpecContentLibraryFlags.Supplemental_ASC },
-            { MasterSpecLicenseBits.OutlineMeBasic, MasterSpecContentLibraryFlags.Basic_ME },
-            { MasterSpecLicenseBits.OutlineMeBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ME | MasterSpecContentLibraryFlags.Supplemental_ME },
-            { MasterSpecLicenseBits.OutlineSclBasic, MasterSpecContentLibraryFlags.Basic_SCL },
-            { MasterSpecLicenseBits.OutlineSclBasicAndSupp, MasterSpecContentLibraryFlags.Basic_SCL | MasterSpecContentLibraryFlags.Supplemental_SCL }
+            { MasterSpecLicenseBits.OutlineAscBasic, MasterSpecContentLibraryFlags.ASC },
+            { MasterSpecLicenseBits.OutlineAscBasicAndSupp, MasterSpecContentLibraryFlags.ASC | MasterSpecContentLibraryFlags.ASC_S },
+            { MasterSpecLicenseBits.OutlineMeBasic, MasterSpecContentLibraryFlags.ME },
+            { MasterSpecLicenseBits.OutlineMeBasicAndSupp, MasterSpecContentLibraryFlags.ME | MasterSpecContentLibraryFlags.ME_S },
+            { MasterSpecLicenseBits.OutlineSclBasic, MasterSpecContentLibraryFlags.SCL },
+            { MasterSpecLicenseBits.OutlineSclBasicAndSupp, MasterSpecContentLibraryFlags.SCL | MasterSpecContentLibraryFlags.SCL_S }
         };
 
         /// <summary>
@@ -146,24 +147,24 @@ namespace LicenseRegistration
         /// </summary>
         static readonly Dictionary<MasterSpecLicenseBits, MasterSpecContentLibraryFlags> ShortFormLicenseBitsToLibraryFlags = new Dictionary<MasterSpecLicenseBits, MasterSpecContentLibraryFlags>
         {
-            { MasterSpecLicenseBits.ShortFormAscBasic, MasterSpecContentLibraryFlags.Basic_ASC },
-            { MasterSpecLicenseBits.ShortFormAscBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ASC | MasterSpecContentLibraryFlags.Supplemental_ASC },
-            { MasterSpecLicenseBits.ShortFormEleBasic, MasterSpecContentLibraryFlags.Basic_ELE },
-            { MasterSpecLicenseBits.ShortFormEleBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ELE | MasterSpecContentLibraryFlags.Supplemental_ELE },
-            { MasterSpecLicenseBits.ShortFormLandscape, MasterSpecContentLibraryFlags.Basic_LANDSCAPE | MasterSpecContentLibraryFlags.Supplemental_LANDSCAPE },
-            { MasterSpecLicenseBits.ShortFormMeBasic, MasterSpecContentLibraryFlags.Basic_ME },
-            { MasterSpecLicenseBits.ShortFormMeBasicAndSupp, MasterSpecContentLibraryFlags.Basic_ME | MasterSpecContentLibraryFlags.Supplemental_ME },
-            { MasterSpecLicenseBits.ShortFormMechBasic, MasterSpecContentLibraryFlags.Basic_MECH },
-            { MasterSpecLicenseBits.ShortFormMechBasicAndSupp, MasterSpecContentLibraryFlags.Basic_MECH | MasterSpecContentLibraryFlags.Supplemental_MECH },
-            { MasterSpecLicenseBits.ShortFormSclBasic, MasterSpecContentLibraryFlags.Basic_SCL },
-            { MasterSpecLicenseBits.ShortFormSclBasicAndSupp, MasterSpecContentLibraryFlags.Basic_SCL | MasterSpecContentLibraryFlags.Supplemental_SCL },
-            { MasterSpecLicenseBits.ShortFormStructural, MasterSpecContentLibraryFlags.Basic_STRUC },
+            { MasterSpecLicenseBits.ShortFormAscBasic, MasterSpecContentLibraryFlags.ASC },
+            { MasterSpecLicenseBits.ShortFormAscBasicAndSupp, MasterSpecContentLibraryFlags.ASC | MasterSpecContentLibraryFlags.ASC_S },
+            { MasterSpecLicenseBits.ShortFormEleBasic, MasterSpecContentLibraryFlags.ELEC },
+            { MasterSpecLicenseBits.ShortFormEleBasicAndSupp, MasterSpecContentLibraryFlags.ELEC | MasterSpecContentLibraryFlags.ELEC_S },
+            { MasterSpecLicenseBits.ShortFormLandscape, MasterSpecContentLibraryFlags.LAND | MasterSpecContentLibraryFlags.LAND_S },
+            { MasterSpecLicenseBits.ShortFormMeBasic, MasterSpecContentLibraryFlags.ME },
+            { MasterSpecLicenseBits.ShortFormMeBasicAndSupp, MasterSpecContentLibraryFlags.ME | MasterSpecContentLibraryFlags.ME_S },
+            { MasterSpecLicenseBits.ShortFormMechBasic, MasterSpecContentLibraryFlags.MECH },
+            { MasterSpecLicenseBits.ShortFormMechBasicAndSupp, MasterSpecContentLibraryFlags.MECH | MasterSpecContentLibraryFlags.MECH_S },
+            { MasterSpecLicenseBits.ShortFormSclBasic, MasterSpecContentLibraryFlags.SCL },
+            { MasterSpecLicenseBits.ShortFormSclBasicAndSupp, MasterSpecContentLibraryFlags.SCL | MasterSpecContentLibraryFlags.SCL_S },
+            { MasterSpecLicenseBits.ShortFormStructural, MasterSpecContentLibraryFlags.STR },
         };
 
         /// <summary>
         /// Builds one combined flag value for each edition group, always with all three groups
         /// present. For example, FullLengthAscBasic plus FullLengthMeBasicAndSupp gives FullLength
-        /// = Basic_ASC | Basic_ME | Supplemental_ME.
+        /// = ASC | ME | ME_S.
         /// </summary>
         static MasterSpecLicenseFlagDictionary GetMasterSpecLicensingFlags(MasterSpecLicenseInfo licenseInfo)
         {

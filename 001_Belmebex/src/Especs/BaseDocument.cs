@@ -11,7 +11,6 @@ using Belmebex.Especs.Dalc;
 using Belmebex.Especs.Projects;
 using Belmebex.Especs.Projects.Dalc;
 using Belmebex.ErrorHandling;
-using Belmebex.Icons;
 using Belmebex.Integration.Keynotes;
 using Belmebex.Base.Collections;
 
@@ -466,6 +465,16 @@ namespace Belmebex.Especs
         {
             // Each call reads from the database. The result is not stored in the sections field.
             return BaseDocumentDalc.GetSections(this, includeUnlicensed);
+        }
+
+        /// <summary>
+        /// Gets the sections, leaving out deleted ones when excludeDeleted is true. A section is
+        /// deleted by removing its rows (DeleteSection); no row marks a section as deleted, so the
+        /// sections read from the database are never deleted ones.
+        /// </summary>
+        public virtual SectionCollection GetSections(bool excludeDeleted, bool includeUnlicensed = false)
+        {
+            return GetSections(includeUnlicensed);
         }
 
         public virtual TreeDataCollection GetSectionTreeData()

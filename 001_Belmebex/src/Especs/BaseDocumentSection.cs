@@ -1,8 +1,6 @@
 using System;
 using Belmebex.Base;
-using Belmebex.Especs.Concrete;
 using Belmebex.Especs.Dalc;
-using Belmebex.Especs.Style;
 using Belmebex.Integration.Keynotes;
 using Belmebex.Utilities;
 

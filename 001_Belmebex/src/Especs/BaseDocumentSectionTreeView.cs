@@ -1,7 +1,6 @@
 using Belmebex.Base.Collections;
 using Belmebex.Base.Controls;
 using System.Windows.Forms;
-using Belmebex.Util;
 
 namespace Belmebex.Especs
 {

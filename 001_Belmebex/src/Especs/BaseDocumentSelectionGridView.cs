@@ -88,7 +88,7 @@ namespace Belmebex.Especs
 
             if (this.BaseDocuments != null)
             {
-                foreach (var baseDocument in this.BaseDocuments)
+                foreach (BaseDocument baseDocument in this.BaseDocuments)
                 {
                     this.AddMasterRow(tbl, baseDocument);
                 }

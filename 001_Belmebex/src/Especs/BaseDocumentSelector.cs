@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using Belmebex.ErrorHandling;
-using Belmebex.Base.IO;
 
 
 namespace Belmebex.Especs

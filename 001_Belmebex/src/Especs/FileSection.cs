@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using Belmebex.Util;
 
 namespace Belmebex.Especs
 {
@@ -96,6 +95,20 @@ namespace Belmebex.Especs
         {
             // A new empty collection is returned per call, so tags added to it are not kept.
             return new TagCollection(this);
+        }
+
+        /// <summary>
+        /// Adds the section tag as BaseDocumentSection does, named by the section name taken from
+        /// the file name (without number and extension).
+        /// </summary>
+        public override ITag AddDefaultTag(TagCollection collection)
+        {
+            string sectionName = Section.ExtractSectionName(GetTitle());
+            BaseDocumentTag tag = new BaseDocumentTag(collection, Tag.DefaultSectionTagId, Tag.DefaultParentTagId, TagType.None,
+                0, sectionName, string.Format("{0} - {1}", Tag.DefaultTagExtendedValuePrefix, sectionName), string.Empty);
+            collection.Add(tag);
+
+            return tag;
         }
 
         public override void GetContentToFile(string path)

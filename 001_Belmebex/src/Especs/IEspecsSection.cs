@@ -1,5 +1,4 @@
 using System;
-using Belmebex.DataLayerServices;
 using Belmebex.Integration.Keynotes;
 using Belmebex.Utilities;
 

@@ -1,5 +1,4 @@
 using Belmebex.Base.Collections;
-using Belmebex.Base.Extensions;
 using Belmebex.Especs;
 
 namespace Belmebex.Especs

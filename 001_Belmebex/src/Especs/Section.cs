@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using Belmebex.Base.Collections;
+using Belmebex.Especs.Forms;
 using Belmebex.Integration.Keynotes;
 using Belmebex.Utilities;
 using System.ComponentModel;
@@ -485,6 +486,14 @@ namespace Belmebex.Especs
 
 		public virtual void StoreVersion()
 		{
+		}
+
+		/// <summary>
+		/// Only project sections have a checklist that bindings can update.
+		/// </summary>
+		public virtual void UpdateChecklistFromBindings()
+		{
+			throw new NotSupportedException();
 		}
 
 		public override string ToString()

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Belmebex.Base.Collections;
 using Belmebex.Base.Controls;
+using Belmebex.Especs.Forms;
 using Belmebex.Properties;
 
 namespace Belmebex.Especs

@@ -345,16 +345,16 @@ namespace Belmebex.Especs {
 
 			// And takes precedence over Or: with both flags set, only LogicalAnd is reported. Not
 			// is added alongside either one.
-			if ((TagType & TagType.And) > 0)
+			if ((TagType & TagType.LogicalAndRequisite) > 0)
 			{
 				returnValue |= RequisiteType.LogicalAnd;
 			}
-			else if ((TagType & TagType.Or) > 0)
+			else if ((TagType & TagType.LogicalOrRequisite) > 0)
 			{
 				returnValue |= RequisiteType.LogicalOr;
 			}
 
-			if ((TagType & TagType.Not) > 0)
+			if ((TagType & TagType.LogicalNotRequisite) > 0)
 			{
 				returnValue |= RequisiteType.LogicalNot;
 			}

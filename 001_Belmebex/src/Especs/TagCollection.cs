@@ -15,6 +15,17 @@ namespace Belmebex.Especs
     [XmlInclude(typeof(BaseDocumentTag))]
     public class TagCollection : IEnumerable<Tag>, IEnumerable<ITreeData>, IEquatable<TagCollection>
     {
+        /// <summary>
+        /// Fixed parent ids. Section reference tags (named after a section's short title, like the
+        /// default tag) hang under References; a section's own checklist tags hang under User, the
+        /// section tag.
+        /// </summary>
+        public enum TagParent
+        {
+            References = Tag.DefaultParentTagId,
+            User = Tag.DefaultSectionTagId
+        }
+
         public event EventHandler<TagEventArgs> TagAdded;
         public event EventHandler<TagEventArgs> TagRemoved;
 

@@ -67,5 +67,13 @@ namespace Belmebex.Especs
         {
             return null;
         }
+
+        /// <summary>
+        /// This section has no tags (GetTags returns null), so it has no default tag either.
+        /// </summary>
+        public override ITag AddDefaultTag(TagCollection collection)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

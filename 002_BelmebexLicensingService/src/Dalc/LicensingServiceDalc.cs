@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.ServiceModel;
 using Belmebex.Licensing;
 using Belmebex.Utilities;
@@ -238,8 +239,7 @@ namespace Belmebex.LicensingService.Dalc
         /// </summary>
         private static MySqlConnection GetMySqlConnection()
         {
-            var conn = new MySqlConnection(
-                "server =203.0.113.10;user=licensing_user;database=interweb;port=3306;password=YOUR_DB_PASSWORD;");
+            var conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["interweb"].ConnectionString);
             conn.Open();
             return conn;
         }

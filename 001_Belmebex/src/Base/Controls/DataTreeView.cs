@@ -315,7 +315,7 @@ namespace Belmebex.Base.Controls
     {
       SuspendUpdate();
 
-      foreach (var dataRoot in dataTreeNodes)
+      foreach (DataTreeNode dataRoot in dataTreeNodes)
       {
         RefreshViewNode(dataRoot, true);
       }

@@ -81,7 +81,7 @@ namespace Belmebex.Base.Controls
         {
             // SettingsKey is read here, so it must be set before the control loads.
             settings = new FilePickerSettings(SettingsKey);
-            if (FilePathPersistence != FilePathPersistence.DoNotPersist)
+            if (FilePathPersistence != FilePathPersistence.None)
             {
                 FileName = settings.FileName;
             }

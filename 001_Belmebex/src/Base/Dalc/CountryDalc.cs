@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Belmebex.Connectivity;
+using Servers = Belmebex.Connectivity.Servers;
 
 namespace Belmebex.Base.Dalc
 {

@@ -1,6 +1,5 @@
 using System;
 using Belmebex.Especs.Projects.Dalc;
-using Belmebex.DataLayerServices;
 
 namespace Belmebex.Especs.Projects
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Belmebex.Base.Documents;
 using Belmebex.Especs.Dalc;
 using Belmebex.Especs.Projects.Dalc;
 
@@ -68,8 +67,8 @@ namespace Belmebex.Especs.Projects
                 // Missing means a blank number, country or state, or any of the three enumerations
                 // still Undefined; export is blocked if any one of these holds.
                 return String.IsNullOrWhiteSpace(this.Number) ||
-                    pp.BuildingType == eBuildingType.Undefined || pp.LeedLevel == eLEEDLevel.Undefined ||
-                     pp.ConstructionBudget == eConstructionBudget.Undefined ||
+                    pp.BuildingType == BuildingType.Undefined || pp.LeedLevel == LeedLevel.Undefined ||
+                     pp.ConstructionBudget == ConstructionBudget.Undefined ||
                      String.IsNullOrWhiteSpace(pp.ProjectCountry) || String.IsNullOrWhiteSpace(pp.ProjectState);
             }
         }

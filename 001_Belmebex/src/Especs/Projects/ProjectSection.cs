@@ -6,7 +6,6 @@ using System.Security.Principal;
 using System.Windows.Forms;
 
 using Belmebex.ErrorHandling;
-using Belmebex.Especs.Tags;
 using Belmebex.Especs.Projects.Dalc;
 using Belmebex.Integration.Keynotes;
 using Belmebex.Utilities;
@@ -315,7 +314,7 @@ namespace Belmebex.Especs.Projects
         public override MasterFormat GetFormat()
         {
             // If the database also holds Unspecified, every call goes back to the database.
-            if (format == MasterFormat.Unspecified)
+            if (format == MasterFormat.Unknown)
             {
                 Refresh();
             }
@@ -516,6 +515,21 @@ namespace Belmebex.Especs.Projects
             }
 
             return styleFlag;
+        }
+
+        /// <summary>
+        /// Adds the section tag as BaseDocumentSection does, as an unselected project tag. Like
+        /// there, a second call on the same collection throws on the duplicate id.
+        /// </summary>
+        public override ITag AddDefaultTag(TagCollection collection)
+        {
+            string sectionTitle = this.GetShortTitle();
+            ProjectTag tag = new ProjectTag(collection, Tag.DefaultSectionTagId, Tag.DefaultParentTagId, sectionTitle,
+                0, ProjectTagSelection.Unselected, SelectionOrigin.Unknown);
+            tag.ExtendedValue = string.Format("{0} - {1}", Tag.DefaultTagExtendedValuePrefix, sectionTitle);
+            collection.Add(tag);
+
+            return tag;
         }
 
         /// <summary>
@@ -820,7 +834,7 @@ namespace Belmebex.Especs.Projects
         /// Updates the section tags from the page markup based on which tags are
         /// called off.
         /// </summary>
-        public void UpdateChecklistFromBindings()
+        public override void UpdateChecklistFromBindings()
         {
             ProjectSectionDalc.UpdateProjectTagsFromCalloffs(this);
         }

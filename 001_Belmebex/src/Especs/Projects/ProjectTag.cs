@@ -2,7 +2,6 @@ using System;
 using Belmebex.Especs.Dalc;
 
 using Belmebex.Especs.Projects.Dalc;
-using Belmebex.Base.Documents;
 using Belmebex.Base;
 
 namespace Belmebex.Especs.Projects

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Belmebex.Base.Documents;
 using Belmebex.ErrorHandling;
 using Belmebex.Especs.Projects.Dalc;
 

@@ -1,13 +1,8 @@
 using System;
 
 using Belmebex.Utilities;
-using OmniClass = Belmebex.Integration.AssemblyCategories.Classifications.OmniClass;
-using Uniformat = Belmebex.Integration.AssemblyCategories.Classifications.Uniformat;
-using Masterformat = Belmebex.Integration.AssemblyCategories.Classifications.Masterformat;
-using classificationType = Belmebex.Catalog.Entities.Classifications;
 using Belmebex.Especs.Projects;
 using Belmebex.Connectivity.Servers;
-using Belmebex.Integration.AssemblyCategories;
 using Belmebex.Connectivity;
 
 namespace Belmebex.Integration.Assemblies
@@ -37,6 +32,10 @@ namespace Belmebex.Integration.Assemblies
 		public Assembly(string code, string description,
 									string type, string family, string category) : this(code, description,
 									type, family, category, 1, string.Empty) { }
+
+		public Assembly(string code, string description,
+									string type, string family, string category, int instances) : this(code, description,
+									type, family, category, instances, string.Empty) { }
 
 		public Assembly(string code, string description,
 									string type, string family, string category, int instances, string keynote)

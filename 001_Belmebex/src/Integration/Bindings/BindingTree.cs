@@ -1,5 +1,4 @@
 using Belmebex.Especs;
-using Belmebex.Base.Collections.Reporting;
 using Belmebex.Base.Collections;
 using Belmebex.Base;
 using System.Windows.Forms;

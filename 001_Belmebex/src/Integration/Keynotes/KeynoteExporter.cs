@@ -6,7 +6,6 @@ using Belmebex.Base.Collections;
 using Belmebex.Especs;
 using Belmebex.Especs.Projects;
 using Belmebex.ErrorHandling;
-using Belmebex.Extensions;
 
 namespace Belmebex.Integration.Keynotes
 {

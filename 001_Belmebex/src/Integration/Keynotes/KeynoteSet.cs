@@ -1022,7 +1022,7 @@ namespace Belmebex.Integration.Keynotes
             sections = LoadSections();
 
             SectionCollection sectionsToBeRemoved = new SectionCollection();
-            foreach (var section in oldSectionCollection)
+            foreach (Section section in oldSectionCollection)
             {
                 if (sections.ContainsSection(section.Id))
                 {

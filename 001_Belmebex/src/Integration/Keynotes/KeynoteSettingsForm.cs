@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Belmebex.Base.Forms;
-using Belmebex.Base.String;
 using Belmebex.Especs;
 
 namespace Belmebex.Integration.Keynotes

@@ -6,8 +6,6 @@ using Belmebex.Base;
 using Belmebex.Base.Collections;
 using Belmebex.Especs;
 using Belmebex.Utilities;
-using Belmebex.Utilities.UI;
-using Belmebex.IO;
 using System.IO;
 using Belmebex.ErrorHandling;
 using Belmebex.Especs.Projects;

@@ -11,7 +11,6 @@ using Belmebex.Especs;
 using Belmebex.Especs.Projects;
 using Belmebex.Utilities;
 using Belmebex.UserPermissions;
-using KnownColor = Belmebex.Utilities.Colors.KnownColor;
 
 
 namespace Belmebex.Integration.Keynotes

@@ -5,7 +5,6 @@ using Belmebex.Especs.Projects;
 using Belmebex.ErrorHandling;
 using Belmebex.Utilities;
 using Belmebex.Base;
-using Belmebex.Especs.Binding;
 
 namespace Belmebex.Integration.Keynotes
 {

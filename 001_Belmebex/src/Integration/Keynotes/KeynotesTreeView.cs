@@ -8,7 +8,6 @@ using System.IO;
 using Belmebex.Base;
 using Belmebex.Base.Collections;
 using Belmebex.Especs;
-using Belmebex.Especs.Annotations;
 using Belmebex.Especs.Projects;
 using Belmebex.Utilities;
 using Belmebex.Base.Controls;

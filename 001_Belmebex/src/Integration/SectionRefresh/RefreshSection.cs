@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Belmebex.Especs;
-using Belmebex.Especs.FutureEditor;
 using Belmebex.Especs.Projects;
 using Belmebex.ErrorHandling;
 using Belmebex.Utilities;
@@ -38,7 +37,7 @@ namespace Belmebex.Integration.SectionRefresh
             SectionOrigin = section.GetOrigin();
             // IsSaved is captured once here; the form's conflict checks read this snapshot rather
             // than asking the project again.
-            IsSaved = section.IsSaved() ? RefreshSectionSavedStatus.Saved : RefreshSectionSavedStatus.NotSaved;
+            IsSaved = section.IsSaved() ? RefreshSectionSavedStatus.Saved : RefreshSectionSavedStatus.Unsaved;
             // A missing base document must not stop the whole list from loading, so the name falls
             // back to "Unknown".
             try

@@ -253,7 +253,7 @@ namespace Belmebex.Integration.SectionRefresh
                     reasonWhyNot = "Sections imported from a file must be removed manually.";
                     return false;
                 }
-                else if (section.SectionOrigin == SectionOrigin.InsertedFromBaseDocument)
+                else if (section.SectionOrigin == SectionOrigin.InsertedFromMaster)
                 {
                     reasonWhyNot = "Sections inserted manually from a base document must be removed manually.";
                     return false;

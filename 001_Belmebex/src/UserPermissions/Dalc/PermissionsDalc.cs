@@ -310,6 +310,7 @@ namespace Belmebex.UserPermissions.Dalc
                     {
                         cmd.CommandText = "INSERT INTO dbo.UserPermissions (UserID, PermissionsItemType, PermissionsActionType, HavePermission) ";
                         cmd.CommandText += "VALUES (@userid, @permissionsitemtype, @permissionsactiontype, @havepermission)";
+                        cmd.Parameters.Clear();
                         Connection.AddParameter(cmd, "@userid", userid);
                         Connection.AddParameter(cmd, "@permissionsitemtype", PermissionsItem.getTag(i));
                         Connection.AddParameter(cmd, "@permissionsactiontype", PermissionsAction.getTag(j));
@@ -377,6 +378,7 @@ namespace Belmebex.UserPermissions.Dalc
                     {
                         cmd.CommandText = "INSERT INTO dbo.GroupPermissions (GroupID, PermissionsItemType, PermissionsActionType, HavePermission) ";
                         cmd.CommandText += "VALUES (@groupid, @permissionsitemtype, @permissionsactiontype, @havepermission)";
+                        cmd.Parameters.Clear();
                         Connection.AddParameter(cmd, "@groupid", groupid);
                         Connection.AddParameter(cmd, "@permissionsitemtype", PermissionsItem.getTag(i));
                         Connection.AddParameter(cmd, "@permissionsactiontype", PermissionsAction.getTag(j));
@@ -444,6 +446,7 @@ namespace Belmebex.UserPermissions.Dalc
                     
                     cmd.CommandText = "INSERT INTO dbo.UserMasterPermissions (UserID, DocType, ActionType, HavePermission) ";
                     cmd.CommandText += "VALUES (@userid, @doctype, @actiontype, @canopen)";
+                    cmd.Parameters.Clear();
                     Connection.AddParameter(cmd, "@userid", userid);
                     Connection.AddParameter(cmd, "@doctype", masterdoc.DocType);
                     Connection.AddParameter(cmd, "@actiontype", PermissionsMasterAction.getTag(PermissionsMasterActionType.Open));
@@ -511,6 +514,7 @@ namespace Belmebex.UserPermissions.Dalc
 
                     cmd.CommandText = "INSERT INTO dbo.GroupMasterPermissions (GroupID, DocType, ActionType, HavePermission) ";
                     cmd.CommandText += "VALUES (@groupid, @doctype,@actiontype, @canopen)";
+                    cmd.Parameters.Clear();
                     Connection.AddParameter(cmd, "@groupid", groupid);
                     Connection.AddParameter(cmd, "@doctype", masterdoc.DocType);
                     Connection.AddParameter(cmd, "@actiontype", PermissionsMasterAction.getTag(PermissionsMasterActionType.Open));

@@ -7,7 +7,6 @@ using Belmebex.ErrorHandling;
 using Belmebex.Integration.Assemblies;
 using Belmebex.Integration.SectionRefresh;
 using Belmebex.Utilities;
-using Belmebex.Utilities.StructuredData;
 using System.Text;
 
 namespace Belmebex.Especs.Projects.Dalc

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.OleDb;
 
 using Belmebex.Connectivity;
+using Servers = Belmebex.Connectivity.Servers;
 using Belmebex.Especs.Projects.Dalc;
 using Belmebex.Integration.Assemblies;
 using Belmebex.Utilities;

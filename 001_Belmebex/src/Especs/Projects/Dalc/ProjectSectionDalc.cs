@@ -713,7 +713,7 @@ namespace Belmebex.Especs.Projects.Dalc
                         int optionItemIndex = OurConvert.ToInt(reader["OptionItemIndex"]);
                         ProjectTagSelection tagSelection = OurConvert.ToBoolean(reader["Selected"])
                                                                ? ProjectTagSelection.Selected
-                                                               : ProjectTagSelection.None;
+                                                               : ProjectTagSelection.Unselected;
                         SelectionOrigin selectionOrigin = (SelectionOrigin)OurConvert.ToInt(reader["SelectionOrigin"]);
                         ProjectTag tag = null;
 
@@ -742,11 +742,11 @@ namespace Belmebex.Especs.Projects.Dalc
                             // the row becomes an option-item mapping.
                             if ((tagType & TagType_BracketOptionMapping) > 0)
                             {
-                                mapping = new ProjectTagMapping(tag, paragraphID, optionSetIndex, optionItemIndex, tagSelection != ProjectTagSelection.None, selectionOrigin, TagMappingType.OptionItem);
+                                mapping = new ProjectTagMapping(tag, paragraphID, optionSetIndex, optionItemIndex, tagSelection != ProjectTagSelection.Unselected, selectionOrigin, TagMappingType.OptionItem);
                             }
                             else
                             {
-                                mapping = new ProjectTagMapping(tag, paragraphID, tagSelection != ProjectTagSelection.None, selectionOrigin);
+                                mapping = new ProjectTagMapping(tag, paragraphID, tagSelection != ProjectTagSelection.Unselected, selectionOrigin);
                             }
 
                             // tag comes from TryGetTag when the ID already exists, and is expected

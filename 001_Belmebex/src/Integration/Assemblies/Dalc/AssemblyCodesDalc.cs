@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Belmebex.Utilities;
-using Belmebex.ServiceLayer;
 using Belmebex.Connectivity.Servers;
 using Belmebex.Connectivity;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using Belmebex.Connectivity;
+using Servers = Belmebex.Connectivity.Servers;
 using Belmebex.Utilities;
 using Belmebex.Especs;
 

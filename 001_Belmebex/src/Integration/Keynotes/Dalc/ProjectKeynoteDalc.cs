@@ -4,6 +4,7 @@ using System.Data;
 using System.Text;
 
 using Belmebex.Connectivity;
+using Servers = Belmebex.Connectivity.Servers;
 using Belmebex.Utilities;
 
 namespace Belmebex.Integration.Keynotes.Dalc
