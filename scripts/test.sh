@@ -1,8 +1,11 @@
 #!/usr/bin/env bash
-# Builds the solution and runs the tests on a clean checkout: installs what is missing,
-# starts the services the tests need, runs xunit under a virtual display.
+# Builds the solution and runs the tests on a clean checkout: installs what is missing, starts the
+# private MariaDB instance with the spec server's schema (the tests start the SQL Server stand-in
+# themselves), runs xunit under a virtual display.
 set -e
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 dotnet build Belmebex.sln -nologo -v q -clp:NoSummary
+bash scripts/db.sh start
+bash 001_Belmebex/sql/load.sh
 xvfb-run -a dotnet test tests/Belmebex.Tests.csproj --no-build -nologo

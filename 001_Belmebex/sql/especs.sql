@@ -273,6 +273,7 @@ CREATE TABLE AssemblyCategories (
 CREATE TABLE Drawings (
 	id INT AUTO_INCREMENT PRIMARY KEY,
 	ProjectID INT NOT NULL,
+	AssemblySourceID VARCHAR(36) NULL UNIQUE,
 	FOREIGN KEY (ProjectID) REFERENCES Projects(id) ON DELETE CASCADE
 );
 CREATE TABLE DrawingAssemblies (
@@ -283,6 +284,13 @@ CREATE TABLE DrawingAssemblies (
 	FamilyName VARCHAR(255),
 	Count INT,
 	FOREIGN KEY (DrawingID) REFERENCES Drawings(id) ON DELETE CASCADE
+);
+
+-- Custom field definitions, one XML document per field set.
+CREATE TABLE CustomFields (
+	FieldSetName VARCHAR(255) NOT NULL PRIMARY KEY,
+	Version VARCHAR(64),
+	Contents LONGTEXT
 );
 
 -- Project keynotes (Origin 0 master, 1 project).

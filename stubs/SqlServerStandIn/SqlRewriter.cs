@@ -32,7 +32,8 @@ namespace SqlServerStandIn
 		/// </summary>
 		public static string Rewrite( string sql, string currentDb, string dataFolder )
 		{
-			string s = sql;
+			// MariaDB reads "--" as a comment only when a space follows.
+			string s = Regex.Replace( sql, @"--(?=[^\s-])", "-- " );
 
 			// DECLARE @t TABLE(id int); INSERT ... OUTPUT INSERTED.id INTO @t VALUES (...) SELECT id FROM @t
 			s = Regex.Replace( s, @"^\s*DECLARE\s+@\w+\s+TABLE\s*\([^)]*\)\s*;?", "", Ic );
@@ -46,7 +47,7 @@ namespace SqlServerStandIn
 				s = s.Remove( m.Index, m.Length ).TrimEnd().TrimEnd( ';' ) + " LIMIT " + m.Groups[1].Value.Trim( '(', ')', ' ' );
 
 			s = Regex.Replace( s, @"\bCONVERT\s*\(\s*bigint\s*,\s*([^()]+?)\s*\)", "CAST($1 AS SIGNED)", Ic );
-			s = Regex.Replace( s, @"\bDATEADD\s*\(", "TIMESTAMPADD(", Ic );
+			s = Regex.Replace( s, @"\bDATEADD\s*\(\s*(\w+)\s*,\s*([^,]+?)\s*,\s*('[^']*')\s*\)", "TIMESTAMPADD($1, $2, CAST($3 AS DATETIME))", Ic );
 			s = Regex.Replace( s, @"\bDATEDIFF\s*\(", "TIMESTAMPDIFF(", Ic );
 			s = Regex.Replace( s, @"\bGETUTCDATE\s*\(\s*\)", "UTC_TIMESTAMP()", Ic );
 			s = Regex.Replace( s, @"\bLEN\s*\(", "CHAR_LENGTH(", Ic );
@@ -114,16 +115,18 @@ namespace SqlServerStandIn
 			switch ( table )
 			{
 				case "sysdatabases":
-					return "SELECT SCHEMA_NAME AS name, CRC32(LOWER(SCHEMA_NAME)) AS dbid, CONCAT('" + dataFolder.Replace( "'", "''" ) + "/', LOWER(SCHEMA_NAME), '.mdf') AS filename FROM information_schema.SCHEMATA";
+					return "SELECT SCHEMA_NAME AS name, (CRC32(LOWER(SCHEMA_NAME)) & 0x7FFFFFFF) AS dbid, CONCAT('" + dataFolder.Replace( "'", "''" ) + "/', LOWER(SCHEMA_NAME), '.mdf') AS filename FROM information_schema.SCHEMATA";
 				case "sysprocesses":
-					return "SELECT USER AS loginame, SUBSTRING_INDEX(HOST, ':', 1) AS hostname, '' AS program_name, CRC32(LOWER(DB)) AS dbid FROM information_schema.PROCESSLIST";
+					return "SELECT USER AS loginame, SUBSTRING_INDEX(HOST, ':', 1) AS hostname, '' AS program_name, (CRC32(LOWER(DB)) & 0x7FFFFFFF) AS dbid FROM information_schema.PROCESSLIST";
 				case "sysobjects":
 					return "SELECT TABLE_NAME AS name, CASE TABLE_TYPE WHEN 'BASE TABLE' THEN 'U' ELSE 'V' END AS xtype FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE()";
 				case "sysusers":
-					return "SELECT DISTINCT " + Grantee + " AS name, CRC32(" + Grantee + ") AS uid, " + Grantee + " AS sid, 1 AS hasdbaccess FROM information_schema.SCHEMA_PRIVILEGES WHERE TABLE_SCHEMA = DATABASE()" +
-						string.Concat( RolePrivileges.Select( r => " UNION ALL SELECT '" + r[0] + "', CRC32('" + r[0] + "'), NULL, 0" ) );
+					return "SELECT DISTINCT " + Grantee + " AS name, CRC32(" + Grantee + ") & 0x7FFFFFFF AS uid, " + Grantee + " AS sid, 1 AS hasdbaccess FROM information_schema.SCHEMA_PRIVILEGES WHERE TABLE_SCHEMA = DATABASE()" +
+						string.Concat( RolePrivileges.Select( r => " UNION ALL SELECT '" + r[0] + "', CRC32('" + r[0] + "') & 0x7FFFFFFF, NULL, 0" ) );
 				case "sysmembers":
-					return "SELECT CRC32(" + Grantee + ") AS memberuid, CRC32(" + Roles + ") AS groupuid FROM information_schema.SCHEMA_PRIVILEGES WHERE TABLE_SCHEMA = DATABASE() AND PRIVILEGE_TYPE IN ('CREATE ROUTINE', 'SELECT', 'INSERT', 'CREATE')";
+					return "SELECT CRC32(" + Grantee + ") & 0x7FFFFFFF AS memberuid, CRC32(" + Roles + ") & 0x7FFFFFFF AS groupuid FROM information_schema.SCHEMA_PRIVILEGES p WHERE TABLE_SCHEMA = DATABASE() AND PRIVILEGE_TYPE IN ('CREATE ROUTINE', 'SELECT', 'INSERT', 'CREATE')" +
+						// db_owner (all privileges) stands alone.
+						" AND (PRIVILEGE_TYPE = 'CREATE ROUTINE' OR NOT EXISTS (SELECT 1 FROM information_schema.SCHEMA_PRIVILEGES o WHERE o.GRANTEE = p.GRANTEE AND o.TABLE_SCHEMA = p.TABLE_SCHEMA AND o.PRIVILEGE_TYPE = 'CREATE ROUTINE'))";
 				default:
 					return "SELECT DISTINCT User AS name, User AS sid FROM mysql.user";
 			}
@@ -132,7 +135,7 @@ namespace SqlServerStandIn
 		/// <summary>UPDATE t SET ... FROM (derived) alias WHERE ... becomes UPDATE t, (derived) alias SET ... WHERE ...</summary>
 		private static string JoinUpdate( string s )
 		{
-			Match m = Regex.Match( s, @"^\s*UPDATE\s+(\S+)\s+SET\b", Ic );
+			Match m = Regex.Match( s, @"^\s*UPDATE\s+(\S+)\s+(--[^\n]*\n\s*)*SET\b", Ic );
 			if ( !m.Success )
 				return s;
 			int from = TopLevel( s, "FROM", m.Index + m.Length );
@@ -151,7 +154,9 @@ namespace SqlServerStandIn
 			for ( int i = start; i < s.Length; i++ )
 			{
 				char c = s[i];
-				if ( c == '\'' ) quoted = !quoted;
+				if ( !quoted && c == '-' && i + 1 < s.Length && s[i + 1] == '-' )
+					while ( i < s.Length && s[i] != '\n' ) i++;
+				else if ( c == '\'' ) quoted = !quoted;
 				else if ( quoted ) continue;
 				else if ( c == '(' ) depth++;
 				else if ( c == ')' ) depth--;

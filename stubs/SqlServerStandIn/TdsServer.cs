@@ -28,18 +28,20 @@ namespace SqlServerStandIn
 			Port = int.Parse( get( "ListenPort", "14330" ) );
 			MariaDbHost = get( "MariaDbHost", "127.0.0.1" );
 			MariaDbPort = int.Parse( get( "MariaDbPort", "13306" ) );
-			DataFolder = Path.GetFullPath( Path.Combine( Path.GetDirectoryName( exe ), get( "DataFolder", "data" ) ) );
+			string folder = get( "DataFolder", "" );
+			DataFolder = folder.Length == 0 ? "" : Path.GetFullPath( Path.Combine( Path.GetDirectoryName( exe ), folder ) );
 		}
 
 		/// <summary>
-		/// Uses the given settings; port 0 picks a free port, which <see cref="Port"/> tells after Start.
+		/// Uses the given settings; port 0 picks a free port, which <see cref="Port"/> tells after Start,
+		/// and an empty data folder means "detached" beside MariaDB's data directory.
 		/// </summary>
 		public TdsServer( int port, string mariaDbHost, int mariaDbPort, string dataFolder )
 		{
 			Port = port;
 			MariaDbHost = mariaDbHost;
 			MariaDbPort = mariaDbPort;
-			DataFolder = Path.GetFullPath( dataFolder );
+			DataFolder = string.IsNullOrEmpty( dataFolder ) ? "" : Path.GetFullPath( dataFolder );
 		}
 
 		/// <summary>The TCP port on 127.0.0.1.</summary>
@@ -51,7 +53,7 @@ namespace SqlServerStandIn
 		/// <summary>Port of the MariaDB server.</summary>
 		public int MariaDbPort { get; private set; }
 
-		/// <summary>Folder that holds detached databases (one dump file each).</summary>
+		/// <summary>Folder that holds detached databases (one dump file each); empty: "detached" beside MariaDB's data directory.</summary>
 		public string DataFolder { get; private set; }
 
 		/// <summary>

@@ -30,6 +30,7 @@ namespace SqlServerStandIn
 		private int packetSize = 4096;
 		private MySqlConnection db;
 		private string loginDb = "master";
+		private string user, password, dataFolder;
 		private long transaction;
 		private string bulkTable;
 		private string[] bulkColumns;
@@ -67,8 +68,11 @@ namespace SqlServerStandIn
 					Send();
 				}
 			}
-			catch ( IOException )
+			catch ( Exception ex )
 			{
+				// A client that drops the connection ends it quietly.
+				if ( !( ex is IOException ) )
+					Console.Error.WriteLine( "SQL Server stand-in: connection ended: " + ex.Message );
 			}
 			finally
 			{
@@ -178,13 +182,14 @@ namespace SqlServerStandIn
 			WriteEnvChange( type, Encoding.Unicode.GetBytes( newValue ), Encoding.Unicode.GetBytes( oldValue ) );
 		}
 
-		private void WriteDone( byte token, ushort status, long count )
+		private void WriteDone( byte token, ushort status, long count, bool select = false )
 		{
 			w.Write( token );
 			w.Flush();
 			lastDone = outBuffer.Position;
 			w.Write( status );
-			w.Write( (ushort) 0xC1 );
+			// SqlClient adds the count to RecordsAffected unless the command is a SELECT (0xC1).
+			w.Write( (ushort) ( select ? 0xC1 : 0xC3 ) );
 			w.Write( count );
 		}
 
@@ -241,14 +246,14 @@ namespace SqlServerStandIn
 				r.BaseStream.Position = offset;
 				return r.ReadBytes( length * 2 );
 			};
-			string user = Encoding.Unicode.GetString( field( 40 ) );
+			user = Encoding.Unicode.GetString( field( 40 ) );
 			byte[] scrambled = field( 44 );
 			for ( int i = 0; i < scrambled.Length; i++ )
 			{
 				byte b = (byte) ( scrambled[i] ^ 0xA5 );
 				scrambled[i] = (byte) ( ( b << 4 ) | ( b >> 4 ) );
 			}
-			string password = Encoding.Unicode.GetString( scrambled );
+			password = Encoding.Unicode.GetString( scrambled );
 			string database = Encoding.Unicode.GetString( field( 68 ) );
 			if ( database.Length > 0 )
 				loginDb = database;
@@ -272,8 +277,9 @@ namespace SqlServerStandIn
 			{
 				db = new MySqlConnection( builder.ConnectionString );
 				db.Open();
-				// T-SQL reads [brackets] and has no backslash escapes in literals.
-				new MySqlCommand( "SET sql_mode = CONCAT(@@sql_mode, ',MSSQL,NO_BACKSLASH_ESCAPES')", db ).ExecuteNonQuery();
+				// MSSQL mode reads [brackets].
+				string dataDir = (string) new MySqlCommand( "SET sql_mode = CONCAT(@@sql_mode, ',MSSQL'); SELECT @@datadir", db ).ExecuteScalar();
+				dataFolder = server.DataFolder.Length > 0 ? server.DataFolder : Path.GetFullPath( Path.Combine( dataDir, "..", "detached" ) );
 			}
 			catch ( MySqlException ex )
 			{
@@ -323,7 +329,7 @@ namespace SqlServerStandIn
 
 		private string Rewrite( string sql )
 		{
-			return SqlRewriter.Rewrite( sql, db.Database, server.DataFolder );
+			return SqlRewriter.Rewrite( sql, db.Database, dataFolder );
 		}
 
 		/// <summary>
@@ -358,7 +364,7 @@ namespace SqlServerStandIn
 				}
 				return true;
 			}
-			catch ( Exception ex ) when ( ex is MySqlException || ex is InvalidOperationException || ex is FormatException )
+			catch ( Exception ex )
 			{
 				WriteError( ex is MySqlException ? ( (MySqlException) ex ).Number : 50000, ex.Message, 16 );
 				WriteDone( doneToken, More | Error, 0 );
@@ -369,26 +375,35 @@ namespace SqlServerStandIn
 		private void WriteResult( MySqlDataReader reader, byte doneToken )
 		{
 			var schema = reader.GetSchemaTable();
+			var rows = new List<object[]>();
+			while ( reader.Read() )
+			{
+				var row = new object[reader.FieldCount];
+				reader.GetValues( row );
+				rows.Add( row );
+			}
 			var names = new List<string>();
 			var types = new List<TdsType>();
 			for ( int i = 0; i < reader.FieldCount; i++ )
 			{
 				DataRow column = schema.Rows[i];
-				bool expression = string.IsNullOrEmpty( column["BaseTableName"] as string );
+				// Counts, literals and the catalogue's ids are int on SQL Server but BIGINT on MariaDB.
+				Type type = reader.GetFieldType( i );
+				bool small = ( type == typeof( long ) || type == typeof( ulong ) || type == typeof( uint ) )
+					&& string.IsNullOrEmpty( column["BaseSchemaName"] as string )
+					&& rows.All( row => row[i] is DBNull || Convert.ToDecimal( row[i] ) <= int.MaxValue && Convert.ToDecimal( row[i] ) >= int.MinValue );
 				int scale = column["NumericScale"] is DBNull ? 0 : Convert.ToInt32( column["NumericScale"] );
 				names.Add( reader.GetName( i ) );
-				types.Add( TdsType.ForColumn( reader.GetFieldType( i ), reader.GetDataTypeName( i ), expression, scale ) );
+				types.Add( TdsType.ForColumn( type, reader.GetDataTypeName( i ), small, scale ) );
 			}
 			WriteColumns( names, types );
-			long rows = 0;
-			while ( reader.Read() )
+			foreach ( var row in rows )
 			{
 				w.Write( (byte) 0xD1 );
 				for ( int i = 0; i < types.Count; i++ )
-					types[i].WriteValue( w, reader.IsDBNull( i ) ? null : reader.GetValue( i ) );
-				rows++;
+					types[i].WriteValue( w, row[i] );
 			}
-			WriteDone( doneToken, More | Count, rows );
+			WriteDone( doneToken, More | Count, rows.Count, true );
 		}
 
 		private class Parameter
@@ -510,23 +525,26 @@ namespace SqlServerStandIn
 		/// </summary>
 		private bool AttachOrDetach( bool attach, string name, string file )
 		{
-			string folder = server.DataFolder;
-			Directory.CreateDirectory( folder );
+			Directory.CreateDirectory( dataFolder );
 			if ( !attach )
-				file = Path.Combine( folder, name.ToLowerInvariant() + ".mdf" );
-			var builder = new MySqlConnectionStringBuilder( db.ConnectionString );
+				file = Path.Combine( dataFolder, name.ToLowerInvariant() + ".mdf" );
 			string quoted = SqlRewriter.Quote( name );
+			if ( attach && !File.Exists( file ) )
+			{
+				WriteError( 5120, "Unable to open the physical file \"" + file + "\".", 16 );
+				return false;
+			}
 			if ( attach && !NonQuery( "CREATE DATABASE " + quoted, null ) )
 				return false;
 			var start = new System.Diagnostics.ProcessStartInfo( attach ? "mariadb" : "mariadb-dump",
-				string.Format( "--host={0} --port={1} --user={2} {3} {4}", builder.Server, builder.Port, builder.UserID, attach ? "" : "--routines", name ) )
+				string.Format( "--host={0} --port={1} --user={2} {3} {4}", server.MariaDbHost, server.MariaDbPort, user, attach ? "" : "--routines", name ) )
 			{
 				UseShellExecute = false,
 				RedirectStandardInput = attach,
 				RedirectStandardOutput = !attach,
 				RedirectStandardError = true,
 			};
-			start.EnvironmentVariables["MYSQL_PWD"] = builder.Password;
+			start.EnvironmentVariables["MYSQL_PWD"] = password;
 			try
 			{
 				using ( var process = System.Diagnostics.Process.Start( start ) )
@@ -549,6 +567,8 @@ namespace SqlServerStandIn
 			catch ( Exception ex ) when ( ex is IOException || ex is InvalidOperationException || ex is System.ComponentModel.Win32Exception )
 			{
 				WriteError( 5120, ex.Message, 16 );
+				if ( attach )
+					new MySqlCommand( "DROP DATABASE IF EXISTS " + quoted, db ).ExecuteNonQuery();
 				return false;
 			}
 			return attach || NonQuery( "DROP DATABASE " + quoted, null );

@@ -13,7 +13,7 @@ namespace SqlServerStandIn
 	{
 		public const byte Guid = 0x24, IntN = 0x26, BitN = 0x68, DecimalN = 0x6A, NumericN = 0x6C, FloatN = 0x6D,
 			DateTimeN = 0x6F, DateN = 0x28, DateTime2N = 0x2A, VarBinary = 0xA5, VarChar = 0xA7, Binary = 0xAD,
-			Char = 0xAF, NVarChar = 0xE7, NChar = 0xEF;
+			Char = 0xAF, NVarChar = 0xE7, NChar = 0xEF, Text = 0x23, NText = 0x63, Image = 0x22;
 
 		/// <summary>SQL_Latin1_General_CP1_CI_AS.</summary>
 		public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
@@ -35,26 +35,27 @@ namespace SqlServerStandIn
 				Coll = Collation;
 		}
 
-		private bool IsChar { get { return Id == VarChar || Id == Char || Id == NVarChar || Id == NChar; } }
+		private bool IsChar { get { return Id == VarChar || Id == Char || Id == NVarChar || Id == NChar || Id == Text || Id == NText; } }
+
+		/// <summary>text, ntext and image, which SqlClient sends for long sp_executesql statements.</summary>
+		private bool IsLongLen { get { return Id == Text || Id == NText || Id == Image; } }
 
 		private bool IsShortLen { get { return Id >= 0xA0; } }
 
 		private bool IsPlp { get { return IsShortLen && Length == 0xFFFF; } }
 
 		/// <summary>
-		/// The type that answers a column of the given .NET type, as MySql.Data returns it.
+		/// The type that answers a column of the given .NET type, as MySql.Data returns it; small
+		/// makes a 64-bit integer column an int.
 		/// </summary>
-		public static TdsType ForColumn( Type type, string mysqlTypeName, bool expression, int scale )
+		public static TdsType ForColumn( Type type, string mysqlTypeName, bool small, int scale )
 		{
 			if ( type == typeof( bool ) || mysqlTypeName == "BIT" )
 				return new TdsType( BitN, 1 );
 			if ( type == typeof( int ) || type == typeof( short ) || type == typeof( sbyte ) || type == typeof( byte ) || type == typeof( ushort ) )
 				return new TdsType( IntN, 4 );
-			// Counts and literals are int on SQL Server but BIGINT on MariaDB.
-			if ( type == typeof( long ) )
-				return new TdsType( IntN, expression ? 4 : 8 );
-			if ( type == typeof( uint ) || type == typeof( ulong ) )
-				return new TdsType( IntN, 8 );
+			if ( type == typeof( long ) || type == typeof( uint ) || type == typeof( ulong ) )
+				return new TdsType( IntN, small ? 4 : 8 );
 			if ( type == typeof( float ) )
 				return new TdsType( FloatN, 4 );
 			if ( type == typeof( double ) )
@@ -88,7 +89,13 @@ namespace SqlServerStandIn
 					t.Scale = r.ReadByte();
 					return t;
 			}
-			if ( t.IsShortLen )
+			if ( t.IsLongLen )
+			{
+				t.Length = r.ReadInt32();
+				if ( t.IsChar )
+					t.Coll = r.ReadBytes( 5 );
+			}
+			else if ( t.IsShortLen )
 			{
 				t.Length = r.ReadUInt16();
 				if ( t.IsChar )
@@ -131,8 +138,8 @@ namespace SqlServerStandIn
 					data.Write( r.ReadBytes( (int) chunk ), 0, (int) chunk );
 				return Decode( data.ToArray() );
 			}
-			int len = IsShortLen ? r.ReadUInt16() : r.ReadByte();
-			if ( ( IsShortLen && len == 0xFFFF ) || ( !IsShortLen && len == 0 ) )
+			int len = IsLongLen ? r.ReadInt32() : IsShortLen ? r.ReadUInt16() : r.ReadByte();
+			if ( ( IsLongLen && len == -1 ) || ( IsShortLen && len == 0xFFFF ) || ( !IsShortLen && !IsLongLen && len == 0 ) )
 				return DBNull.Value;
 			byte[] b = r.ReadBytes( len );
 			switch ( Id )
@@ -168,9 +175,9 @@ namespace SqlServerStandIn
 
 		private object Decode( byte[] b )
 		{
-			if ( Id == NVarChar || Id == NChar )
+			if ( Id == NVarChar || Id == NChar || Id == NText )
 				return Encoding.Unicode.GetString( b );
-			if ( Id == VarChar || Id == Char )
+			if ( Id == VarChar || Id == Char || Id == Text )
 				return Encoding.GetEncoding( 1252 ).GetString( b );
 			return b;
 		}
