@@ -18,8 +18,8 @@ start)
 		GRANT SELECT ON interweb.* TO 'licensing'@'127.0.0.1'"
 	mono "$exe" >"$dir/licensing-service.log" 2>&1 &
 	echo $! >"$pidfile"
-	for i in $(seq 60); do grep -q listening "$dir/licensing-service.log" || ! kill -0 $! 2>/dev/null && break; sleep 0.5; done
-	grep -q listening "$dir/licensing-service.log" || { cat "$dir/licensing-service.log" >&2; exit 1; }
+	for i in $(seq 60); do grep -qs listening "$dir/licensing-service.log" || ! kill -0 $! 2>/dev/null && break; sleep 0.5; done
+	grep -qs listening "$dir/licensing-service.log" || { cat "$dir/licensing-service.log" >&2; exit 1; }
 	;;
 stop)
 	[ -f "$pidfile" ] && kill "$(cat "$pidfile")" 2>/dev/null || true

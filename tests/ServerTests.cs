@@ -1,3 +1,6 @@
+using System;
+using System.Data;
+using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
 using Xunit;
 
@@ -11,6 +14,29 @@ namespace Belmebex.Tests
 		{
 			Assert.Equal( "1.0", ActiveServer.GetEspecsServerVersion() );
 			Assert.Equal( 1.0, ActiveServer.GetEspecsServerVersionAsDouble() );
+		}
+
+		[Fact]
+		public void RolledBackTransactionLeavesNoRow()
+		{
+			string key = "test-" + Guid.NewGuid().ToString( "N" );
+			using ( IDbConnection cnn = ActiveServer.GetConnection( "ESPECS_SYSTEM" ) )
+			{
+				IDbTransaction transaction = cnn.BeginTransaction();
+				IDbCommand cmd = cnn.CreateCommand();
+				cmd.Transaction = transaction;
+				cmd.CommandText = "INSERT INTO SystemProperties (PropertyName, PropertyValue) VALUES (@name, @value)";
+				Connection.AddParameter( cmd, "@name", key );
+				Connection.AddParameter( cmd, "@value", "x" );
+				Connection.FormatParameters( cmd );
+				Assert.Equal( 1, cmd.ExecuteNonQuery() );
+				Connection.RollBackTransaction( transaction );
+
+				cmd = cnn.CreateCommand();
+				cmd.CommandText = "SELECT COUNT(*) FROM SystemProperties WHERE PropertyName = @name";
+				Connection.AddParameter( cmd, "@name", key );
+				Assert.Equal( 0, Convert.ToInt32( cmd.ExecuteScalar() ) );
+			}
 		}
 	}
 }

@@ -115,7 +115,8 @@ namespace SqlServerStandIn
 			switch ( table )
 			{
 				case "sysdatabases":
-					return "SELECT SCHEMA_NAME AS name, (CRC32(LOWER(SCHEMA_NAME)) & 0x7FFFFFFF) AS dbid, CONCAT('" + dataFolder.Replace( "'", "''" ) + "/', LOWER(SCHEMA_NAME), '.mdf') AS filename FROM information_schema.SCHEMATA";
+					return "SELECT SCHEMA_NAME AS name, (CRC32(LOWER(SCHEMA_NAME)) & 0x7FFFFFFF) AS dbid, CONCAT('" + dataFolder.Replace( "'", "''" ) + "/', LOWER(SCHEMA_NAME), '.mdf') AS filename FROM information_schema.SCHEMATA" +
+						" UNION ALL SELECT 'master', 1, '" + dataFolder.Replace( "'", "''" ) + "/master.mdf'";
 				case "sysprocesses":
 					return "SELECT USER AS loginame, SUBSTRING_INDEX(HOST, ':', 1) AS hostname, '' AS program_name, (CRC32(LOWER(DB)) & 0x7FFFFFFF) AS dbid FROM information_schema.PROCESSLIST";
 				case "sysobjects":

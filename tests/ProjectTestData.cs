@@ -1,0 +1,81 @@
+using System;
+using Belmebex.Especs;
+using Belmebex.Especs.Projects;
+
+namespace Belmebex.Tests
+{
+	/// <summary>
+	/// Data the project tests share, made as the product makes it: one base document (library) with
+	/// a division and two licensed sections, and a new project group and project per call.
+	/// </summary>
+	internal static class ProjectTestData
+	{
+		public const long SectionId = 99123;
+		public const long OtherSectionId = 99124;
+		public const string MasterContent = @"{\rtf1 master painting}";
+
+		private static BaseDocument master;
+
+		/// <summary>The shared base document, created on first use.</summary>
+		public static BaseDocument Master
+		{
+			get
+			{
+				if ( master == null )
+				{
+					string suffix = Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+					BaseDocument doc = BaseDocuments.Create( "PR Master " + suffix, "PRMaster_" + suffix, MasterFormat.MF04, "1",
+						BaseDocuments.GetNextCustomBaseDocumentId() );
+					doc.Divisions = new DivisionCollection();
+					doc.Divisions.Add( new BaseDocumentDivision( 9, "Finishes", doc ) );
+					doc.StoreDivisions();
+					doc.RefreshDivisions();
+					AddSection( doc, SectionId, "Interior Painting", "Latex paint" );
+					AddSection( doc, OtherSectionId, "Exterior Painting", "Acrylic paint" );
+					master = doc;
+				}
+				return master;
+			}
+		}
+
+		private static void AddSection( BaseDocument doc, long id, string title, string tagValue )
+		{
+			var section = new BaseDocumentSection( 9, id, title, "1", "0", doc )
+			{
+				LicenseStatus = SectionLicenseStatus.Licensed,
+				NextTagId = 13,
+				OriginBaseDocumentId = doc.Id,
+				SectionFormatVersion = 1,
+				StyleFlag = 0,
+			};
+			section.SetContent( MasterContent );
+			var tags = new TagCollection( section );
+			tags.Add( new BaseDocumentTag( tags, 11, Tag.DefaultParentTagId, TagType.None, 1, tagValue, "", "" ) );
+			tags.Add( new BaseDocumentTag( tags, 12, Tag.DefaultParentTagId, TagType.None, 2, "Primer", "", "" ) );
+			section.SetTags( tags );
+			doc.AddSection( section );
+		}
+
+		public static string Unique( string prefix )
+		{
+			return prefix + " " + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+		}
+
+		/// <summary>A new project group.</summary>
+		public static Client NewClient()
+		{
+			return Clients.CreateClient( Unique( "Group" ), new ClientParameters() );
+		}
+
+		/// <summary>A new project on the shared base document in a new project group.</summary>
+		public static Project NewProject()
+		{
+			return NewProject( NewClient().Name );
+		}
+
+		public static Project NewProject( string clientName )
+		{
+			return Projects.CreateProject( Unique( "Project" ), "P-1", clientName, Master.Id, new ProjectParameters() );
+		}
+	}
+}
