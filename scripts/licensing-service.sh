@@ -11,11 +11,7 @@ case ${1:-start} in
 start)
 	if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; then exit 0; fi
 	"$top/scripts/db.sh" start
-	"$top/scripts/db.sh" sql -e 'CREATE DATABASE IF NOT EXISTS interweb'
-	"$top/scripts/db.sh" sql interweb <"$top/002_BelmebexLicensingService/sql/interweb.sql"
-	# The service's own login, as its App.config names it; it only reads.
-	"$top/scripts/db.sh" sql -e "CREATE USER IF NOT EXISTS 'licensing'@'127.0.0.1' IDENTIFIED BY 'licensing';
-		GRANT SELECT ON interweb.* TO 'licensing'@'127.0.0.1'"
+	bash "$top/002_BelmebexLicensingService/sql/load.sh"
 	mono "$exe" >"$dir/licensing-service.log" 2>&1 &
 	echo $! >"$pidfile"
 	for i in $(seq 60); do grep -qs listening "$dir/licensing-service.log" || ! kill -0 $! 2>/dev/null && break; sleep 0.5; done

@@ -8,4 +8,5 @@ bash scripts/setup.sh
 dotnet build Belmebex.sln -nologo -v q -clp:NoSummary
 bash scripts/db.sh start
 bash 001_Belmebex/sql/load.sh
+bash 002_BelmebexLicensingService/sql/load.sh
 xvfb-run -a dotnet test tests/Belmebex.Tests.csproj --no-build -nologo

@@ -53,6 +53,10 @@ namespace Belmebex.Tests
 			section.SetTags( tags );
 			section.SetContent( @"{\rtf1 " + title + "}" );
 			section.LicenseStatus = SectionLicenseStatus.Custom;
+			section.NextTagId = 5 + tagTexts.Length;
+			section.StyleFlag = BaseDocumentSection.StyleFlagValue_EnableAutoFormatting;
+			section.OriginBaseDocumentId = BaseDoc.Id;
+			section.SectionFormatVersion = 1;
 			BaseDoc.AddSection( section );
 		}
 
@@ -99,12 +103,145 @@ namespace Belmebex.Tests
 	[Collection( "SpecServer" )]
 	public class AssemblyTests
 	{
+		/// <summary>
+		/// The code list of the binding tests: B Shell (0), B20 Exterior Enclosure (1, Walls),
+		/// B2010 Exterior Walls and B2020 Exterior Windows (2, Walls), C10 Interior Construction
+		/// (1, Doors), C1020 Interior Doors (2, Doors).
+		/// </summary>
+		internal static void LoadCodes()
+		{
+			string xml = Path.GetTempFileName(), codes = Path.GetTempFileName();
+			File.WriteAllText( xml, "<ArrayOfAssemblyCategory><AssemblyCategory Id=\"1\" Name=\"Walls\" Discipline=\"Architecture\" />" +
+				"<AssemblyCategory Id=\"2\" Name=\"Doors\" Discipline=\"Architecture\" /></ArrayOfAssemblyCategory>" );
+			File.WriteAllLines( codes, new[]
+			{
+				"B\tShell\t0", "B20\tExterior Enclosure\t1\t1", "B2010\tExterior Walls\t2\t1", "B2010\tDuplicate Walls\t2\t1",
+				"", "B2020\tExterior Windows\t2\t1", "B2030\tExterior Doors\tx", "B30\tRoofing\t1\tnone",
+				"C10\tInterior Construction\t1\t2", "C1020\tInterior Doors\t2\t2",
+			} );
+			AssemblyCategories.StoreAssemblyCategories( xml );
+			AssemblyCodes.SetAssemblyCodes( AssemblyCodes.ReadAssemblyCodesFromFile( codes ) );
+			File.Delete( xml );
+			File.Delete( codes );
+		}
+
 		[Fact]
-		public void Explore()
+		public void CodesAndCategoriesLoadedFromFilesAreReadBack()
+		{
+			LoadCodes();
+
+			Assert.Equal( new[] { "1 Walls Architecture", "2 Doors Architecture" },
+				AssemblyCategories.GetAssemblyCategories().Cast<AssemblyCategory>().Select( c => c.Id + " " + c.Name + " " + c.Discipline ) );
+			Assert.Equal( 2, Convert.ToInt32( BindingWorld.Execute( "SELECT COUNT(*) FROM AssemblyCategories" ) ) );
+			// The first line of a code wins; a bad level or category drops the line.
+			Assert.Equal( new[] { "B Shell 0 ", "B20 Exterior Enclosure 1 Walls", "B2010 Exterior Walls 2 Walls",
+				"B2020 Exterior Windows 2 Walls", "C10 Interior Construction 1 Doors", "C1020 Interior Doors 2 Doors" },
+				AssemblyCodes.GetAssemblyCodes().Select( c => c.Code + " " + c.Description + " " + c.Level + " " + c.CategoryName ) );
+
+			// Storing again replaces the whole list.
+			var one = new AssemblyCodeCollection();
+			one.Add( new AssemblyCode( "D", "Services", 0 ) );
+			AssemblyCodes.SetAssemblyCodes( one );
+			AssemblyCode only = AssemblyCodes.GetAssemblyCodes().Single();
+			Assert.Equal( "D - Services", only.ToString() );
+			Assert.Equal( -1, only.CategoryId );
+		}
+
+		[Fact]
+		public void CustomFieldsAreStoredFromAFileAndReadAsBpmFields()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText( file, "<Fields><Field Name=\"Fire Rating\" /></Fields>" );
+			CustomFields.SetCustomFields( "BPMFields", "1", file );
+			Assert.Equal( "<Fields><Field Name=\"Fire Rating\" /></Fields>", CustomFields.GetCustomFieldsAsString() );
+
+			File.WriteAllText( file, "<Fields />" );
+			CustomFields.SetCustomFields( "BPMFields", "2", file );
+			File.WriteAllText( file, "<Other />" );
+			CustomFields.SetCustomFields( "Other Fields", "1", file );
+			Assert.Equal( "<Fields />", CustomFields.GetCustomFieldsAsString() );
+			File.Delete( file );
+
+			Assert.Throws<ArgumentException>( () => CustomFields.SetCustomFields( "BPMFields", "3", file ) );
+			Assert.Equal( "<Fields />", CustomFields.GetCustomFieldsAsString() );
+		}
+
+		internal static Assembly Wall()
+		{
+			var wall = new Assembly( "B2010", "Exterior Walls", "Generic 200mm", "Basic Wall", "Walls", 3 );
+			wall.Parameters.Add( "Fire Rating", "2 HR" );
+			return wall;
+		}
+
+		[Fact]
+		public void ModelBoundToAProjectExportsItsAssemblies()
 		{
 			var world = new BindingWorld();
-			Assert.Equal( 2, world.Project.GetSections().Count );
-			Assert.Equal( 2, world.BaseDoc.GetSections().Count );
+			var source = new ModelAssemblySource();
+			Assert.Null( source.GetEspecsProject() );
+			Assert.Equal( "e-SPECS project not set.", Assert.Throws<Exception>( () => source.ExportAssemblies() ).Message );
+
+			source.SetEspecsProject( world.Project );
+			Assert.False( string.IsNullOrEmpty( source.GetId() ) );
+			Assert.Equal( world.Project.GetId(), source.GetEspecsProject().GetId() );
+
+			source.Model.Add( Wall() );
+			source.Model.Add( new Assembly( "C1020", "Interior Doors", "36x84", "Single Flush", "Doors", 2 ) );
+			source.ExportAssemblies();
+
+			AssemblyCollection stored = world.Project.GetAssemblies();
+			Assert.Equal( new[] { "B2010 Exterior Walls Generic 200mm Basic Wall Walls 3", "C1020 Interior Doors 36x84 Single Flush Doors 2" },
+				stored.Cast<Assembly>().Select( a => string.Join( " ", a.Code, a.Description, a.TypeName, a.Family, a.Category, a.Count ) ) );
+			Assert.Equal( "2 HR", stored[0].Parameters["Fire Rating"] );
+			Assert.Equal( 0, stored[1].Parameters.Count );
+
+			// A new export replaces the earlier one; a failing source leaves it in place.
+			source.Model.Remove( source.Model[1] );
+			source.ExportAssemblies();
+			Assert.Equal( new[] { "B2010" }, world.Project.GetAssemblies().Cast<Assembly>().Select( a => a.Code ) );
+			source.Model = null;
+			Assert.Throws<Exception>( () => source.ExportAssemblies() );
+			Assert.Equal( 1, world.Project.GetAssemblies().Count );
+
+			// A second model of the same project adds its own assemblies.
+			var other = new ModelAssemblySource();
+			other.SetEspecsProject( world.Project );
+			other.Model.Add( new Assembly( "C1020", "Interior Doors", "36x84", "Single Flush", "Doors", 1 ) );
+			other.ExportAssemblies();
+			Assert.Equal( 2, world.Project.GetAssemblies().Count );
+
+			source.ClearExportedAssemblies();
+			Assert.Equal( new[] { "C1020" }, world.Project.GetAssemblies().Cast<Assembly>().Select( a => a.Code ) );
+			Assert.Equal( world.Project.GetId(), source.GetEspecsProject().GetId() );
+			source.ClearAllData();
+			Assert.Null( source.GetEspecsProject() );
+			world.Project.DeleteAssemblies();
+			Assert.Equal( 0, world.Project.GetAssemblies().Count );
+		}
+
+		[Fact]
+		public void SectionsAssociatedWithAssemblyCodesAreReadAndRemoved()
+		{
+			LoadCodes();
+			var world = new BindingWorld();
+			Project project = world.Project;
+			project.InsertSectionAssociation( "1000", "B2010" );
+			project.InsertSectionAssociation( "2000", "B2010" );
+			project.InsertSectionAssociation( "2000", "C1020" );
+
+			Assert.Equal( new[] { "1000 Walls " + world.Suffix + " (By Association)", "2000 Doors " + world.Suffix + " (By Association)" },
+				project.GetAssociatedSections( "B2010" ).Cast<Section>().Select( s => s.Id + " " + s.GetTitle() ).OrderBy( t => t ) );
+			Dictionary<string, List<string>> all = project.GetAllAssociatedSections();
+			Assert.Equal( new[] { "Doors " + world.Suffix, "Walls " + world.Suffix }, all["B2010"].OrderBy( t => t ) );
+			Assert.Equal( new[] { "Doors " + world.Suffix }, all["C1020"] );
+			var assemblies = new AssemblyCollection();
+			project.GetSectionAssociations( ref assemblies );
+			Assert.Equal( new[] { "B2010 Exterior Walls Doors", "B2010 Exterior Walls Walls", "C1020 Interior Doors Doors" },
+				assemblies.Cast<Assembly>().Select( a => a.Code + " " + a.Description + " " + a.TypeName.Split( ' ' )[0] ).OrderBy( t => t ) );
+
+			project.RemoveSectionAssociations();
+			Assert.Empty( project.GetAllAssociatedSections() );
+			Assert.Equal( 0, project.GetAssociatedSections( "B2010" ).Count );
 		}
 	}
 }

@@ -66,29 +66,33 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
-		public void MasterKeynotesAreBuiltFromTagsStoredAndEdited()
+		public void MasterKeynotesAreBuiltFromTagsAndEachEditIsWrittenAtOnce()
 		{
 			BaseDocument doc = CreateMaster();
 			MasterKeynoteSet set = doc.GetKeynotes();
 
-			// K1: only licensed sections; keynotes are built from the tags and stored.
+			// K1: only licensed sections; the title and the PART 2 tags become selected keynotes, stored.
 			Assert.Equal( new[] { Drywall, Painting }, set.GetSections().Select( s => s.Id ).OrderBy( id => id ) );
-			var built = set.GetKeynotesBySection( Drywall ).ToList();
-			Assert.Equal( new[] { "092900A00", "092900A01", "092900A02", "092900B01" }, built.Select( k => k.Key ) );
-			Assert.True( built.All( k => k.Selected ) );
+			Assert.Equal( new[] { "092900.A00 GYPSUM BOARD", "092900.A01 TYPE X GYPSUM BOARD", "092900.B01 ACCESSORY" },
+				set.GetKeynotesBySection( Drywall ).Select( k => k.Key + " " + k.Value ) );
+			Assert.True( set.GetKeynotesBySection( Drywall ).All( k => k.Selected ) );
 
-			// K2, K4: add and edit are written at once.
-			Keynote added = set.AddNewKeynote( Drywall, "B", -1, "CORNER BEAD", true, -1, set.NewKeynoteOrigin );
-			Assert.Equal( 2, added.SuffixModifier );
-			Keynote first = set.GetKeynote( Drywall, "A", 1 );
-			set.ModifyKeynote( Drywall, first.Id, "A", 1, "GYPSUM BOARD PANELS", false, first.TagId, first.Origin );
+			// K2 add (next modifier), K4 edit, K6 swap, K5 remove, K7 renumber.
+			Keynote bead = set.AddNewKeynote( Drywall, "B", -1, "CORNER BEAD", true, -1, set.NewKeynoteOrigin );
+			Keynote trim = set.AddNewKeynote( Drywall, "B", 5, "TRIM", true, -1, set.NewKeynoteOrigin );
+			Assert.Equal( 2, bead.SuffixModifier );
+			Keynote typeX = set.GetKeynote( Drywall, "A", 1 );
+			set.ModifyKeynote( Drywall, typeX.Id, "A", 1, "TYPE X PANELS", false, typeX.TagId, typeX.Origin );
+			set.SwapKeynotes( set.GetKeynote( Drywall, "B", 1 ), bead );
+			set.RemoveKeynote( Drywall, set.GetKeynote( Drywall, "B", 2 ).Id );
+			set.NormalizeSuffixModifiers( Drywall, "B" );
 
-			var reloaded = new MasterKeynoteSet( doc );
-			var keys = reloaded.GetKeynotesBySection( Drywall ).ToDictionary( k => k.Key );
-			Assert.Equal( "CORNER BEAD", keys["092900B02"].Value );
-			Assert.Equal( "GYPSUM BOARD PANELS", keys["092900A01"].Value );
-			Assert.False( keys["092900A01"].Selected );
-			Assert.Contains( Drywall, reloaded.GetSectionsHavingSelectedKeynotes() );
+			var stored = new MasterKeynoteSet( doc ).GetKeynotesBySection( Drywall ).ToDictionary( k => k.Key, k => k.Value + ( k.Selected ? "" : " (unchecked)" ) );
+			Assert.Equal( new[] { "092900.A00", "092900.A01", "092900.B01", "092900.B02" }, stored.Keys.OrderBy( k => k ) );
+			Assert.Equal( "TYPE X PANELS (unchecked)", stored["092900.A01"] );
+			Assert.Equal( "CORNER BEAD", stored["092900.B01"] );
+			Assert.Equal( "TRIM", stored["092900.B02"] );
+			Assert.Equal( new[] { Drywall }, set.GetSectionsHavingSelectedKeynotes() );
 		}
 
 		[Fact]
@@ -96,20 +100,30 @@ namespace Belmebex.Tests
 		{
 			EspecsApplicationSettings.AuthorName = "author-one";
 			BaseDocument doc = CreateMaster();
+			doc.GetKeynotes().GetKeynotesBySection( Drywall );
 			Project project = CreateProject( doc );
 
+			// K1: loading checks the section out and copies the master's selected keynotes;
+			// K8: the selection follows the checklist (ACCESSORIES is not chosen in the project).
 			ProjectKeynoteSet set = project.GetKeynotes();
-			var keynotes = set.GetKeynotesBySection( Drywall ).ToList();
-			Assert.NotEmpty( keynotes );
+			Assert.Equal( new[] { "A00+", "A01+", "B01-" }, set.GetKeynotesBySection( Drywall ).Select( k => k.Suffix + k.SuffixModifier.ToString( "D2" ) + ( k.Selected ? "+" : "-" ) ) );
 			Assert.Equal( "author-one", project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) );
+			Assert.Equal( SectionKeynoteStatus.GeneratedUpToDate, project.GetSection( Drywall ).GetKeynoteStatus() );
 
+			// K2/K4 on a project are queued and written at check-in (K13), which also releases the lock.
 			set.AddNewKeynote( Drywall, "B", -1, "SHAFT WALL", true, -1, set.NewKeynoteOrigin );
+			Keynote accessory = set.GetKeynote( Drywall, "B", 1 );
+			set.ModifyKeynote( Drywall, accessory.Id, "B", 1, accessory.Value, true, accessory.TagId, accessory.Origin );
+			Assert.DoesNotContain( new ConsoleKeynoteSet( project ).GetKeynotesBySection( Drywall ), k => k.Value == "SHAFT WALL" );
 			set.CheckInAllSections();
-			Assert.Equal( string.Empty, project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) ?? string.Empty );
+			Assert.True( string.IsNullOrEmpty( project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) ) );
 
-			var again = Projects.GetProject( project.GetId() ).GetKeynotes();
-			Assert.Contains( again.GetKeynotesBySection( Drywall ), k => k.Value == "SHAFT WALL" && k.Origin == KeynoteOrigin.Project );
-			again.CheckInAllSections();
+			// K18: the console view shows the stored selected keynotes, takes no lock and allows no edit.
+			ConsoleKeynoteSet console = Projects.GetProject( project.GetId() ).GetConsoleKeynotes();
+			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY", "SHAFT WALL" }, console.GetKeynotesBySection( Drywall ).Select( k => k.Value ) );
+			Assert.Equal( KeynoteOrigin.Project, console.GetKeynote( Drywall, "B", 2 ).Origin );
+			Assert.False( console.CanModifyKeynotes( Drywall ) );
+			Assert.True( string.IsNullOrEmpty( project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) ) );
 		}
 	}
 }

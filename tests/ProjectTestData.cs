@@ -12,6 +12,8 @@ namespace Belmebex.Tests
 	{
 		public const long SectionId = 99123;
 		public const long OtherSectionId = 99124;
+		public const string PaintTag = "Paint";
+		public const string PrimerTag = "Priming";
 		public const string MasterContent = @"{\rtf1 master painting}";
 
 		private static BaseDocument master;
@@ -32,6 +34,13 @@ namespace Belmebex.Tests
 					doc.RefreshDivisions();
 					AddSection( doc, SectionId, "Interior Painting", "Latex paint" );
 					AddSection( doc, OtherSectionId, "Exterior Painting", "Acrylic paint" );
+					var paint = new ProjectLevelTagDefinition( PaintTag );
+					paint.TagValues.Add( "Latex paint" );
+					paint.TagValues.Add( "Acrylic paint" );
+					var primer = new ProjectLevelTagDefinition( PrimerTag );
+					primer.TagValues.Add( "Primer" );
+					doc.ProjectLevelTagDefinitions = new ProjectLevelTagDefinitionCollection { paint, primer };
+					doc.StoreProjectLevelTagDefinitions();
 					master = doc;
 				}
 				return master;

@@ -140,7 +140,7 @@ namespace Belmebex.Tests
 			BaseDocument target = BaseDocumentTests.CreateMaster();
 			BaseDocumentTests.AddSection( source, "09 91 23", "Interior Painting", SectionLicenseStatus.Licensed );
 
-			BaseDocumentSection copy = BaseDocuments.GetSection( 99123, source.Id ).GetCopy( target );
+			BaseDocumentSection copy = source.GetSections().Cast<BaseDocumentSection>().Single().GetCopy( target );
 			target.AddSection( copy );
 
 			BaseDocumentSection read = new BaseDocumentSection( 99123, target.Id );

@@ -61,7 +61,7 @@ namespace Belmebex.Tests
 			submission.RefreshSubmissionData();
 			SubmissionEntry[] entries = SubmissionData.LoadEntries( submission );
 			Assert.Equal( new[] { "Site plan", "SECTION 011000 - SUMMARY", empty.Name }, entries.Select( e => e.Name ) );
-			Assert.Equal( new[] { SubmissionEntryTypes.SE_PROJECTFILE, SubmissionEntryTypes.SE_SECTION, SubmissionEntryTypes.SE_EMPTY }, entries.Select( e => e.Type ) );
+			Assert.Equal( new[] { SubmissionEntryTypes.SE_PROJECTFILE, SubmissionEntryTypes.SE_SECTION, SubmissionEntryTypes.SE_EMPTY }, entries.Select( e => e.Type ).ToArray() );
 			Assert.Equal( new byte[] { 1, 2, 3 }, entries[0].Data );
 
 			entries[1].BuildEntryData();

@@ -305,13 +305,15 @@ END$$
 -- Bindings and calloffs -----------------------------------------------------------------------------
 
 -- Fills the temporary table BindingValues with the keys a project's bindings are looked up by: its
--- project group's name, the parameter values of its drawings' assemblies and, when includeAssemblies
--- is set, the assembly descriptions.
+-- project group's name, the binding values of its drawings' assembly parameters ("code::Parameter::
+-- name::value", as AssemblyParameter.GetBindingValue forms them) and, when includeAssemblies is set,
+-- the assembly descriptions.
 CREATE PROCEDURE ProjectBindingValues(projectId INT, includeAssemblies TINYINT(1))
 BEGIN
 	CREATE OR REPLACE TEMPORARY TABLE BindingValues (Value VARCHAR(1024));
 	INSERT INTO BindingValues SELECT p.ClientName FROM Projects p WHERE p.id = projectId;
-	INSERT INTO BindingValues SELECT a.Description FROM Drawings d JOIN DrawingAssemblies a ON a.DrawingID = d.id
+	INSERT INTO BindingValues SELECT IF(a.Code LIKE '%::Parameter::%', CONCAT(a.Code, '::', a.Description), a.Description)
+		FROM Drawings d JOIN DrawingAssemblies a ON a.DrawingID = d.id
 		WHERE d.ProjectID = projectId AND (a.Code LIKE '%::Parameter::%' OR includeAssemblies);
 END$$
 

@@ -53,6 +53,8 @@ namespace SqlServerStandIn
 			s = Regex.Replace( s, @"\bLEN\s*\(", "CHAR_LENGTH(", Ic );
 			s = Regex.Replace( s, @"\bDATALENGTH\s*\(", "LENGTH(", Ic );
 			s = Regex.Replace( s, @"\bCHARINDEX\s*\(", "LOCATE(", Ic );
+			// OFFSET is reserved in MariaDB, not in T-SQL: the column ParagraphFormat.Offset (StyleSheetDalc).
+			s = Regex.Replace( s, @"(?<![@\w`\[.])Offset\b(?![`\]])", "`Offset`", Ic );
 			// String concatenation with + (ProjectDalc: x + '::Parameter::%').
 			s = Regex.Replace( s, @"([\w.]+)\s*\+\s*('[^']*')", "CONCAT($1, $2)" );
 

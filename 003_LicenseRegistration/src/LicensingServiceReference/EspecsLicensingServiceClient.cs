@@ -8,6 +8,21 @@ namespace LicenseRegistration.LicensingServiceReference
   /// </summary>
   public class EspecsLicensingServiceClient : ClientBase<IEspecsLicensingService>, IEspecsLicensingService
   {
+    /// <summary>
+    /// A client of the endpoint in App.config.
+    /// </summary>
+    public EspecsLicensingServiceClient()
+    {
+    }
+
+    /// <summary>
+    /// A client of the service at that address.
+    /// </summary>
+    public EspecsLicensingServiceClient(System.ServiceModel.Channels.Binding binding, EndpointAddress remoteAddress)
+      : base(binding, remoteAddress)
+    {
+    }
+
     public EspecsLicenseInfo RegisterEspecsLicense(LicenseRegistrationRequest request)
     {
       return Channel.RegisterEspecsLicense(request);

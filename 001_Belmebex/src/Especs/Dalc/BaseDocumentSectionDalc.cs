@@ -461,7 +461,7 @@ namespace Belmebex.Especs.Dalc
                 // libraries. A member with value zero never passes the test.
                 foreach (MasterSpecContentLibraryFlags flag in Enum.GetValues(typeof(MasterSpecContentLibraryFlags)))
                 {
-                    if ((libraries & flag) != 0)
+                    if (flag != MasterSpecContentLibraryFlags.Unknown && (libraries & flag) != 0)
                     {
                         command.Parameters.Clear();
                         command.CommandText = "INSERT INTO DocLibs(SectionNumber, ActiveLib) VALUES(@sectionId, @libraryId)";

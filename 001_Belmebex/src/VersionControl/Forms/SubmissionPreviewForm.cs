@@ -1030,7 +1030,7 @@ namespace Belmebex.VersionControl.Forms
                 if (RTFOutputPath != null && RTFOutputPath != string.Empty)
                 {
                     FileInfo fi = new FileInfo(RTFOutputPath);
-                    string strfile = fi.DirectoryName + "\\" + entry.Name + entry.FileType;
+                    string strfile = Path.Combine(fi.DirectoryName, entry.Name + entry.FileType);
                     FileInfo fileinf = new FileInfo(strfile);
                     if (!fileinf.Exists)
                     {
@@ -1118,7 +1118,7 @@ namespace Belmebex.VersionControl.Forms
                     FileInfo fi = new FileInfo(RTFOutputPath);
                     // One file per volume beside RTFOutputPath, named after the submission and the
                     // volume: "Bid" and "Vol 1" give "Bid - Vol 1.rtf".
-                    string strfile = fi.DirectoryName + "\\" + Submission.Name + " - " + volume.Name + ".rtf";
+                    string strfile = Path.Combine(fi.DirectoryName, Submission.Name + " - " + volume.Name + ".rtf");
                     FileInfo fileinf = new FileInfo(strfile);
                     // An existing file is left as it is, and the conversions below read that file
                     // rather than the current editor contents.
