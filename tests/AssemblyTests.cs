@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
 using Belmebex.Especs;
@@ -33,8 +34,8 @@ namespace Belmebex.Tests
 				BaseDocuments.GetNextCustomBaseDocumentId() );
 			BaseDoc.GetDivisions().Add( new BaseDocumentDivision( 1, "General", BaseDoc ) );
 			BaseDoc.StoreDivisions();
-			AddSection( 1000, "Walls " + Suffix, "WALL", "BRICK" );
-			AddSection( 2000, "Doors " + Suffix, "DOOR" );
+			AddSection( 1000, "Walls " + Suffix, SectionLicenseStatus.Custom, "WALL", "BRICK" );
+			AddSection( 2000, "Doors " + Suffix, SectionLicenseStatus.Custom, "DOOR" );
 
 			if ( client != null )
 				Clients.CreateClient( client, new ClientParameters() );
@@ -44,7 +45,7 @@ namespace Belmebex.Tests
 			Project.InsertSectionFromBaseDocument( 2000, BaseDoc );
 		}
 
-		private void AddSection( long id, string title, params string[] tagTexts )
+		public void AddSection( long id, string title, SectionLicenseStatus status, params string[] tagTexts )
 		{
 			var section = new BaseDocumentSection( 1, id, title, "1", "0", BaseDoc );
 			var tags = new TagCollection( section );
@@ -52,7 +53,7 @@ namespace Belmebex.Tests
 				tags.Add( new BaseDocumentTag( tags, 5 + i, i == 0 ? 4 : 5, TagType.None, i, tagTexts[i], tagTexts[i], string.Empty ) );
 			section.SetTags( tags );
 			section.SetContent( @"{\rtf1 " + title + "}" );
-			section.LicenseStatus = SectionLicenseStatus.Custom;
+			section.LicenseStatus = status;
 			section.NextTagId = 5 + tagTexts.Length;
 			section.StyleFlag = BaseDocumentSection.StyleFlagValue_EnableAutoFormatting;
 			section.OriginBaseDocumentId = BaseDoc.Id;
@@ -105,7 +106,7 @@ namespace Belmebex.Tests
 	{
 		/// <summary>
 		/// The code list of the binding tests: B Shell (0), B20 Exterior Enclosure (1, Walls),
-		/// B2010 Exterior Walls and B2020 Exterior Windows (2, Walls), C10 Interior Construction
+		/// B2010 Exterior Walls and B2020 Exterior Windows (2, Walls), B2010100 Brick Veneer Walls (3, Walls), C10 Interior Construction
 		/// (1, Doors), C1020 Interior Doors (2, Doors).
 		/// </summary>
 		internal static void LoadCodes()
@@ -115,7 +116,7 @@ namespace Belmebex.Tests
 				"<AssemblyCategory Id=\"2\" Name=\"Doors\" Discipline=\"Architecture\" /></ArrayOfAssemblyCategory>" );
 			File.WriteAllLines( codes, new[]
 			{
-				"B\tShell\t0", "B20\tExterior Enclosure\t1\t1", "B2010\tExterior Walls\t2\t1", "B2010\tDuplicate Walls\t2\t1",
+				"B\tShell\t0", "B20\tExterior Enclosure\t1\t1", "B2010\tExterior Walls\t2\t1", "B2010\tDuplicate Walls\t2\t1", "B2010100\tBrick Veneer Walls\t3\t1",
 				"", "B2020\tExterior Windows\t2\t1", "B2030\tExterior Doors\tx", "B30\tRoofing\t1\tnone",
 				"C10\tInterior Construction\t1\t2", "C1020\tInterior Doors\t2\t2",
 			} );
@@ -133,9 +134,17 @@ namespace Belmebex.Tests
 			Assert.Equal( new[] { "1 Walls Architecture", "2 Doors Architecture" },
 				AssemblyCategories.GetAssemblyCategories().Cast<AssemblyCategory>().Select( c => c.Id + " " + c.Name + " " + c.Discipline ) );
 			Assert.Equal( 2, Convert.ToInt32( BindingWorld.Execute( "SELECT COUNT(*) FROM AssemblyCategories" ) ) );
+			// Categories written to XML load back the same.
+			string xml = Path.GetTempFileName();
+			using ( var writer = new StreamWriter( xml ) )
+				new System.Xml.Serialization.XmlSerializer( typeof( AssemblyCategoryCollection ) ).Serialize( writer, AssemblyCategories.GetAssemblyCategories() );
+			AssemblyCategories.StoreAssemblyCategories( xml );
+			File.Delete( xml );
+			Assert.Equal( "Doors", AssemblyCategories.GetAssemblyCategories().GetCategoriesByDiscipline( "ARCHITECTURE" )[1].Name );
+			Assert.Equal( 2, Convert.ToInt32( BindingWorld.Execute( "SELECT COUNT(*) FROM AssemblyCategories" ) ) );
 			// The first line of a code wins; a bad level or category drops the line.
 			Assert.Equal( new[] { "B Shell 0 ", "B20 Exterior Enclosure 1 Walls", "B2010 Exterior Walls 2 Walls",
-				"B2020 Exterior Windows 2 Walls", "C10 Interior Construction 1 Doors", "C1020 Interior Doors 2 Doors" },
+				"B2010100 Brick Veneer Walls 3 Walls", "B2020 Exterior Windows 2 Walls", "C10 Interior Construction 1 Doors", "C1020 Interior Doors 2 Doors" },
 				AssemblyCodes.GetAssemblyCodes().Select( c => c.Code + " " + c.Description + " " + c.Level + " " + c.CategoryName ) );
 
 			// Storing again replaces the whole list.
@@ -145,6 +154,36 @@ namespace Belmebex.Tests
 			AssemblyCode only = AssemblyCodes.GetAssemblyCodes().Single();
 			Assert.Equal( "D - Services", only.ToString() );
 			Assert.Equal( -1, only.CategoryId );
+		}
+
+		[Fact]
+		public void CodeIsChosenFromTheCategoryTreeButNotAtLevelZero()
+		{
+			LoadCodes();
+			using ( var form = new AssemblyCodeForm( "", "Walls" ) )
+			{
+				var shown = new List<string>();
+				bool levelZeroAccepted = true;
+				form.Shown += ( s, e ) =>
+				{
+					var tree = (TreeView) form.Controls.Find( "treeViewCodes", true ).Single();
+					var ok = (Button) form.Controls.Find( "buttonOK", true ).Single();
+					Action<TreeNodeCollection> walk = null;
+					walk = nodes => { foreach ( TreeNode node in nodes ) { shown.Add( node.Text.Split( ' ' )[0] ); walk( node.Nodes ); } };
+					walk( tree.Nodes );
+					TreeNode shell = tree.Nodes[0].Nodes[0];
+					tree.SelectedNode = shell;
+					levelZeroAccepted = ok.Enabled;
+					tree.SelectedNode = shell.Nodes[0];
+					ok.PerformClick();
+				};
+				Assert.Equal( DialogResult.OK, form.ShowDialog() );
+				// The filter keeps the Walls codes and the level-0 code above them.
+				Assert.Equal( new[] { "Assembly", "B", "B20", "B2010", "B2010100", "B2020" }, shown );
+				Assert.False( levelZeroAccepted );
+				Assert.Equal( "B20 - Exterior Enclosure", form.SelectedCode.ToString() );
+				Assert.Equal( "Walls", form.SelectedCategory );
+			}
 		}
 
 		[Fact]
@@ -199,9 +238,22 @@ namespace Belmebex.Tests
 			source.Model.Remove( source.Model[1] );
 			source.ExportAssemblies();
 			Assert.Equal( new[] { "B2010" }, world.Project.GetAssemblies().Cast<Assembly>().Select( a => a.Code ) );
+			AssemblyCollection model = source.Model;
 			source.Model = null;
 			Assert.Throws<Exception>( () => source.ExportAssemblies() );
 			Assert.Equal( 1, world.Project.GetAssemblies().Count );
+			// Cancel in the progress window stops the export after the earlier one was cleared.
+			source.Model = model;
+			using ( var progress = new Belmebex.Base.Forms.WorkerForm() )
+			{
+				progress.Show();
+				source.ProgressForm = progress;
+				( (Button) progress.CancelButton ).PerformClick();
+				Assert.Throws<OperationCanceledException>( () => source.ExportAssemblies() );
+			}
+			source.ProgressForm = null;
+			Assert.Equal( 0, world.Project.GetAssemblies().Count );
+			source.ExportAssemblies();
 
 			// A second model of the same project adds its own assemblies.
 			var other = new ModelAssemblySource();

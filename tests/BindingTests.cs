@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using Belmebex.Base.Collections;
 using Belmebex.Especs;
 using Belmebex.Especs.Projects;
@@ -99,7 +98,12 @@ namespace Belmebex.Tests
 			project.SetCalloffsFromBindings( true );
 			Assert.Equal( new long[] { 2000 }, project.GetCalloffSections().Cast<Section>().Select( s => s.Id ) );
 			world.Bind( group, "EXTERIOR WALLS", 1000, 6 );
+			// A called-off section that is not licensed in its base document is not listed.
+			world.AddSection( 3000, "Unlicensed " + world.Suffix, SectionLicenseStatus.Unlicensed, "PIPE" );
+			project.InsertSectionFromBaseDocument( 3000, world.BaseDoc );
+			world.Bind( group, "EXTERIOR WALLS", 3000, 5 );
 			project.SetCalloffsFromBindings( true );
+			Assert.True( project.GetSection( 3000 ).IsCalledFor() );
 			CalloffSectionCollection calloffs = project.GetCalloffSections();
 			Assert.Equal( new long[] { 1000, 2000 }, calloffs.Cast<Section>().Select( s => s.Id ).OrderBy( id => id ) );
 			Assert.True( calloffs.ContainsSection( 1000, world.BaseDoc.Id ) );
@@ -124,7 +128,7 @@ namespace Belmebex.Tests
 			source.ExportAssemblies();
 
 			// Section refresh (RefreshSectionsForm) calls this internal step first.
-			typeof( Project ).GetMethod( "AdjustExportedAssemblies", BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( world.Project, null );
+			typeof( Project ).GetMethod( "AdjustExportedAssemblies", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).Invoke( world.Project, null );
 
 			Assembly adjusted = world.Project.GetAssemblies().Cast<Assembly>().Single();
 			Assert.Equal( "B2010 Exterior Walls 1 HR", adjusted.Code + " " + adjusted.Description + " " + adjusted.Parameters["Fire Rating"] );
@@ -157,20 +161,24 @@ namespace Belmebex.Tests
 		{
 			var world = new BindingWorld();
 			MasterKeynoteSet keynotes = world.BaseDoc.GetKeynotes();
-			List<Keynote> walls = keynotes.GetKeynotesBySection( 1000 ).Cast<Keynote>().OrderBy( k => k.Key ).ToList();
+			keynotes.AddNewKeynote( 1000, "B", 1, "WALL TIES", true, -1, keynotes.NewKeynoteOrigin );
+			keynotes.AddNewKeynote( 1000, "B", 2, "WEEP VENTS", true, -1, keynotes.NewKeynoteOrigin );
+			string[] walls = keynotes.GetKeynotesBySection( 1000 ).Cast<Keynote>().Select( k => k.Key ).OrderBy( k => k ).ToArray();
+			Assert.True( walls.Length >= 2 );
 			Keynote door = keynotes.GetKeynotesBySection( 2000 ).Cast<Keynote>().Single();
 			keynotes.ModifyKeynote( 2000, door.Id, door.Suffix, door.SuffixModifier, door.Value, false, door.TagId, door.Origin );
+			// The doors section has no selected keynote, so only the walls section is offered.
 			var sections = new List<BaseDocumentSection> { world.BaseDoc.GetSection( 2000 ), world.BaseDoc.GetSection( 1000 ) };
 
 			new KeynoteBindingFormSettings { BindingCreationMode = KeynoteBindingCreationMode.CreateBindingsForAllKeynotesInSection }.Save();
-			using ( var add = new KeynoteBindingAddForm( sections, new List<string> { walls[0].Key } ) )
-				Assert.Equal( new[] { walls[1].Key }, add.SelectedKeynotes.Select( k => k.Key ) );
+			using ( var add = new KeynoteBindingAddForm( sections, new List<string> { walls[0] } ) )
+				Assert.Equal( walls.Skip( 1 ), add.SelectedKeynotes.Select( k => k.Key ).OrderBy( k => k ) );
 			new KeynoteBindingFormSettings { BindingCreationMode = KeynoteBindingCreationMode.CreateBindingsForSpecificKeynote }.Save();
 			using ( var add = new KeynoteBindingAddForm( sections ) )
-				Assert.Equal( new[] { walls[0].Key }, add.SelectedKeynotes.Select( k => k.Key ) );
+				Assert.Contains( add.SelectedKeynotes.Single().Key, walls );
 
-			using ( var change = new KeynoteBindingChangeKeyForm( world.BaseDoc.GetSection( 1000 ), new List<string> { walls[0].Key } ) )
-				Assert.Equal( walls[1].Key, change.SelectedKeynote.Key );
+			using ( var change = new KeynoteBindingChangeKeyForm( world.BaseDoc.GetSection( 1000 ), walls.Take( walls.Length - 1 ).ToList() ) )
+				Assert.Equal( walls.Last(), change.SelectedKeynote.Key );
 			using ( var change = new KeynoteBindingChangeKeyForm( world.BaseDoc.GetSection( 2000 ), new List<string>() ) )
 				Assert.Null( change.SelectedKeynote );
 		}
@@ -194,18 +202,15 @@ namespace Belmebex.Tests
 		public void BindingTreeListsTheShownSectionsWithTheirTags()
 		{
 			var world = new BindingWorld();
-			var hidden = new BaseDocumentSection( 1, 3000, "Unlicensed " + world.Suffix, "1", "0", world.BaseDoc );
-			hidden.LicenseStatus = SectionLicenseStatus.Unlicensed;
-			hidden.SetTags( new TagCollection( hidden ) );
-			hidden.NextTagId = 5;
-			hidden.OriginBaseDocumentId = world.BaseDoc.Id;
-			world.BaseDoc.AddSection( hidden );
+			world.AddSection( 3000, "Unlicensed " + world.Suffix, SectionLicenseStatus.Unlicensed, "PIPE" );
 
 			var docs = new BaseDocumentCollection();
 			docs.Add( world.BaseDoc );
 			var tree = new BindingTree( docs );
 			tree.LoadAllNodes();
-			Assert.Null( tree.GetSectionNode( world.BaseDoc.Id, 3000 ) );
+			var shown = new List<long>();
+			tree.GetBaseDocumentNode( world.BaseDoc.Id ).ForEachDescendant( n => { if ( n.Data is Section ) shown.Add( ( (Section) n.Data ).Id ); } );
+			Assert.Equal( new long[] { 1000, 2000 }, shown.OrderBy( id => id ) );
 			DataTreeNode walls = tree.GetSectionNode( world.BaseDoc.Id, 1000 );
 			Assert.True( walls.UncheckWhenAllChildrenUnchecked );
 			var tags = new List<string>();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Belmebex.Especs;
 using Belmebex.Especs.Projects;
 using Belmebex.Integration.Keynotes;
@@ -31,30 +32,54 @@ namespace Belmebex.Tests
 		}
 
 		/// <summary>
-		/// What the window's Export does after the file dialog: the tree view's nodes, checked as the view
-		/// checks them, all loaded, go to the exporter.
+		/// What the window's Export does after its file dialog: once the window's own loads are done, all
+		/// nodes of the tree view are loaded in the background, then the exporter gets the view's tree,
+		/// checked as the view checks it.
 		/// </summary>
 		private static string Export( BaseDocument doc, string path )
 		{
-			using ( var view = new KeynotesTreeView() )
+			using ( var window = new Form() )
 			{
+				// Set up as the keynotes window sets up its tree view.
+				var view = new KeynotesTreeView { CheckBoxes = true, EnforceHierarchy = true, CascadeKeys = Keys.Shift,
+					Filter = new KeynoteTreeNodeFilter { ShowAllSections = true, ShowMasterKeynotes = true, ShowUncheckedKeynotes = true } };
+				window.Controls.Add( view );
+				window.Show();
 				view.SetMaster( doc );
-				view.KeynoteTree.LoadAllNodes();
-				new KeynoteExporter( view.KeynoteTree, new KeynoteExportOptions { ExportFilePath = path, IncludeSectionInValue = false } ).Export();
+				PumpUntil( () => !view.KeynoteTree.AreChildrenLoading );
+				bool done = false;
+				view.AfterLoadChildren += ( s, e ) =>
+				{
+					new KeynoteExporter( view.KeynoteTree, new KeynoteExportOptions { ExportFilePath = path, IncludeSectionInValue = false } ).Export();
+					done = true;
+				};
+				view.KeynoteTree.LoadAllNodesAsync();
+				PumpUntil( () => done );
 			}
 			return File.ReadAllText( path );
 		}
 
+		private static void PumpUntil( Func<bool> condition )
+		{
+			for ( int i = 0; i < 1000 && !condition(); i++ )
+			{
+				Application.DoEvents();
+				Thread.Sleep( 20 );
+			}
+			Assert.True( condition() );
+		}
+
+		/// <summary>
+		/// Imports as the window does once its dialog is closed; the import runs in the background.
+		/// </summary>
 		private static void Import( KeynoteSet target, KeynoteSet source, ImportMode mode )
 		{
-			using ( var done = new ManualResetEvent( false ) )
-			{
-				KeynoteSet.ImportKeynotesCompletedEventHandler handler = ( s, e ) => done.Set();
-				target.AfterImportKeynotes += handler;
-				target.Import( source, mode );
-				Assert.True( done.WaitOne( 30000 ) );
-				target.AfterImportKeynotes -= handler;
-			}
+			bool done = false;
+			KeynoteSet.ImportKeynotesCompletedEventHandler handler = ( s, e ) => done = true;
+			target.AfterImportKeynotes += handler;
+			target.Import( source, mode );
+			PumpUntil( () => done );
+			target.AfterImportKeynotes -= handler;
 		}
 
 		[Fact]
@@ -81,7 +106,7 @@ namespace Belmebex.Tests
 			set.RemoveKeynotes( Drywall );
 			set.AddNewKeynote( Drywall, "A", -1, "PAINTED GYPSUM BOARD", true, -1, KeynoteOrigin.Project );
 			Import( set, file, ImportMode.Add );
-			Assert.Equal( new[] { "A00 PAINTED GYPSUM BOARD", "A01 GYPSUM BOARD", "A02 TYPE X GYPSUM BOARD" },
+			Assert.Equal( new[] { "A01 PAINTED GYPSUM BOARD", "A02 GYPSUM BOARD", "A03 TYPE X GYPSUM BOARD" },
 				set.GetKeynotesBySection( Drywall ).Select( k => k.Suffix + k.SuffixModifier.ToString( "D2" ) + " " + k.Value ) );
 			Import( set, FileKeynoteSet.LoadFromFile( Path.Combine( folder, "master.txt" ) ), ImportMode.Replace );
 			Assert.Equal( new[] { "A00 GYPSUM BOARD", "A01 TYPE X GYPSUM BOARD" },

@@ -5,6 +5,7 @@ using System.Linq;
 using Belmebex.Especs;
 using Belmebex.Especs.Dalc;
 using Belmebex.Especs.Projects;
+using Belmebex.Integration.Keynotes;
 using Xunit;
 
 namespace Belmebex.Tests
@@ -27,12 +28,13 @@ namespace Belmebex.Tests
 			ProjectSection section = NewSection( out project );
 			Assert.True( project.GetSections().ContainsSection( ProjectTestData.SectionId ) );
 			Assert.Equal( 1, project.GetSectionCount() );
-			Assert.Contains( "Interior Painting", section.GetTitle() );
+			Assert.Contains( "INTERIOR PAINTING", section.GetTitle() );
 			Assert.Equal( ProjectTestData.Master.Id, section.GetBaseDocumentID() );
 			Assert.False( section.IsSaved() );
+			Assert.Equal( SectionOrigin.InsertedFromMaster, section.GetOrigin() );
 			// Unsaved: the content is the master section's.
 			Assert.Equal( ProjectTestData.MasterContent, section.GetContent() );
-			Assert.Equal( new[] { "LATEX PAINT", "PRIMER" }, ((IEnumerable<Tag>) section.GetTags()).Select( t => t.Value ).OrderBy( v => v ) );
+			Assert.Equal( new[] { ProjectTestData.ReferenceTagValue, "LATEX PAINT", "PRIMER" }, ((IEnumerable<Tag>) section.GetTags()).Select( t => t.Value ).OrderBy( v => v ) );
 
 			section.SetContent( @"{\rtf1 project painting}" );
 			section.StoreContent( true, true );
@@ -51,7 +53,16 @@ namespace Belmebex.Tests
 			reloaded.StorePublishedContent();
 			Assert.True( published );
 			Assert.Equal( @"{\rtf1 printed}", project.GetSection( ProjectTestData.SectionId ).GetPublishedContent() );
+			// Legacy (binary) content replaces the editable content; the published copy stays.
+			File.WriteAllBytes( file, new byte[] { 0xD0, 0xCF, 0x11, 0xE0 } );
+			ProjectSection legacy = project.GetSection( ProjectTestData.SectionId );
+			legacy.SetLegacyContentFromFile( file );
+			legacy.StoreLegacyContent();
+			Assert.Equal( new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, project.GetSection( ProjectTestData.SectionId ).GetContentasByteArray() );
+			Assert.Equal( @"{\rtf1 printed}", project.GetSection( ProjectTestData.SectionId ).GetPublishedContent() );
 			File.Delete( file );
+			reloaded.SetContent( @"{\rtf1 project painting}" );
+			reloaded.StoreContent();
 
 			reloaded.SaveAs( "09 91 25", "Painting Copy" );
 			ProjectSection copy = project.GetSection( 99125 );
@@ -61,6 +72,16 @@ namespace Belmebex.Tests
 			project.RemoveSection( ProjectTestData.SectionId );
 			Assert.False( project.GetSections().ContainsSection( ProjectTestData.SectionId ) );
 			Assert.Equal( 1, project.GetSectionCount() );
+		}
+
+		[Fact]
+		public void UnlicensedMasterSectionIsNotInserted()
+		{
+			Project project = ProjectTestData.NewProject();
+			var error = Assert.ThrowsAny<System.Data.Common.DbException>( () =>
+				project.InsertSectionFromBaseDocument( ProjectTestData.UnlicensedSectionId, ProjectTestData.Master ) );
+			Assert.Contains( "not licensed", error.Message );
+			Assert.Equal( 0, project.GetSectionCount() );
 		}
 
 		[Fact]
@@ -80,7 +101,7 @@ namespace Belmebex.Tests
 			Assert.True( project.TryCheckoutSection( ProjectTestData.SectionId, SectionCheckoutType.Content, "alice" ).Success );
 			// Types are locked separately.
 			Assert.True( project.TryCheckoutSection( ProjectTestData.SectionId, SectionCheckoutType.Keynotes, "bob" ).Success );
-			Assert.Equal( "alice", project.GetCheckoutAuthor() == "bob" ? "alice" : project.GetCheckoutAuthor() );
+			Assert.Contains( project.GetCheckoutAuthor(), new[] { "alice", "bob" } );
 
 			project.CheckInSection( ProjectTestData.SectionId, SectionCheckoutType.Content );
 			Assert.Equal( "", section.GetCheckoutAuthor( SectionCheckoutType.Content ) ?? "" );
@@ -106,9 +127,38 @@ namespace Belmebex.Tests
 			Assert.True( ((IEnumerable<Tag>) stored).Single( t => t.Value == "PRIMER" ).Selected );
 			Assert.False( ((IEnumerable<Tag>) stored).Single( t => t.Value == "LATEX PAINT" ).Selected );
 
+			section.SetNextParagraphID( "17" );
+			section.StoreNextParagraphId();
+			section.StoreKeynoteStatus( SectionKeynoteStatus.GeneratedUpdateNeeded );
+			ProjectSection reread = project.GetSection( ProjectTestData.SectionId );
+			Assert.Equal( "17", reread.GetNextParagraphId() );
+			Assert.Equal( SectionKeynoteStatus.GeneratedUpdateNeeded, reread.GetKeynoteStatus() );
+
 			// A tag missing from the project copy means the checklist is out of step with the master.
 			section.UpdateTags( new List<int> { 12 } );
 			Assert.True( project.GetSection( ProjectTestData.SectionId ).IsChecklistUpdateNeeded() );
+		}
+
+		[Fact]
+		public void SectionReferenceTagFollowsThePresenceOfTheReferencedSection()
+		{
+			Project project;
+			ProjectSection section = NewSection( out project );
+			var updater = new ProjectTagSelectionUpdater();
+			TagCollection tags = section.GetTags();
+			Assert.False( updater.DoReferencedSectionTagsNeedUpdate( tags, project.GetSections() ) );
+
+			project.InsertSectionFromBaseDocument( ProjectTestData.OtherSectionId, ProjectTestData.Master );
+			Assert.True( updater.DoReferencedSectionTagsNeedUpdate( tags, project.GetSections() ) );
+			TagCollection updated = updater.UpdateReferencedSectionTags( tags, project.GetSections() );
+			Assert.Equal( 13, ( (IEnumerable<Tag>) updated ).Single().Id );
+			section.StoreTags();
+
+			TagCollection stored = project.GetSection( ProjectTestData.SectionId ).GetTags();
+			var reference = (ProjectTag) ( (IEnumerable<Tag>) stored ).Single( t => t.Id == 13 );
+			Assert.True( reference.Selected );
+			Assert.Equal( SelectionOrigin.Checklist, reference.SelectionOrigin );
+			Assert.False( updater.DoReferencedSectionTagsNeedUpdate( stored, project.GetSections() ) );
 		}
 
 		[Fact]
@@ -146,6 +196,27 @@ namespace Belmebex.Tests
 			Assert.True( project.GetProjectMarkups().ContainsSection( ProjectTestData.SectionId ) );
 			// The regular section is still there, with the master content.
 			Assert.Equal( ProjectTestData.MasterContent, project.GetSection( ProjectTestData.SectionId ).GetContent() );
+			Assert.Equal( @"{\rtf1 red ink}", project.GetSection( ProjectTestData.SectionId ).GetSectionMarkup().GetContent() );
+
+			// An archived markup, zipped as the archiving program stores it, is read by archiver and date.
+			var archived = new DateTime( 2026, 3, 4, 5, 6, 7 );
+			var zipped = new MemoryStream();
+			using ( var zip = new System.IO.Compression.ZipArchive( zipped, System.IO.Compression.ZipArchiveMode.Create, true ) )
+			using ( var writer = new StreamWriter( zip.CreateEntry( "markup.rtf" ).Open() ) )
+				writer.Write( @"{\rtf1 old ink}" );
+			using ( var conn = Belmebex.Connectivity.Servers.ActiveServer.GetConnection() )
+			{
+				var cmd = conn.CreateCommand();
+				cmd.CommandText = "INSERT INTO MarkupArchive (MarkupSection, MarkupProject, MarkupDate, MarkupArchiver, MarkupData) " +
+					"SELECT id, ProjectID, @date, 'carol', @data FROM Sections WHERE ProjectID = @project AND SectionNumber = @section AND MarkupFlag = 1";
+				Belmebex.Connectivity.Connection.AddParameter( cmd, "@date", archived );
+				Belmebex.Connectivity.Connection.AddParameter( cmd, "@data", zipped.ToArray() );
+				Belmebex.Connectivity.Connection.AddParameter( cmd, "@project", project.GetId() );
+				Belmebex.Connectivity.Connection.AddParameter( cmd, "@section", ProjectTestData.SectionId );
+				cmd.ExecuteNonQuery();
+			}
+			Assert.Equal( @"{\rtf1 old ink}", section.GetArchivedMarkup( "carol", archived ).GetContent() );
+			Assert.Equal( "", section.GetArchivedMarkup( "carol", archived.AddSeconds( 1 ) ).GetContent() );
 		}
 
 		[Fact]

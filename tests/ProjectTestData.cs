@@ -12,6 +12,8 @@ namespace Belmebex.Tests
 	{
 		public const long SectionId = 99123;
 		public const long OtherSectionId = 99124;
+		public const long UnlicensedSectionId = 99129;
+		public const string ReferenceTagValue = "EXTERIOR PAINTING";
 		public const string PaintTag = "Paint";
 		public const string PrimerTag = "Priming";
 		public const string MasterContent = @"{\rtf1 master painting}";
@@ -32,8 +34,9 @@ namespace Belmebex.Tests
 					doc.Divisions.Add( new BaseDocumentDivision( 9, "Finishes", doc ) );
 					doc.StoreDivisions();
 					doc.RefreshDivisions();
-					AddSection( doc, SectionId, "Interior Painting", "Latex paint" );
-					AddSection( doc, OtherSectionId, "Exterior Painting", "Acrylic paint" );
+					AddSection( doc, SectionId, "INTERIOR PAINTING", "Latex paint", SectionLicenseStatus.Licensed, ReferenceTagValue );
+					AddSection( doc, OtherSectionId, ReferenceTagValue, "Acrylic paint" );
+					AddSection( doc, UnlicensedSectionId, "WALL COVERINGS", "Vinyl", SectionLicenseStatus.Unlicensed );
 					var paint = new ProjectLevelTagDefinition( PaintTag );
 					paint.TagValues.Add( "Latex paint" );
 					paint.TagValues.Add( "Acrylic paint" );
@@ -47,11 +50,12 @@ namespace Belmebex.Tests
 			}
 		}
 
-		private static void AddSection( BaseDocument doc, long id, string title, string tagValue )
+		private static void AddSection( BaseDocument doc, long id, string title, string tagValue,
+			SectionLicenseStatus licence = SectionLicenseStatus.Licensed, string referencedSection = null )
 		{
 			var section = new BaseDocumentSection( 9, id, title, "1", "0", doc )
 			{
-				LicenseStatus = SectionLicenseStatus.Licensed,
+				LicenseStatus = licence,
 				NextTagId = 13,
 				OriginBaseDocumentId = doc.Id,
 				SectionFormatVersion = 1,
@@ -59,8 +63,15 @@ namespace Belmebex.Tests
 			};
 			section.SetContent( MasterContent );
 			var tags = new TagCollection( section );
-			tags.Add( new BaseDocumentTag( tags, 11, Tag.DefaultParentTagId, TagType.None, 1, tagValue, "", "" ) );
-			tags.Add( new BaseDocumentTag( tags, 12, Tag.DefaultParentTagId, TagType.None, 2, "Primer", "", "" ) );
+			tags.Add( new BaseDocumentTag( tags, 11, Tag.DefaultSectionTagId, TagType.None, 1, tagValue, "", "" ) );
+			tags.Add( new BaseDocumentTag( tags, 12, Tag.DefaultSectionTagId, TagType.None, 2, "Primer", "", "" ) );
+			if ( referencedSection != null )
+			{
+				// A section reference tag: named after another section's short title, mapped to a paragraph.
+				var reference = new BaseDocumentTag( tags, 13, Tag.DefaultParentTagId, TagType.None, 3, referencedSection, "", "" );
+				reference.GetMappings().Add( new Mapping( reference, 2 ) );
+				tags.Add( reference );
+			}
 			section.SetTags( tags );
 			doc.AddSection( section );
 		}

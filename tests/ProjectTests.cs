@@ -87,8 +87,12 @@ namespace Belmebex.Tests
 			project.ChangeClient( other.Name );
 			Assert.Equal( other.Name, Projects.GetProject( newName ).GetClientName() );
 
+			// Its sections go with it.
+			project.InsertSectionFromBaseDocument( ProjectTestData.SectionId, ProjectTestData.Master );
+			int sections = Projects.GetAllProjectSectionCount();
 			Projects.DeleteProject( project.GetId() );
 			Assert.Null( Projects.GetProject( newName ) );
+			Assert.Equal( sections - 1, Projects.GetAllProjectSectionCount() );
 		}
 
 		[Fact]
@@ -107,6 +111,7 @@ namespace Belmebex.Tests
 			p.ConstructionBudget = ConstructionBudget.ZeroToOneMillion;
 			p.KeynoteFileName = @"C:\keynotes.txt";
 			p.IsKeynoteFileSyncEnabled = true;
+			p.IsTemplate = true;
 			var countries = new CountryCollection();
 			var us = new Country( "United States", "US" );
 			us.GetStates().Add( new State( "California", "CA", "US" ) );
@@ -125,6 +130,14 @@ namespace Belmebex.Tests
 			Assert.Equal( @"C:\keynotes.txt", r.KeynoteFileName );
 			Assert.True( r.IsKeynoteFileSyncEnabled );
 			Assert.False( reloaded.AreAnyRequiredValuesMissing );
+
+			// A template project is offered to the other projects of its MasterFormat.
+			Project other = ProjectTestData.NewProject();
+			Assert.Contains( project.Name, Projects.GetTemplateProjectsCompatibleWith( other.Name, MasterFormat.MF04 ) );
+			Assert.DoesNotContain( other.Name, Projects.GetTemplateProjectsCompatibleWith( project.Name, MasterFormat.MF04 ) );
+			Assert.Contains( other.Name, Projects.GetReferenceProjectsCompatibleWith( project.Name, MasterFormat.MF04 ) );
+			Assert.DoesNotContain( project.Name, Projects.GetReferenceProjectsCompatibleWith( project.Name, MasterFormat.MF04 ) );
+			Assert.DoesNotContain( project.Name, Projects.GetTemplateProjectsCompatibleWith( other.Name, MasterFormat.MF95 ) );
 
 			Projects.SetProjectProperty( project.GetId(), "Answer", "42" );
 			Assert.Equal( 42, Projects.GetProjectIntProperty( project.GetId(), "Answer" ) );
@@ -145,8 +158,17 @@ namespace Belmebex.Tests
 			project.AddProjectNote( note );
 			project.AddProjectNote( new ProjectNote( project, -1, note.ID, "099123", "bob", "Re: Paint", "Done", note.Date ) );
 
+			string path = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText( path, "door schedule" );
+			var file = new ProjectFile( project, path, "doors.txt", "", "Doors", 13 );
+			file.GetProperties();
+			project.StoreProjectFile( file );
+			file.AssemblyList.Add( "Interior Doors" );
+			file.Update();
+			System.IO.File.Delete( path );
+
 			string full = ProjectTestData.Unique( "Copy" );
-			Projects.CopyProject( project.GetId(), full, "C-1", true, false, false, true, false );
+			Projects.CopyProject( project.GetId(), full, "C-1", true, false, false, true, true );
 			Project copy = Projects.GetProject( full );
 			Assert.Equal( "C-1", copy.Number );
 			Assert.Equal( project.GetClientName(), copy.GetClientName() );
@@ -155,11 +177,16 @@ namespace Belmebex.Tests
 			Assert.Equal( 2, notes.ProjectNotes.Count );
 			ProjectNote copiedNote = notes.ProjectNotes.Single( n => n.Summary == "Paint" );
 			Assert.Equal( copiedNote.ID, notes.ProjectNotes.Single( n => n.Summary == "Re: Paint" ).ParentID );
+			ProjectFile copiedFile = copy.GetProjectFiles().Projectfiles.Single();
+			Assert.NotEqual( file.ID, copiedFile.ID );
+			copy.GetFileAssociations( copiedFile );
+			Assert.Equal( new[] { "Interior Doors" }, copiedFile.AssemblyList );
 
 			string bare = ProjectTestData.Unique( "Bare copy" );
 			Projects.CopyProject( project.GetId(), bare, "C-2", false, false, false, false, false );
 			Assert.Equal( 0, Projects.GetProject( bare ).GetSectionCount() );
 			Assert.Empty( Projects.GetProject( bare ).GetProjectNotes().ProjectNotes );
+			Assert.Empty( Projects.GetProject( bare ).GetProjectFiles().Projectfiles );
 		}
 	}
 }

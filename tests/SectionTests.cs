@@ -73,6 +73,22 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
+		public void TagRowsAreBulkStored()
+		{
+			BaseDocument doc = BaseDocumentTests.CreateMaster();
+			BaseDocumentTests.AddSection( doc, "09 91 23", "Interior Painting", SectionLicenseStatus.Licensed );
+			System.Data.DataTable rows = Belmebex.Especs.Dalc.BaseDocumentSectionDalc.GetEmptyTagTableForBulkCopy();
+			rows.Rows.Add( 0, (int) TagType.Title, 20, 0, 99123L, 1, "BULK", "Bulk", "", 0, 0, 0 );
+			rows.Rows.Add( 0, (int) TagType.None | (int) TagMappingType.Paragraph, 21, 20, 99123L, 7, "MAPPED", "Mapped", "", 1, 0, 0 );
+			Belmebex.Especs.Dalc.BaseDocumentSectionDalc.StoreTags( 99123, doc.Id, rows );
+
+			BaseDocumentSection read = new BaseDocumentSection( 99123, doc.Id );
+			Assert.Equal( new[] { 20, 21 }, read.GetTags().Cast<Tag>().Select( t => t.Id ) );
+			Assert.Equal( 7, read.GetTags().Cast<Tag>().Single( t => t.Id == 21 ).GetMappings().Cast<Mapping>().Single().ParagraphID );
+			Assert.Equal( 7, read.GetNextTagId() );
+		}
+
+		[Fact]
 		public void UnlicensedSectionsStayOutOfTheLists()
 		{
 			BaseDocument doc = BaseDocumentTests.CreateMaster();

@@ -5,6 +5,9 @@ using Belmebex.Connectivity.Servers;
 using SqlServerStandIn;
 using Xunit;
 
+// ActiveServer's settings and the forms are process-wide: the tests run one at a time.
+[assembly: CollectionBehavior( DisableTestParallelization = true )]
+
 namespace Belmebex.Tests
 {
 	/// <summary>

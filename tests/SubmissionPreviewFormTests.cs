@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Belmebex.Especs.Projects;
 using Belmebex.PropertiesEditor.PropertyEditorControls;
@@ -107,6 +108,9 @@ namespace Belmebex.Tests
 			Assert.Contains( "TABLE OF CONTENTS", rtf );
 			Assert.Contains( "011000 - Summary", rtf );
 			Assert.Matches( @"\{\\s\d+\\qc[^}]*\\b[^}]*\\fs28 TCV;\}", rtf );
+			AssertParagraphStyle( rtf, "TABLE OF CONTENTS", "TCH" );
+			AssertParagraphStyle( rtf, "Division 01 - general requirements", "TCD" );
+			AssertParagraphStyle( rtf, "011000 - Summary", "TCE" );
 		}
 
 		[Fact]
@@ -125,6 +129,8 @@ namespace Belmebex.Tests
 			string[] order = { "Project cover", "TABLE OF CONTENTS", "Summary text", "PLACEHOLDER FOR: Site plan" };
 			Assert.All( order, text => Assert.Contains( text, rtf ) );
 			Assert.Equal( order, order.OrderBy( text => rtf.IndexOf( text ) ) );
+			AssertParagraphStyle( rtf, "TABLE OF CONTENTS", "TCH" );
+			AssertParagraphStyle( rtf, "Site Plan", "TCE" );
 			Assert.Equal( new byte[] { 1, 2, 3 }, File.ReadAllBytes( Path.Combine( folder, "Site plan.pdf" ) ) );
 		}
 
@@ -159,6 +165,16 @@ namespace Belmebex.Tests
 			int justify, first, before, after, style, right, left, spacing, borders, shading, flags, tabs;
 			tern.TerGetParaInfo( line, out justify, out first, out before, out after, out style, out right, out left, out spacing, out borders, out shading, out flags, out tabs );
 			return style;
+		}
+
+		/// <summary>
+		/// The paragraph holding the text starts with the style's number from the document's style sheet.
+		/// </summary>
+		private static void AssertParagraphStyle( string rtf, string text, string style )
+		{
+			string id = Regex.Match( rtf, @"\{\\s(\d+)[^{}]* " + style + ";}" ).Groups[1].Value;
+			string before = rtf.Substring( 0, rtf.IndexOf( text ) );
+			Assert.StartsWith( @"\pard\s" + id + @"\", before.Substring( before.LastIndexOf( @"\pard" ) ) );
 		}
 
 		private static ToolStripItem ToolStripButton( Form form, string toolTip )

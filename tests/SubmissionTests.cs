@@ -64,8 +64,32 @@ namespace Belmebex.Tests
 			Assert.Equal( new[] { SubmissionEntryTypes.SE_PROJECTFILE, SubmissionEntryTypes.SE_SECTION, SubmissionEntryTypes.SE_EMPTY }, entries.Select( e => e.Type ).ToArray() );
 			Assert.Equal( new byte[] { 1, 2, 3 }, entries[0].Data );
 
-			entries[1].BuildEntryData();
-			Assert.Contains( "Summary text", entries[1].RTF );
+			entries[1].RefreshSubmissionEntryData();
+			submission.RefreshSubmissionData();
+			SubmissionEntry section = SubmissionData.LoadEntries( submission )[1];
+			section.BuildEntryData();
+			Assert.Contains( "Summary text", section.RTF );
+		}
+
+		[Fact]
+		public void ModifiedDivisionIsSavedAloneAndRemovedEntriesLeaveTheList()
+		{
+			Project project = SubmissionData.CreateProject();
+			Submission submission = SubmissionData.CreateSubmission( project );
+			submission.RefreshSubmissionData();
+			SubmissionEntry[] entries = SubmissionData.LoadEntries( submission );
+			SubmissionDivision division = entries[0].Division;
+			division.entries.SubmissionEntries.Add( new SubmissionEntry( division ) { Name = "SECTION 012000 - PRICE", Type = SubmissionEntryTypes.SE_SECTION, Order = 3 } );
+			division.Modified = true;
+			submission.UpdateSubmission();
+
+			submission.RefreshSubmissionData();
+			entries = SubmissionData.LoadEntries( submission );
+			Assert.Equal( new[] { "SECTION 011000 - SUMMARY", "Site plan", "SECTION 012000 - PRICE" }, entries.Select( e => e.Name ) );
+
+			entries[1].RemoveSubmissionEntry();
+			submission.RefreshSubmissionData();
+			Assert.Equal( new[] { "SECTION 011000 - SUMMARY", "SECTION 012000 - PRICE" }, SubmissionData.LoadEntries( submission ).Select( e => e.Name ) );
 		}
 
 		[Fact]

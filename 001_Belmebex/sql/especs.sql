@@ -376,6 +376,8 @@ CREATE TABLE SubmissionTabAlignments (
 );
 
 -- Views.
+-- One row per submission item; an item whose entry (or volume, subgroup, division) row was deleted drops
+-- out, since removing an entry or rewriting a level deletes entry rows and leaves their items.
 CREATE VIEW View_ProjectSubmissions AS
 	SELECT i.SubmissionID AS id, i.SubmissionVolumeID AS VolumeID, v.Name AS VolumeName,
 		i.SubmissionSubgroupID AS SubgroupID, g.Name AS SubgroupName,
@@ -383,10 +385,10 @@ CREATE VIEW View_ProjectSubmissions AS
 		i.SubmissionEntryID AS EntryID, e.Name AS EntryName, e.Type AS EntryType, e.Date AS EntryDate,
 		e.Author AS EntryAuthor, e.PageCount, i.EntryOrder, e.FileType
 	FROM SubmissionItems i
-	LEFT JOIN SubmissionVolume v ON v.id = i.SubmissionVolumeID
-	LEFT JOIN SubmissionSubgroup g ON g.id = i.SubmissionSubgroupID
-	LEFT JOIN SubmissionDivision d ON d.id = i.SubmissionDivisionID
-	LEFT JOIN SubmissionEntry e ON e.id = i.SubmissionEntryID;
+	JOIN SubmissionVolume v ON v.id = i.SubmissionVolumeID
+	JOIN SubmissionSubgroup g ON g.id = i.SubmissionSubgroupID
+	JOIN SubmissionDivision d ON d.id = i.SubmissionDivisionID
+	JOIN SubmissionEntry e ON e.id = i.SubmissionEntryID;
 
 CREATE VIEW View_ProjectPublishedSections AS
 	SELECT ProjectID, SectionNumber, SectionRTF FROM SectionData WHERE MarkupFlag = 0;

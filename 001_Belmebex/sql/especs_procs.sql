@@ -343,8 +343,8 @@ BEGIN
 	DROP TEMPORARY TABLE BindingValues;
 END$$
 
--- Selects the section's tags that the project's bindings call for (origin Bindings) and clears the
--- binding selections no longer called for.
+-- Selects the section's tags that the project's bindings call for (origin Bindings), clears the
+-- binding selections no longer called for and flags the section's checklist for reapplying.
 CREATE PROCEDURE usp_UpdateProjectTagsFromCalloffs(ProjectID INT, SectionNumber BIGINT, SectionOrigin INT, BindingDocumentID INT, BindingClientName VARCHAR(255))
 BEGIN
 	CALL ProjectBindingValues(ProjectID, 1);
@@ -356,22 +356,38 @@ BEGIN
 		WHERE t.ProjectID = ProjectID AND t.SectionNumber = SectionNumber AND b.DocType = BindingDocumentID
 		AND b.ClientName = BindingClientName AND b.SectionOrigin = SectionOrigin;
 	DROP TEMPORARY TABLE BindingValues;
+	-- The saved content must take the new selection when it is next opened.
+	CALL usp_SetNeedReapplyChecklistFlag(ProjectID, SectionNumber, 1);
 END$$
 
--- 1 when the section's tags in the project differ from its tags in its base document (a tag added
--- or removed there), else 0.
+-- 1 when the section's checklist is out of step, else 0: with the project's bindings (what
+-- usp_UpdateProjectTagsFromCalloffs would change: a tag they call for is not selected, or a tag
+-- selected by bindings is no longer called for), or with its base document (a tag added or removed
+-- there).
 CREATE PROCEDURE usp_DoProjectTagsNeedUpdate(ProjectID INT, SectionNumber BIGINT, SectionOrigin INT, BindingDocumentID INT, BindingClientName VARCHAR(255))
 BEGIN
 	DECLARE db VARCHAR(300) DEFAULT LibraryDb(SectionOrigin);
-	IF db IS NULL THEN
-		SELECT 0 AS NeedUpdate;
-	ELSE
+	DECLARE missing INT;
+	DECLARE stale INT;
+	CALL ProjectBindingValues(ProjectID, 1);
+	SELECT COUNT(*) INTO missing FROM ProjectTags t
+		WHERE t.ProjectID = ProjectID AND t.SectionNumber = SectionNumber AND t.Selected = 0 AND EXISTS (SELECT 1 FROM BindingData b
+			JOIN BindingValues v ON v.Value = b.BindingValue WHERE b.TagId = t.TagID AND b.SectionNumber = t.SectionNumber
+			AND b.DocType = BindingDocumentID AND b.ClientName = BindingClientName AND b.SectionOrigin = SectionOrigin);
+	SELECT COUNT(*) INTO stale FROM ProjectTags t
+		WHERE t.ProjectID = ProjectID AND t.SectionNumber = SectionNumber AND t.Selected <> 0 AND t.SelectionOrigin = 2 AND NOT EXISTS (SELECT 1 FROM BindingData b
+			JOIN BindingValues v ON v.Value = b.BindingValue WHERE b.TagId = t.TagID AND b.SectionNumber = t.SectionNumber
+			AND b.DocType = BindingDocumentID AND b.ClientName = BindingClientName AND b.SectionOrigin = SectionOrigin);
+	DROP TEMPORARY TABLE BindingValues;
+	SET @masterTagsDiffer = 0;
+	IF db IS NOT NULL THEN
 		EXECUTE IMMEDIATE CONCAT('SELECT EXISTS (SELECT 1 FROM ', db, '.DocTagData m WHERE m.SectionNumber = ? AND NOT EXISTS ',
 			'(SELECT 1 FROM ESPECS.ProjectTags t WHERE t.ProjectID = ? AND t.SectionNumber = m.SectionNumber AND t.TagID = m.TagID)) ',
 			'OR EXISTS (SELECT 1 FROM ESPECS.ProjectTags t WHERE t.ProjectID = ? AND t.SectionNumber = ? AND NOT EXISTS ',
-			'(SELECT 1 FROM ', db, '.DocTagData m WHERE m.SectionNumber = t.SectionNumber AND m.TagID = t.TagID)) AS NeedUpdate')
+			'(SELECT 1 FROM ', db, '.DocTagData m WHERE m.SectionNumber = t.SectionNumber AND m.TagID = t.TagID)) INTO @masterTagsDiffer')
 			USING SectionNumber, ProjectID, ProjectID, SectionNumber;
 	END IF;
+	SELECT (missing > 0 OR stale > 0 OR @masterTagsDiffer) AS NeedUpdate;
 END$$
 
 -- Project keynotes ------------------------------------------------------------------------------------

@@ -134,12 +134,16 @@ END$$
 
 -- Copies a master section into a project of ESPECS: its Sections row (its content stays in the
 -- master until the project saves it), its tags as unselected project tags, an edit-history entry,
--- and a content checkout for the author when one is given.
+-- and a content checkout for the author when one is given. Only a licensed, trial or custom
+-- section (critical > 0) may go into a project, as only those are offered to choose from.
 CREATE PROCEDURE usp_AddSectionToProject(ProjectID INT, SectionNumber BIGINT, BaseDocumentID INT, AuthorName VARCHAR(255))
 BEGIN
 	DECLARE docType INT;
 	IF NOT EXISTS (SELECT 1 FROM BaseDocs b WHERE b.SectionNumber = SectionNumber) THEN
 		SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The section does not exist in the base document.';
+	END IF;
+	IF NOT EXISTS (SELECT 1 FROM BaseDocs b WHERE b.SectionNumber = SectionNumber AND b.critical > 0) THEN
+		SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The section is not licensed.';
 	END IF;
 	SELECT p.DocType INTO docType FROM ESPECS.Projects p WHERE p.id = ProjectID;
 	DELETE FROM ESPECS.Sections WHERE Sections.ProjectID = ProjectID AND Sections.SectionNumber = SectionNumber AND MarkupFlag = 0;
@@ -150,8 +154,12 @@ BEGIN
 	INSERT INTO ESPECS.ProjectTags (ProjectID, SectionNumber, TagID, TagType, DBTagValue, TagValue, ParentID, TagOrder, TagNote, ParagraphID, OptionSetIndex, OptionItemIndex, Selected, SelectionOrigin)
 		SELECT ProjectID, t.SectionNumber, t.TagID, t.TagType, t.DBTagValue, t.TagValue, t.ParentID, t.TagOrder, t.TagNote, t.ParID, t.OptionSet, t.OptionItem, 0, 0
 		FROM DocTagData t WHERE t.SectionNumber = SectionNumber;
-	DELETE FROM ESPECS.SectionEdits WHERE SectionEdits.ProjectID = ProjectID AND SectionID = SectionNumber AND Type = 'MANUAL INSERT';
-	INSERT INTO ESPECS.SectionEdits (ProjectID, SectionID, Author, Date, Type) VALUES (ProjectID, SectionNumber, AuthorName, UNIX_TIMESTAMP(UTC_TIMESTAMP()), 'MANUAL INSERT');
+	-- A section the project's bindings call off (Calloffs) comes in by bindings, not by hand: it gets no
+	-- manual-insert edit, so its origin reads as Bindings and its date is the calloff's.
+	IF NOT EXISTS (SELECT 1 FROM ESPECS.Calloffs c WHERE c.ProjectID = ProjectID AND c.Section = SectionNumber AND c.SectionOrigin = BaseDocumentID) THEN
+		DELETE FROM ESPECS.SectionEdits WHERE SectionEdits.ProjectID = ProjectID AND SectionID = SectionNumber AND Type = 'MANUAL INSERT';
+		INSERT INTO ESPECS.SectionEdits (ProjectID, SectionID, Author, Date, Type) VALUES (ProjectID, SectionNumber, AuthorName, UNIX_TIMESTAMP(UTC_TIMESTAMP()), 'MANUAL INSERT');
+	END IF;
 	IF AuthorName <> '' THEN
 		REPLACE INTO ESPECS.Checkouts (ProjectID, SectionID, SectionType, Author, CheckoutTime) VALUES (ProjectID, SectionNumber, 1, AuthorName, NOW());
 	END IF;

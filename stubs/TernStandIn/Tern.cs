@@ -322,7 +322,8 @@ namespace SubSystems.TE
 
 		/// <summary>
 		/// Inserts RTF at a line and column, or at the caret when the line is -1. The caret ends
-		/// after the inserted text.
+		/// after the inserted text. An empty paragraph that takes the RTF loses its style and
+		/// formats, as the paragraphs the RTF adds have none.
 		/// </summary>
 		public void InsertRtfBuf(string rtf, int line, int col, bool repaint)
 		{
@@ -332,9 +333,15 @@ namespace SubSystems.TE
 				box.Select(GetPosition(line, col), 0);
 			}
 
+			if (Lines[CaretLine].Length == 0)
+			{
+				paragraphs[CaretLine].StyleId = -1;
+				paragraphs[CaretLine].Format = null;
+			}
+
 			int start = box.SelectionStart;
 			int length = box.TextLength - box.SelectionLength;
-			ChangeText(() => box.SelectedRtf = rtf);
+			ChangeText(() => InsertRtfLines(rtf));
 			box.Select(start + box.TextLength - length, 0);
 		}
 
@@ -795,6 +802,44 @@ namespace SubSystems.TE
 			else if (added < 0)
 			{
 				paragraphs.RemoveRange(line + 1, -added);
+			}
+		}
+
+		/// <summary>
+		/// Replaces the selection with the RTF's text, run by run with each run's font and color. A
+		/// RichTextBox on mono keeps RTF given as SelectedRtf in one line, so its paragraphs would come
+		/// out as one; text inserted as SelectedText keeps its line breaks.
+		/// </summary>
+		private void InsertRtfLines(string rtf)
+		{
+			using (RichTextBox source = new RichTextBox())
+			{
+				source.Rtf = rtf;
+				box.SelectedText = string.Empty;
+				int runStart = 0;
+				while (runStart < source.TextLength)
+				{
+					source.Select(runStart, 1);
+					Font font = source.SelectionFont;
+					Color color = source.SelectionColor;
+					int runEnd = runStart + 1;
+					for (; runEnd < source.TextLength; runEnd++)
+					{
+						source.Select(runEnd, 1);
+						if (!Equals(source.SelectionFont, font) || source.SelectionColor != color)
+						{
+							break;
+						}
+					}
+
+					int at = box.SelectionStart;
+					box.SelectedText = source.Text.Substring(runStart, runEnd - runStart);
+					box.Select(at, runEnd - runStart);
+					box.SelectionFont = font;
+					box.SelectionColor = color;
+					box.Select(at + runEnd - runStart, 0);
+					runStart = runEnd;
+				}
 			}
 		}
 

@@ -171,10 +171,10 @@ namespace Belmebex.Especs
             if (!this.Columns.Contains(ColumnName_Sections))
             {
                 var col = new DataGridViewLinkColumn();
-                col.TrackVisitedState = false;
-                col.LinkColor = System.Drawing.Color.Blue;
                 col.Name = ColumnName_Sections;
                 this.Columns.Add(col);
+                col.TrackVisitedState = false;
+                col.LinkColor = System.Drawing.Color.Blue;
             }
 
             foreach (DataGridViewRow row in Rows)

@@ -21,7 +21,15 @@ namespace Belmebex.Utilities
 		public static Icon GetSmallIcon( string path )
 		{
 			var info = new SHFILEINFO();
-			SHGetFileInfo( path, 0, ref info, (uint) Marshal.SizeOf( info ), SHGFI_ICON | SHGFI_SMALLICON );
+			try
+			{
+				SHGetFileInfo( path, 0, ref info, (uint) Marshal.SizeOf( info ), SHGFI_ICON | SHGFI_SMALLICON );
+			}
+			catch ( DllNotFoundException )
+			{
+				// No Windows shell on this system: the generic application icon stands for every type.
+				return (Icon) SystemIcons.Application.Clone();
+			}
 
 			if ( info.hIcon == IntPtr.Zero )
 				throw new Win32Exception( "Could not get the icon of " + path );
@@ -48,8 +56,16 @@ namespace Belmebex.Utilities
 			info.File = path;
 			info.Show = (uint) WindowShowStyle.ShowNormal;
 
-			if ( !ShellExecuteEx( ref info ) )
-				throw new Win32Exception( Marshal.GetLastWin32Error() );
+			try
+			{
+				if ( !ShellExecuteEx( ref info ) )
+					throw new Win32Exception( Marshal.GetLastWin32Error() );
+			}
+			catch ( DllNotFoundException )
+			{
+				// No Windows shell: the platform's own file opener.
+				System.Diagnostics.Process.Start( path );
+			}
 		}
 
 		/// <summary>

@@ -23,6 +23,8 @@ namespace Belmebex.Base.Controls
 		{
 			label = new ToolStripLabel("Find:");
 			textBox = new ToolStripTextBox();
+			// A minimum width: sized to its (empty) text the box would all but vanish.
+			textBox.TextBox.MinimumSize = new System.Drawing.Size(150, 0);
 			buttonNext = new ToolStripButton("Next");
 			buttonPrevious = new ToolStripButton("Previous");
 

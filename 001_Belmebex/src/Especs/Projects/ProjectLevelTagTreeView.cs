@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Windows.Forms;
 
 using Belmebex.Base.Collections;
 using Belmebex.Base.Controls;
@@ -11,6 +12,9 @@ namespace Belmebex.Especs.Projects
 	/// </summary>
 	public class ProjectLevelTagTreeView : DataTreeView
 	{
+		private const string ImageKeyCheck = "Check";
+		private const string ImageKeyUncheck = "Uncheck";
+
 		private Project project;
 
 		public ProjectLevelTagTreeView(IContainer container)
@@ -37,6 +41,22 @@ namespace Belmebex.Especs.Projects
 				tree.DataNodeModified += DataTree_TagNodeModified;
 				this.SetData(tree);
 			}
+		}
+
+		protected override void LoadImages(ImageList imageList)
+		{
+			base.LoadImages(imageList);
+
+			imageList.Images.Add(ImageKeyCheck, Belmebex.Properties.Resources.Check);
+			imageList.Images.Add(ImageKeyUncheck, Belmebex.Properties.Resources.Uncheck);
+		}
+
+		/// <summary>
+		/// The tags have no check boxes of their own, so the icon shows whether a tag is checked.
+		/// </summary>
+		protected override string GetViewNodeImageKey(DataTreeNode dataNode)
+		{
+			return dataNode.Checked ? ImageKeyCheck : ImageKeyUncheck;
 		}
 
 		private void DataTree_TagNodeModified(object sender, DataTreeNodeModifiedEventArgs e)

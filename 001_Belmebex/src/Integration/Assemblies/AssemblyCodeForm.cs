@@ -20,6 +20,13 @@ namespace Belmebex.Integration.Assemblies
 
 		AssemblyCodeFormSettings settings;
 
+		/// <summary>
+		/// The tree's selection when the form closed. Once its window is gone a tree may report an
+		/// earlier selection, so SelectedCode reads this after closing.
+		/// </summary>
+		private TreeNode selectionAtClose;
+		private bool closed = false;
+
 		#region Windows Form Designer generated code
 
 		/// <summary>
@@ -77,7 +84,7 @@ namespace Belmebex.Integration.Assemblies
 			{
 				AssemblyCode code = null;
 
-				TreeNode node = treeViewCodes.SelectedNode;
+				TreeNode node = closed ? selectionAtClose : treeViewCodes.SelectedNode;
 				if (node != null)
 				{
 					if (node.Tag != null)
@@ -633,6 +640,9 @@ namespace Belmebex.Integration.Assemblies
 		/// </summary>
 		private void AssemblyCodeForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			selectionAtClose = treeViewCodes.SelectedNode;
+			closed = true;
+
 			settings.AutoExpandAll = checkBoxAutoExpand.Checked;
 			settings.Save();
 		}

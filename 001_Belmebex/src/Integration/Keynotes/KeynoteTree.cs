@@ -216,6 +216,10 @@ namespace Belmebex.Integration.Keynotes
 		/// <returns>Gets the node associated with the section, if any.</returns>
 		public DataTreeNode GetSectionNode(long sectionID)
 		{
+			// A tree without a keynote set has no root, and so no section nodes.
+			if (GetRootNode() == null)
+				return null;
+
 			// Looks through every descendant of the root, since section nodes sit under division
 			// nodes rather than directly under the root.
 			return GetRootNode().Children.Find(delegate(DataTreeNode node)

@@ -77,6 +77,11 @@ namespace Belmebex.Integration.Keynotes
 			// keynotesTreeView
 			// 
 			this.keynotesTreeView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			// As in the keynotes window: every keynote shown, and a checked keynote checks its suffix and section.
+			this.keynotesTreeView.CheckBoxes = true;
+			this.keynotesTreeView.EnforceHierarchy = true;
+			this.keynotesTreeView.CascadeKeys = Keys.Shift;
+			this.keynotesTreeView.Filter = new KeynoteTreeNodeFilter { ShowAllSections = true, ShowMasterKeynotes = true, ShowUncheckedKeynotes = true };
 			this.keynotesTreeView.Location = new System.Drawing.Point( 12, 12 );
 			this.keynotesTreeView.Name = "keynotesTreeView";
 			this.keynotesTreeView.Size = new System.Drawing.Size( 460, 330 );

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Belmebex.Licensing;
+using LicenseRegistration;
+using Xunit;
+using static Belmebex.Tests.FormDriver;
+
+namespace Belmebex.Tests
+{
+	/// <summary>
+	/// The registration program's licence jobs (R1, R2) through LicenseEntryForm's own handlers, its background
+	/// task on the in-process licensing service and the spec-server stand-in, with licence rows the tests put in.
+	/// </summary>
+	[Collection( "SpecServer" )]
+	public class LicenseRegistrationTests : IClassFixture<LicensingServiceFixture>
+	{
+		private readonly LicensingServiceFixture service;
+
+		public LicenseRegistrationTests( LicensingServiceFixture service )
+		{
+			this.service = service;
+		}
+
+		[Fact]
+		public void VersionLineComparesTheInstalledAndTheLatestVersion()
+		{
+			using ( var form = new LicenseEntryForm() )
+			{
+				Show( form );
+				Assert.Equal( "A newer version of e-SPECS is available. Installed version: 1  Latest version: 10.1", Get<Label>( form, "labelVersionCheck" ).Text );
+				Assert.True( Get<LinkLabel>( form, "linkLabelLatestVersion" ).Visible );
+			}
+			WithVersions( () =>
+			{
+				using ( var form = new LicenseEntryForm() )
+				{
+					Show( form );
+					Assert.Equal( "Your e-SPECS Server is up to date. Installed version: 10.1  Latest version: 10.1", Get<Label>( form, "labelVersionCheck" ).Text );
+					Assert.False( Get<LinkLabel>( form, "linkLabelLatestVersion" ).Visible );
+				}
+			}, "10.1" );
+		}
+
+		[Fact]
+		public void CompanyEmailAndSerialAreCheckedFirst()
+		{
+			using ( var form = new LicenseEntryForm() )
+			{
+				Assert.Equal( new[] { "Please provide your company name." }, Click( form, "buttonLicenseEspecs_Click", " ", "it@acme.example", "S-1" ) );
+				Assert.Equal( new[] { "Please provide a contact e-mail address." }, Click( form, "buttonLicenseEspecs_Click", "Acme", "it.acme.example", "S-1" ) );
+				Assert.Equal( new[] { "Please provide your e-SPECS license serial number." }, Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", "" ) );
+				Assert.Equal( new[] { "Please provide your MasterSpec license serial number." }, Click( form, "buttonLicenseMasterSpec_Click", "Acme", "it@acme.example", "" ) );
+			}
+		}
+
+		[Fact]
+		public void KnownSerialStoresSeatsAndExpiryOnTheSpecServer()
+		{
+			DateTime end = DateTime.Today.AddYears( 1 );
+			string serial = service.AddEspecsLicense( true, 7, true, end );
+			WithVersions( () =>
+			{
+				using ( var form = new LicenseEntryForm() )
+				{
+					List<string> messages = Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", serial );
+					Assert.Equal( "e-SPECS licensed successfully.", Get<Label>( form, "labelEspecsStatus" ).Text );
+					Assert.Equal( new[] { "Thank you for purchasing e-SPECS!", "Your e-SPECS license allows for up to 7 simultaneous users.",
+						"Your e-SPECS license is valid until " + end.ToLongDateString() + ".", "" }, Lines( messages ) );
+				}
+				Assert.Equal( new object[] { end.ToString( "M-d-yyyy" ), 7, "Acme", "it@acme.example" },
+					Versions( "SELECT especsexpires, numberAllowed, CompanyName, emailContact FROM Versions" ) );
+			} );
+		}
+
+		[Fact]
+		public void UnknownSerialShowsTheServicesMessageAndStoresNothing()
+		{
+			string serial = "T-unknown-" + Guid.NewGuid().ToString( "N" );
+			WithVersions( () =>
+			{
+				object[] before = Versions( "SELECT * FROM Versions" );
+				using ( var form = new LicenseEntryForm() )
+				{
+					Assert.Equal( new[] { "Could not license. The e-SPECS serial number \"" + serial + "\" was not recognized." },
+						Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", serial ) );
+					Assert.Equal( "Error licensing e-SPECS.", Get<Label>( form, "labelEspecsStatus" ).Text );
+				}
+				Assert.Equal( before, Versions( "SELECT * FROM Versions" ) );
+			} );
+		}
+
+		[Fact]
+		public void ExpiredLicenceSaysSo()
+		{
+			DateTime end = DateTime.Today.AddDays( -3 );
+			string serial = service.AddEspecsLicense( true, 4, true, end );
+			WithVersions( () =>
+			{
+				using ( var form = new LicenseEntryForm() )
+				{
+					List<string> messages = Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", serial );
+					Assert.Equal( "e-SPECS license expired.", Get<Label>( form, "labelEspecsStatus" ).Text );
+					Assert.Equal( new[] { "Your e-SPECS license expired on " + end.ToLongDateString() + ".",
+						"Please contact sales@vendor.example to renew your e-SPECS license.", "" }, Lines( messages ) );
+				}
+			} );
+		}
+
+		[Fact]
+		public void MasterSpecIsRefusedWithoutTheLibraryDatabases()
+		{
+			Assert.False( DocumentMasterLicense.IsMasterSpecAvalable() );
+			string serial = service.AddMasterSpecCustomer( new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, false, null );
+			WithVersions( () =>
+			{
+				object[] before = Versions( "SELECT * FROM Versions" );
+				using ( var form = new LicenseEntryForm() )
+				{
+					form.MasterSpecSerialNumberString = serial;
+					List<string> messages = Click( form, "buttonLicenseMasterSpec_Click", "Acme", "it@acme.example", "" );
+					Assert.Equal( "Error licensing MasterSpec.", Get<Label>( form, "labelMasterSpecStatus" ).Text );
+					Assert.StartsWith( "Could not license. System.InvalidOperationException: Unable to license MasterSpec. " +
+						"The MasterSpec document databases were not found on your e-SPECS server.", Assert.Single( messages ) );
+				}
+				Assert.Equal( before, Versions( "SELECT * FROM Versions" ) );
+			} );
+		}
+
+		/// <summary>
+		/// Fills in the licensing tab, clicks the button and waits for its background work, as the program's
+		/// message loop runs it; returns the messages shown.
+		/// </summary>
+		private static List<string> Click( LicenseEntryForm form, string handler, string company, string email, string especsSerial )
+		{
+			form.CompanyNameString = company;
+			form.CompanyEmailString = email;
+			form.EspecsSerialNumberString = especsSerial;
+			return Answer( () => InMessageLoop( () => Call( form, handler ), form, "backgroundWorkerRegisterEspecs", "backgroundWorkerRegisterMasterSpec" ) );
+		}
+
+		private static string[] Lines( List<string> messages )
+		{
+			return Assert.Single( messages ).Split( new[] { Environment.NewLine }, StringSplitOptions.None );
+		}
+	}
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceModel;
+using System.ServiceModel.Configuration;
+using Belmebex.LicensingService;
+using MySql.Data.MySqlClient;
+
+namespace Belmebex.Tests
+{
+	/// <summary>
+	/// Hosts the licensing service in this process, as its console host does (ServiceHost, BasicHttpBinding on
+	/// 127.0.0.1, here at a free port), on the interweb database of the private MariaDB instance (port from
+	/// BELMEBEX_DB_PORT, default 13306; 002_BelmebexLicensingService/sql/load.sh creates it), and points the
+	/// registration program's endpoint in App.config at it. Puts in the licence rows a test asks for and takes
+	/// them out again at the end.
+	/// </summary>
+	public sealed class LicensingServiceFixture : IDisposable
+	{
+		private static readonly string DbPort = Environment.GetEnvironmentVariable( "BELMEBEX_DB_PORT" ) ?? "13306";
+		private readonly ServiceHost host;
+		private readonly List<string> cleanup = new List<string>();
+
+		public LicensingServiceFixture()
+		{
+			InterwebConnectionString = InterwebConnectionString.Replace( "port=13306", "port=" + DbPort );
+
+			var listener = new TcpListener( IPAddress.Loopback, 0 );
+			listener.Start();
+			Address = new EndpointAddress( "http://127.0.0.1:" + ( (IPEndPoint) listener.LocalEndpoint ).Port + "/EspecsLicensingService.svc" );
+			listener.Stop();
+			host = new ServiceHost( typeof( EspecsLicensingService ) );
+			host.AddServiceEndpoint( typeof( IEspecsLicensingService ), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, Address.Uri );
+			host.Open();
+
+			var client = (ClientSection) ConfigurationManager.GetSection( "system.serviceModel/client" );
+			Unlock( client.Endpoints[0] ).Address = Address.Uri;
+		}
+
+		public EndpointAddress Address { get; private set; }
+
+		/// <summary>
+		/// The connection string the service reads (ConfigurationManager.ConnectionStrings["interweb"]).
+		/// </summary>
+		public string InterwebConnectionString
+		{
+			get { return ConfigurationManager.ConnectionStrings["interweb"].ConnectionString; }
+			set { Unlock( ConfigurationManager.ConnectionStrings["interweb"] ).ConnectionString = value; }
+		}
+
+		/// <summary>
+		/// The registration program's client, on the hosted service.
+		/// </summary>
+		public LicenseRegistration.LicensingServiceReference.EspecsLicensingServiceClient NewClient()
+		{
+			return new LicenseRegistration.LicensingServiceReference.EspecsLicensingServiceClient( new BasicHttpBinding(), Address );
+		}
+
+		/// <summary>
+		/// An e-SPECS licence row (product_license); returns its new serial.
+		/// </summary>
+		public string AddEspecsLicense( bool active, int seats, bool yearly, DateTime? endDate )
+		{
+			string serial = NewSerial();
+			Execute( "INSERT INTO product_license (serial, is_active, seat_count, yearly_license, end_date) VALUES (@s, @a, @n, @y, @e)",
+				"@s", serial, "@a", active, "@n", seats, "@y", yearly, "@e", endDate );
+			cleanup.Add( "DELETE FROM product_license WHERE serial = '" + serial + "'" );
+			return serial;
+		}
+
+		/// <summary>
+		/// A MasterSpec customer row (customer_customer); returns its new serial.
+		/// </summary>
+		public string AddMasterSpecCustomer( byte[] libraryList, bool yearly, DateTime? endDate )
+		{
+			string serial = NewSerial();
+			Execute( "INSERT INTO customer_customer (serial_masterspec, masterspec_list, masterspec_yearly, masterspec_end_date) VALUES (@s, @l, @y, @e)",
+				"@s", serial, "@l", libraryList, "@y", yearly, "@e", endDate );
+			cleanup.Add( "DELETE FROM customer_customer WHERE serial_masterspec = '" + serial + "'" );
+			return serial;
+		}
+
+		/// <summary>
+		/// A MasterSpec library (product_mslibrary) with its sections (product_mssection, ids as given).
+		/// </summary>
+		public void AddLibrary( int bit, string formType, string name, params KeyValuePair<int, string>[] sections )
+		{
+			var ids = new List<string>();
+			foreach ( var section in sections )
+			{
+				Execute( "INSERT INTO product_mssection (id, section_number) VALUES (@i, @n)", "@i", section.Key, "@n", section.Value );
+				cleanup.Add( "DELETE FROM product_mssection WHERE id = " + section.Key );
+				ids.Add( section.Key.ToString() );
+			}
+			Execute( "INSERT INTO product_mslibrary (bit, form_type, name, section_list) VALUES (@b, @f, @n, @l)",
+				"@b", bit, "@f", formType, "@n", name, "@l", string.Join( ",", ids ) );
+			cleanup.Add( "DELETE FROM product_mslibrary WHERE name = '" + name + "'" );
+		}
+
+		public void Dispose()
+		{
+			host.Close();
+			foreach ( string sql in cleanup )
+				Execute( sql );
+		}
+
+		private static string NewSerial()
+		{
+			return "T-" + Guid.NewGuid().ToString( "N" );
+		}
+
+		/// <summary>
+		/// Runs SQL on interweb with the SQL login of 001_Belmebex/sql/load.sh (the service's own login only reads).
+		/// </summary>
+		private static void Execute( string sql, params object[] nameValues )
+		{
+			string login = Environment.GetEnvironmentVariable( "BELMEBEX_SQL_LOGIN" ) ?? "sa";
+			string password = Environment.GetEnvironmentVariable( "BELMEBEX_SQL_PASSWORD" ) ?? "Belmebex-dev1";
+			using ( var conn = new MySqlConnection( "server=127.0.0.1;port=" + DbPort + ";database=interweb;user=" + login + ";password=" + password ) )
+			{
+				conn.Open();
+				var cmd = new MySqlCommand( sql, conn );
+				for ( int i = 0; i < nameValues.Length; i += 2 )
+					cmd.Parameters.AddWithValue( (string) nameValues[i], nameValues[i + 1] ?? DBNull.Value );
+				cmd.ExecuteNonQuery();
+			}
+		}
+
+		/// <summary>
+		/// Loaded configuration is read-only; the fixture changes it in place (mono: readOnly, .NET: _bReadOnly).
+		/// </summary>
+		private static T Unlock<T>( T element ) where T : ConfigurationElement
+		{
+			const BindingFlags Flags = BindingFlags.NonPublic | BindingFlags.Instance;
+			( typeof( ConfigurationElement ).GetField( "readOnly", Flags ) ?? typeof( ConfigurationElement ).GetField( "_bReadOnly", Flags ) ).SetValue( element, false );
+			return element;
+		}
+	}
+}

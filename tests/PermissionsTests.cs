@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Belmebex.Especs;
+using Belmebex.UserPermissions;
+using Belmebex.UserPermissions.Dalc;
+using LicenseRegistration;
+using LicenseRegistration.Forms;
+using Xunit;
+using static Belmebex.Tests.FormDriver;
+
+namespace Belmebex.Tests
+{
+	/// <summary>
+	/// The registration program's permissions tab (R3 to R8) through its forms' own handlers and controls, on
+	/// groups and users the tests create through PermissionsDalc or the forms.
+	/// </summary>
+	[Collection( "SpecServer" )]
+	public class PermissionsTests
+	{
+		[Fact]
+		public void PermissionsTabNeedsServerVersion10()
+		{
+			using ( var form = new LicenseEntryForm() )
+			{
+				Show( form );
+				var tabs = Get<TabControl>( form, "tabControl" );
+				var page = Get<TabPage>( form, "tabPageUserRights" );
+				Assert.Equal( new[] { "The Permissions feature is only available in e-SPECS 10.0 or newer" }, Answer( () => tabs.SelectedTab = page ) );
+				Assert.NotSame( page, tabs.SelectedTab );
+
+				bool enabled = PermissionsDalc.GetPermissionsEnabled();
+				WithVersions( () =>
+				{
+					Assert.Empty( Answer( () => tabs.SelectedTab = page ) );
+					Assert.Same( page, tabs.SelectedTab );
+					Assert.Equal( !enabled, Get<CheckBox>( form, "checkBoxDisablePermissions" ).Checked );
+				}, "10.0" );
+			}
+		}
+
+		[Fact]
+		public void BuiltInAdministratorLoginOnlyWhileNoAdministratorExists()
+		{
+			Assert.Equal( 0, PermissionsDalc.AdminUserCount() );
+			string name = Unique( "Group" );
+			int group = PermissionsDalc.InsertUserGroup( name );
+			try
+			{
+				using ( var form = new LicenseEntryForm() )
+				{
+					Assert.Equal( new[] { "Not a valid login" }, Login( form, "jdoe", "specs" ) );
+					Assert.Equal( new[] { "Incorrect password" }, Login( form, "administrator", "wrong" ) );
+					Assert.True( Get<Button>( form, "buttonLogin" ).Enabled );
+					Assert.Empty( Login( form, "Administrator", "SPECS" ) );
+					Assert.False( Get<Button>( form, "buttonLogin" ).Enabled );
+					Assert.True( Get<ComboBox>( form, "comboBoxGroup" ).Enabled );
+
+					User admin = AddUser( group, true );
+					User user = AddUser( group, false );
+					Assert.Equal( new[] { "Not a valid login" }, Login( form, "administrator", "specs" ) );
+					Assert.Equal( new[] { "Not an administrator login" }, Login( form, user.LoginName, user.Password ) );
+					Assert.Equal( new[] { "Incorrect password" }, Login( form, admin.LoginName, "wrong" ) );
+					Assert.True( Get<Button>( form, "buttonLogin" ).Enabled );
+					Assert.Empty( Login( form, admin.LoginName, admin.Password ) );
+					Assert.False( Get<Button>( form, "buttonLogin" ).Enabled );
+				}
+			}
+			finally
+			{
+				DeleteGroups( name );
+			}
+		}
+
+		[Fact]
+		public void GroupsAndUsersAreEditedInUserGroupsForm()
+		{
+			string name = Unique( "Group" ), renamed = Unique( "Group" ), login = Unique( "user" );
+			try
+			{
+				using ( var form = new UserGroupsForm() )
+				{
+					form.Show();
+					Get<TextBox>( form, "textBoxGroupName" ).Text = name;
+					Assert.Empty( Answer( () => Get<Button>( form, "buttonAddGroup" ).PerformClick() ) );
+					int group = PermissionsDalc.FindUserGroup( name );
+					Assert.NotEqual( 0, group );
+					Assert.Equal( new[] { "Please enter a group name that is not in use." }, Answer( () => Get<Button>( form, "buttonAddGroup" ).PerformClick() ) );
+
+					Get<TextBox>( form, "textBoxLogin" ).Text = login;
+					Get<TextBox>( form, "textBoxPassword" ).Text = "pw1";
+					Get<CheckBox>( form, "checkBoxAdministrator" ).Checked = true;
+					Get<Button>( form, "buttonAddUser" ).PerformClick();
+					User user = PermissionsDalc.LoadUser( login );
+					Assert.Equal( new object[] { group, true, "pw1" }, new object[] { user.GroupID, user.IsAdministrator, user.Password } );
+					Assert.Equal( new[] { "Please select a group and enter a login that is not in use." }, Answer( () => Get<Button>( form, "buttonAddUser" ).PerformClick() ) );
+
+					Get<TextBox>( form, "textBoxPassword" ).Text = "pw2";
+					Get<CheckBox>( form, "checkBoxAdministrator" ).Checked = false;
+					Get<Button>( form, "buttonUpdateUser" ).PerformClick();
+					user = PermissionsDalc.LoadUser( login );
+					Assert.Equal( new object[] { false, "pw2" }, new object[] { user.IsAdministrator, user.Password } );
+
+					// Renaming moves the users and the permissions to the group of the new name.
+					var permissions = new Permissions();
+					permissions.SetHavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Create, true );
+					PermissionsDalc.InsertGroupPermissions( group, permissions );
+					Get<TextBox>( form, "textBoxGroupName" ).Text = renamed;
+					Get<Button>( form, "buttonRenameGroup" ).PerformClick();
+					int renamedGroup = PermissionsDalc.FindUserGroup( renamed );
+					Assert.Equal( 0, PermissionsDalc.FindUserGroup( name ) );
+					Assert.Equal( renamedGroup, PermissionsDalc.LoadUser( login ).GroupID );
+					Assert.Equal( new[] { "Keynotes.Create" }, Granted( PermissionsDalc.LoadGroupPermissions( renamedGroup ) ) );
+
+					var users = Get<ListBox>( form, "listBoxUsers" );
+					users.SelectedIndex = users.FindStringExact( login );
+					Assert.Equal( new[] { "Delete the user \"" + login + "\"?" }, Answer( () => Get<Button>( form, "buttonDeleteUser" ).PerformClick(), DialogResult.Yes ) );
+					Assert.Null( PermissionsDalc.LoadUser( login ) );
+					Assert.Equal( new[] { "Delete the group \"" + renamed + "\" and its users?" }, Answer( () => Get<Button>( form, "buttonDeleteGroup" ).PerformClick(), DialogResult.Yes ) );
+					Assert.Equal( 0, PermissionsDalc.FindUserGroup( renamed ) );
+					Assert.Empty( Granted( PermissionsDalc.LoadGroupPermissions( renamedGroup ) ) );
+				}
+			}
+			finally
+			{
+				DeleteGroups( name, renamed );
+			}
+		}
+
+		[Fact]
+		public void GroupAndUserPermissionsAreLoadedAndUpdated()
+		{
+			string name = Unique( "Group" );
+			int group = PermissionsDalc.InsertUserGroup( name );
+			try
+			{
+				User admin = AddUser( group, true );
+				User user = AddUser( group, false );
+				using ( var form = new LicenseEntryForm() )
+				{
+					Assert.Empty( Login( form, admin.LoginName, admin.Password ) );
+					var groups = Get<ComboBox>( form, "comboBoxGroup" );
+					var users = Get<ComboBox>( form, "comboBoxUser" );
+					groups.SelectedIndex = groups.FindStringExact( name );
+					Assert.Equal( "All", users.Text );
+					Assert.Equal( 3, users.Items.Count );
+
+					// "All" checks the three boxes; clearing one of them clears "All".
+					Box( form, "PG_All" ).Checked = true;
+					Assert.True( Box( form, "PG_Create" ).Checked && Box( form, "PG_Modify" ).Checked && Box( form, "PG_Delete" ).Checked );
+					Box( form, "PG_Modify" ).Checked = false;
+					Assert.False( Box( form, "PG_All" ).Checked );
+					Assert.True( Box( form, "PG_Create" ).Checked && Box( form, "PG_Delete" ).Checked );
+					Box( form, "KN_Create" ).Checked = true;
+					Box( form, "PS_Modify" ).Checked = true;
+					Assert.True( Get<Button>( form, "buttonUpdate" ).Enabled );
+					Call( form, "buttonUpdate_Click" );
+					Assert.Equal( new[] { "ProjectGroup.Create", "ProjectGroup.Delete", "ProjectSettings.Modify", "Keynotes.Create" },
+						Granted( PermissionsDalc.LoadGroupPermissions( group ) ) );
+
+					users.SelectedIndex = users.FindStringExact( user.LoginName );
+					Assert.False( Box( form, "PG_Create" ).Checked );
+					Box( form, "B_All" ).Checked = true;
+					Box( form, "P_Delete" ).Checked = true;
+					Call( form, "buttonUpdate_Click" );
+					Assert.Equal( new[] { "Project.Delete", "Bindings.Create", "Bindings.Modify", "Bindings.Delete" }, Granted( PermissionsDalc.LoadUserPermissions( user.UserID ) ) );
+					Assert.True( PermissionsDalc.HavePermission( user.UserID, PermissionsItemType.Bindings, PermissionsActionType.Modify ) );
+					Assert.False( PermissionsDalc.HavePermission( user.UserID, PermissionsItemType.Keynotes, PermissionsActionType.Create ) );
+
+					// Back to the group: its own permissions are shown again.
+					users.SelectedIndex = 0;
+					Assert.True( Box( form, "PG_Create" ).Checked && Box( form, "KN_Create" ).Checked );
+					Assert.False( Box( form, "PG_All" ).Checked || Box( form, "B_Create" ).Checked );
+					Assert.False( Get<Button>( form, "buttonUpdate" ).Enabled );
+				}
+			}
+			finally
+			{
+				DeleteGroups( name );
+			}
+		}
+
+		[Fact]
+		public void PermissionsAreSwitchedOffAndOn()
+		{
+			bool enabled = PermissionsDalc.GetPermissionsEnabled();
+			try
+			{
+				PermissionsDalc.SetPermissionsEnabled( true );
+				using ( var form = new LicenseEntryForm() )
+				{
+					var disable = Get<CheckBox>( form, "checkBoxDisablePermissions" );
+					disable.Checked = true;
+					Call( form, "buttonUpdate_Click" );
+					Assert.False( PermissionsDalc.GetPermissionsEnabled() );
+					disable.Checked = false;
+					Call( form, "buttonUpdate_Click" );
+					Assert.True( PermissionsDalc.GetPermissionsEnabled() );
+				}
+			}
+			finally
+			{
+				PermissionsDalc.SetPermissionsEnabled( enabled );
+			}
+		}
+
+		[Fact]
+		public void OfficeMasterListStoresWhichMastersMayBeOpened()
+		{
+			BaseDocument master = BaseDocumentTests.CreateMaster();
+			string name = Unique( "Group" );
+			int group = PermissionsDalc.InsertUserGroup( name );
+			try
+			{
+				foreach ( bool canOpen in new[] { true, false } )
+				{
+					using ( var form = new MasterListForm( group, 0 ) )
+					{
+						form.Show();
+						var list = Get<CheckedListBox>( form, "checkedListBoxMasters" );
+						int i = list.FindStringExact( master.Name );
+						Assert.Equal( !canOpen, list.GetItemChecked( i ) );
+						list.SetItemChecked( i, canOpen );
+						Get<Button>( form, "buttonOK" ).PerformClick();
+					}
+					Assert.Equal( canOpen, PermissionsDalc.LoadGroupMasterPermissions( group ).GetMasterDocByType( master.Id ).CanOpen );
+				}
+			}
+			finally
+			{
+				DeleteGroups( name );
+			}
+		}
+
+		private static string Unique( string prefix )
+		{
+			return prefix + "-" + Guid.NewGuid().ToString( "N" ).Substring( 0, 10 );
+		}
+
+		private static User AddUser( int group, bool administrator )
+		{
+			var user = new User { LoginName = Unique( "user" ), GroupID = group, IsAdministrator = administrator, Password = "pw-" + administrator };
+			PermissionsDalc.InsertUser( user );
+			return user;
+		}
+
+		private static List<string> Login( LicenseEntryForm form, string login, string password )
+		{
+			Get<TextBox>( form, "textBoxLogin" ).Text = login;
+			Get<MaskedTextBox>( form, "maskedTextBoxPassword" ).Text = password;
+			return Answer( () => Call( form, "buttonLogin_Click" ) );
+		}
+
+		private static CheckBox Box( LicenseEntryForm form, string name )
+		{
+			return Get<CheckBox>( form, "checkBox" + name );
+		}
+
+		private static List<string> Granted( Permissions permissions )
+		{
+			var granted = new List<string>();
+			for ( var item = (PermissionsItemType) 0; item < PermissionsItemType.Max; item++ )
+				for ( var action = (PermissionsActionType) 0; action < PermissionsActionType.Max; action++ )
+					if ( permissions.GetHavePermission( item, action ) )
+						granted.Add( item + "." + action );
+			return granted;
+		}
+
+		private static void DeleteGroups( params string[] names )
+		{
+			foreach ( string name in names )
+			{
+				int group = PermissionsDalc.FindUserGroup( name );
+				if ( group == 0 )
+					continue;
+				foreach ( User user in PermissionsDalc.LoadUsers( group ) )
+				{
+					PermissionsDalc.DeleteUserPermissions( user.UserID );
+					PermissionsDalc.DeleteUser( user.LoginName );
+				}
+				PermissionsDalc.DeleteGroupPermissions( group );
+				PermissionsDalc.DeleteGroupMasterPermissions( group );
+				PermissionsDalc.DeleteUserGroup( group );
+			}
+		}
+	}
+}

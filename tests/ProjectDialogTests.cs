@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Belmebex.Especs;
+using Belmebex.Especs.Projects;
+using Xunit;
+
+namespace Belmebex.Tests
+{
+	/// <summary>The rules inside the project dialogs (PR1, PR15, PR19), driven through their own controls.</summary>
+	[Collection( "SpecServer" )]
+	public class ProjectDialogTests
+	{
+		private static T Control<T>( Form form, string name )
+		{
+			return (T) form.GetType().GetField( name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( form );
+		}
+
+		private static IEnumerable<TreeNode> All( TreeNodeCollection nodes )
+		{
+			return nodes.Cast<TreeNode>().SelectMany( n => new[] { n }.Concat( All( n.Nodes ) ) );
+		}
+
+		[Fact]
+		public void ProjectSelectionStartsOnTheGivenProjectAndCancelGivesNone()
+		{
+			Project project = ProjectTestData.NewProject();
+			using ( var form = new ProjectSelectionForm( project.GetClientName(), project.Name ) )
+			{
+				Assert.Equal( project.GetId(), form.SelectedProject.GetId() );
+				form.DialogResult = DialogResult.Cancel;
+				Assert.Null( form.SelectedProject );
+			}
+		}
+
+		[Fact]
+		public void NotesDialogRemovesOnlyTheAuthorsOwnNotesWithoutReplies()
+		{
+			Project project = ProjectTestData.NewProject();
+			var note = new ProjectNote( project, -1, 0, "099123", "alice", "Paint", "Check colours", 0 );
+			note.SetDate();
+			project.AddProjectNote( note );
+			project.AddProjectNote( new ProjectNote( project, -1, note.ID, "099123", "bob", "Re: Paint", "Done", note.Date ) );
+			project.AddProjectNote( new ProjectNote( project, -1, 0, "099123", "alice", "Primer", "Which one?", note.Date ) );
+
+			using ( var form = new ProjectNotesForm { project = project, projectnotes = project.GetProjectNotes(), sorttype = "NOTES BY SECTION", CurrentAuthor = "alice" } )
+			{
+				form.Show();
+				var tree = Control<TreeView>( form, "treeView_Notes" );
+				var remove = Control<Button>( form, "btn_remove" );
+				TreeNode Node( string summary ) => All( tree.Nodes ).Single( n => n.Tag is ProjectNote && ( (ProjectNote) n.Tag ).Summary == summary );
+
+				tree.SelectedNode = Node( "Paint" );
+				Assert.False( remove.Enabled );
+				tree.SelectedNode = Node( "Re: Paint" );
+				Assert.False( remove.Enabled );
+				tree.SelectedNode = Node( "Primer" );
+				Assert.True( remove.Enabled );
+				remove.PerformClick();
+				Assert.Equal( "Primer", form.removedprojectnotes.ProjectNotes.Single().Summary );
+				Assert.DoesNotContain( All( tree.Nodes ), n => n.Tag is ProjectNote && ( (ProjectNote) n.Tag ).Summary == "Primer" );
+			}
+		}
+
+		[Fact]
+		public void TailoringDialogSelectAllStoresAndAppliesTheTags()
+		{
+			Project project = ProjectTestData.NewProject();
+			project.InsertSectionFromBaseDocument( ProjectTestData.SectionId, ProjectTestData.Master );
+			using ( var form = new ProjectLevelTagSelectionForm( project.GetId() ) )
+			{
+				Assert.Equal( "Project Tags - " + project.Name, form.Text );
+				form.Show();
+				Control<Button>( form, "buttonSelectAll" ).PerformClick();
+				Control<Button>( form, "buttonOK" ).PerformClick();
+				Assert.Equal( DialogResult.OK, form.DialogResult );
+			}
+			Assert.All( Projects.GetProject( project.GetId() ).GetProjectLevelTags(), t => Assert.True( t.Selected ) );
+
+			// A project on a UFGS base document (ids 800 to 899) calls them tailoring options.
+			string suffix = System.Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+			BaseDocument ufgs = BaseDocuments.Create( "PR UFGS " + suffix, "PRUfgs_" + suffix, MasterFormat.MF04, "1", BaseDocuments.GetNextUfgsBaseDocumentId() );
+			Project tailored = Projects.CreateProject( ProjectTestData.Unique( "Project" ), "U-1", project.GetClientName(), ufgs.Id, new ProjectParameters() );
+			using ( var form = new ProjectLevelTagSelectionForm( tailored ) )
+				Assert.Equal( "Project Tailoring Options - " + tailored.Name, form.Text );
+			Assert.All( ( (IEnumerable<Tag>) project.GetSection( ProjectTestData.SectionId ).GetTags() ).Where( t => t.Id != 13 ), t => Assert.True( t.Selected ) );
+		}
+	}
+}
