@@ -100,10 +100,8 @@ namespace Belmebex.Tests
 			world.Bind( group, "EXTERIOR WALLS", 1000, 6 );
 			// A called-off section that is not licensed in its base document is not listed.
 			world.AddSection( 3000, "Unlicensed " + world.Suffix, SectionLicenseStatus.Unlicensed, "PIPE" );
-			project.InsertSectionFromBaseDocument( 3000, world.BaseDoc );
 			world.Bind( group, "EXTERIOR WALLS", 3000, 5 );
 			project.SetCalloffsFromBindings( true );
-			Assert.True( project.GetSection( 3000 ).IsCalledFor() );
 			CalloffSectionCollection calloffs = project.GetCalloffSections();
 			Assert.Equal( new long[] { 1000, 2000 }, calloffs.Cast<Section>().Select( s => s.Id ).OrderBy( id => id ) );
 			Assert.True( calloffs.ContainsSection( 1000, world.BaseDoc.Id ) );

@@ -101,6 +101,8 @@ namespace Belmebex.Tests
 			EspecsApplicationSettings.AuthorName = "author-one";
 			BaseDocument doc = CreateMaster();
 			doc.GetKeynotes().GetKeynotesBySection( Drywall );
+			doc.GetKeynotes().GetAnnotations();
+			doc.GetKeynotes().AddNewKeynote( Keynote.AnnotationSectionID, "A", -1, "NEW WORK", true, -1, KeynoteOrigin.Master );
 			Project project = CreateProject( doc );
 
 			// K1: loading checks the section out and copies the master's selected keynotes;
@@ -109,6 +111,7 @@ namespace Belmebex.Tests
 			Assert.Equal( new[] { "A00+", "A01+", "B01-" }, set.GetKeynotesBySection( Drywall ).Select( k => k.Suffix + k.SuffixModifier.ToString( "D2" ) + ( k.Selected ? "+" : "-" ) ) );
 			Assert.Equal( "author-one", project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) );
 			Assert.Equal( SectionKeynoteStatus.GeneratedUpToDate, project.GetSection( Drywall ).GetKeynoteStatus() );
+			Assert.Equal( new[] { "A01 NEW WORK" }, set.GetAnnotations().Select( k => k.Key + " " + k.Value ) );
 
 			// K2/K4 on a project are queued and written at check-in (K13), which also releases the lock.
 			set.AddNewKeynote( Drywall, "B", -1, "SHAFT WALL", true, -1, set.NewKeynoteOrigin );

@@ -266,7 +266,7 @@ namespace Belmebex.Example
 					consoleView.SetKeynotes( Especs.Projects.Projects.GetProject( args[1] ).GetConsoleKeynotes() );
 					return Host( consoleView, () => consoleView.GetNodeCount( true ) + " nodes" );
 				default:
-					Console.Error.WriteLine( "usage: BelmebexExample.exe server" );
+					Console.Error.WriteLine( "usage: BelmebexExample.exe <dialog> [arguments] (the dialogs are listed in the README)" );
 					return 1;
 			}
 		}

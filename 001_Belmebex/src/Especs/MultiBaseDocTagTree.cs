@@ -22,6 +22,8 @@ namespace Belmebex.Especs
                 // tags.
                 node.AreChildrenLoaded = false;
             }
+            else if (node.Data is Tag)
+                node.Text = ((Tag)node.Data).GetValue();
         }
         protected override void LoadChildNodes(DataTreeNode node)
         {

@@ -73,7 +73,17 @@ namespace Belmebex.Utilities
 		/// </summary>
 		public static void SetForegroundWindow( IntPtr handle )
 		{
-			NativeSetForegroundWindow( handle );
+			try
+			{
+				NativeSetForegroundWindow( handle );
+			}
+			catch ( Exception ex ) when ( ex is EntryPointNotFoundException || ex is DllNotFoundException )
+			{
+				// No user32 here: activate the window when it is one of this process's forms.
+				var form = System.Windows.Forms.Control.FromHandle( handle ) as System.Windows.Forms.Form;
+				if ( form != null )
+					form.Activate();
+			}
 		}
 
 		[DllImport( "shell32.dll" )]
