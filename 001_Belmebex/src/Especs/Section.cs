@@ -488,14 +488,6 @@ namespace Belmebex.Especs
 		{
 		}
 
-		/// <summary>
-		/// Only project sections have a checklist that bindings can update.
-		/// </summary>
-		public virtual void UpdateChecklistFromBindings()
-		{
-			throw new NotSupportedException();
-		}
-
 		public override string ToString()
 		{
 			return GetTitle();

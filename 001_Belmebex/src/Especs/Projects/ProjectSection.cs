@@ -834,7 +834,7 @@ namespace Belmebex.Especs.Projects
         /// Updates the section tags from the page markup based on which tags are
         /// called off.
         /// </summary>
-        public override void UpdateChecklistFromBindings()
+        public void UpdateChecklistFromBindings()
         {
             ProjectSectionDalc.UpdateProjectTagsFromCalloffs(this);
         }

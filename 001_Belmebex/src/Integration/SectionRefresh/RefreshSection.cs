@@ -287,7 +287,7 @@ namespace Belmebex.Integration.SectionRefresh
                 Section refreshedSection = project.GetSection(calloffSection.Id);
                 // The checklist is built from the section now in the project, after the insert,
                 // not from the calloff wrapper.
-                refreshedSection.UpdateChecklistFromBindings();
+                ((ProjectSection)refreshedSection).UpdateChecklistFromBindings();
             }
             else if (RefreshAction == RefreshSectionAction.RemoveSection)
             {
