@@ -1,14 +1,16 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
+using Xunit;
 
 namespace Belmebex.Tests
 {
@@ -44,8 +46,7 @@ namespace Belmebex.Tests
 		}
 
 		/// <summary>
-		/// Shows the form as the program's message loop does (with its synchronization context) and waits for
-		/// the version check it starts (App.config's LatestVersionUrl: the stand-in under stubs/, copied beside the tests).
+		/// Shows the form and waits for the version check it starts (LatestVersionUrl: the stand-in under stubs/).
 		/// </summary>
 		public static void Show( Form form )
 		{
@@ -53,23 +54,41 @@ namespace Belmebex.Tests
 		}
 
 		/// <summary>
-		/// Runs the action as the program's message loop does (with its synchronization context) and waits
-		/// until the form's background workers have finished, their completion handlers included.
+		/// Runs the action as the program's message loop does and waits (30 s at most) until the form's workers
+		/// have finished, completion handlers included. Their posts run on this thread (mono's
+		/// WindowsFormsSynchronizationContext posts to the thread that first made one).
 		/// </summary>
 		public static void InMessageLoop( Action action, Form form, params string[] workers )
 		{
-			SynchronizationContext context = SynchronizationContext.Current;
-			SynchronizationContext.SetSynchronizationContext( new WindowsFormsSynchronizationContext() );
+			SynchronizationContext previous = SynchronizationContext.Current;
+			var loop = new LoopContext();
+			SynchronizationContext.SetSynchronizationContext( loop );
 			try
 			{
 				action();
-				foreach ( string worker in workers )
-					while ( Get<BackgroundWorker>( form, worker ).IsBusy )
-						Application.DoEvents();
+				Stopwatch watch = Stopwatch.StartNew();
+				Action posted;
+				while ( workers.Any( w => Get<BackgroundWorker>( form, w ).IsBusy ) || !loop.Posted.IsEmpty )
+				{
+					Assert.True( watch.Elapsed.TotalSeconds < 30, "The background work did not finish." );
+					Application.DoEvents();
+					if ( loop.Posted.TryDequeue( out posted ) )
+						posted();
+				}
 			}
 			finally
 			{
-				SynchronizationContext.SetSynchronizationContext( context );
+				SynchronizationContext.SetSynchronizationContext( previous );
+			}
+		}
+
+		private sealed class LoopContext : SynchronizationContext
+		{
+			public readonly ConcurrentQueue<Action> Posted = new ConcurrentQueue<Action>();
+
+			public override void Post( SendOrPostCallback callback, object state )
+			{
+				Posted.Enqueue( () => callback( state ) );
 			}
 		}
 
@@ -78,14 +97,7 @@ namespace Belmebex.Tests
 		/// </summary>
 		public static void Call( Form form, string handler )
 		{
-			try
-			{
-				form.GetType().GetMethod( handler, Private ).Invoke( form, new object[] { null, EventArgs.Empty } );
-			}
-			catch ( TargetInvocationException ex )
-			{
-				ExceptionDispatchInfo.Capture( ex.InnerException ).Throw();
-			}
+			form.GetType().GetMethod( handler, Private ).Invoke( form, new object[] { null, EventArgs.Empty } );
 		}
 
 		/// <summary>

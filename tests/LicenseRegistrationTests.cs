@@ -47,10 +47,10 @@ namespace Belmebex.Tests
 		{
 			using ( var form = new LicenseEntryForm() )
 			{
-				Assert.Equal( new[] { "Please provide your company name." }, Click( form, "buttonLicenseEspecs_Click", " ", "it@acme.example", "S-1" ) );
-				Assert.Equal( new[] { "Please provide a contact e-mail address." }, Click( form, "buttonLicenseEspecs_Click", "Acme", "it.acme.example", "S-1" ) );
-				Assert.Equal( new[] { "Please provide your e-SPECS license serial number." }, Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", "" ) );
-				Assert.Equal( new[] { "Please provide your MasterSpec license serial number." }, Click( form, "buttonLicenseMasterSpec_Click", "Acme", "it@acme.example", "" ) );
+				Assert.Equal( new[] { "Please provide your company name." }, Click( form, "S-1", company: " " ) );
+				Assert.Equal( new[] { "Please provide a contact e-mail address." }, Click( form, "S-1", email: "it.acme.example" ) );
+				Assert.Equal( new[] { "Please provide your e-SPECS license serial number." }, Click( form, "" ) );
+				Assert.Equal( new[] { "Please provide your MasterSpec license serial number." }, Click( form, "", "buttonLicenseMasterSpec_Click" ) );
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace Belmebex.Tests
 			{
 				using ( var form = new LicenseEntryForm() )
 				{
-					List<string> messages = Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", serial );
+					var messages = Click( form, serial );
 					Assert.Equal( "e-SPECS licensed successfully.", Get<Label>( form, "labelEspecsStatus" ).Text );
 					Assert.Equal( new[] { "Thank you for purchasing e-SPECS!", "Your e-SPECS license allows for up to 7 simultaneous users.",
 						"Your e-SPECS license is valid until " + end.ToLongDateString() + ".", "" }, Lines( messages ) );
@@ -83,7 +83,7 @@ namespace Belmebex.Tests
 				using ( var form = new LicenseEntryForm() )
 				{
 					Assert.Equal( new[] { "Could not license. The e-SPECS serial number \"" + serial + "\" was not recognized." },
-						Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", serial ) );
+						Click( form, serial ) );
 					Assert.Equal( "Error licensing e-SPECS.", Get<Label>( form, "labelEspecsStatus" ).Text );
 				}
 				Assert.Equal( before, Versions( "SELECT * FROM Versions" ) );
@@ -99,7 +99,7 @@ namespace Belmebex.Tests
 			{
 				using ( var form = new LicenseEntryForm() )
 				{
-					List<string> messages = Click( form, "buttonLicenseEspecs_Click", "Acme", "it@acme.example", serial );
+					var messages = Click( form, serial );
 					Assert.Equal( "e-SPECS license expired.", Get<Label>( form, "labelEspecsStatus" ).Text );
 					Assert.Equal( new[] { "Your e-SPECS license expired on " + end.ToLongDateString() + ".",
 						"Please contact sales@vendor.example to renew your e-SPECS license.", "" }, Lines( messages ) );
@@ -118,7 +118,7 @@ namespace Belmebex.Tests
 				using ( var form = new LicenseEntryForm() )
 				{
 					form.MasterSpecSerialNumberString = serial;
-					List<string> messages = Click( form, "buttonLicenseMasterSpec_Click", "Acme", "it@acme.example", "" );
+					var messages = Click( form, "", "buttonLicenseMasterSpec_Click" );
 					Assert.Equal( "Error licensing MasterSpec.", Get<Label>( form, "labelMasterSpecStatus" ).Text );
 					Assert.StartsWith( "Could not license. System.InvalidOperationException: Unable to license MasterSpec. " +
 						"The MasterSpec document databases were not found on your e-SPECS server.", Assert.Single( messages ) );
@@ -127,11 +127,8 @@ namespace Belmebex.Tests
 			} );
 		}
 
-		/// <summary>
-		/// Fills in the licensing tab, clicks the button and waits for its background work, as the program's
-		/// message loop runs it; returns the messages shown.
-		/// </summary>
-		private static List<string> Click( LicenseEntryForm form, string handler, string company, string email, string especsSerial )
+		/// <summary>Fills in the tab, clicks, waits for the background work; returns the messages shown.</summary>
+		private static List<string> Click( LicenseEntryForm form, string especsSerial, string handler = "buttonLicenseEspecs_Click", string company = "Acme", string email = "it@acme.example" )
 		{
 			form.CompanyNameString = company;
 			form.CompanyEmailString = email;

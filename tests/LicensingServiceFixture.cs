@@ -12,16 +12,15 @@ using MySql.Data.MySqlClient;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Hosts the licensing service in this process, as its console host does (ServiceHost, BasicHttpBinding on
-	/// 127.0.0.1, here at a free port), on the interweb database of the private MariaDB instance (port from
-	/// BELMEBEX_DB_PORT, default 13306; 002_BelmebexLicensingService/sql/load.sh creates it), and points the
-	/// registration program's endpoint in App.config at it. Puts in the licence rows a test asks for and takes
-	/// them out again at the end.
+	/// Hosts the licensing service in this process as its console host does, at a free port, on the interweb
+	/// database (BELMEBEX_DB_PORT; 002_BelmebexLicensingService/sql/load.sh creates it), and points the registration
+	/// program's endpoint in App.config at it. Puts in the licence rows a test asks for; takes them out at the end.
 	/// </summary>
 	public sealed class LicensingServiceFixture : IDisposable
 	{
 		private static readonly string DbPort = Environment.GetEnvironmentVariable( "BELMEBEX_DB_PORT" ) ?? "13306";
 		private readonly ServiceHost host;
+		private readonly EndpointAddress address;
 		private readonly List<string> cleanup = new List<string>();
 
 		public LicensingServiceFixture()
@@ -30,33 +29,27 @@ namespace Belmebex.Tests
 
 			var listener = new TcpListener( IPAddress.Loopback, 0 );
 			listener.Start();
-			Address = new EndpointAddress( "http://127.0.0.1:" + ( (IPEndPoint) listener.LocalEndpoint ).Port + "/EspecsLicensingService.svc" );
+			address = new EndpointAddress( "http://127.0.0.1:" + ( (IPEndPoint) listener.LocalEndpoint ).Port + "/EspecsLicensingService.svc" );
 			listener.Stop();
 			host = new ServiceHost( typeof( EspecsLicensingService ) );
-			host.AddServiceEndpoint( typeof( IEspecsLicensingService ), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, Address.Uri );
+			host.AddServiceEndpoint( typeof( IEspecsLicensingService ), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, address.Uri );
 			host.Open();
 
 			var client = (ClientSection) ConfigurationManager.GetSection( "system.serviceModel/client" );
-			Unlock( client.Endpoints[0] ).Address = Address.Uri;
+			Unlock( client.Endpoints[0] ).Address = address.Uri;
 		}
 
-		public EndpointAddress Address { get; private set; }
-
-		/// <summary>
-		/// The connection string the service reads (ConfigurationManager.ConnectionStrings["interweb"]).
-		/// </summary>
+		/// <summary>The connection string the service reads.</summary>
 		public string InterwebConnectionString
 		{
 			get { return ConfigurationManager.ConnectionStrings["interweb"].ConnectionString; }
 			set { Unlock( ConfigurationManager.ConnectionStrings["interweb"] ).ConnectionString = value; }
 		}
 
-		/// <summary>
-		/// The registration program's client, on the hosted service.
-		/// </summary>
+		/// <summary>The registration program's client, on the hosted service.</summary>
 		public LicenseRegistration.LicensingServiceReference.EspecsLicensingServiceClient NewClient()
 		{
-			return new LicenseRegistration.LicensingServiceReference.EspecsLicensingServiceClient( new BasicHttpBinding(), Address );
+			return new LicenseRegistration.LicensingServiceReference.EspecsLicensingServiceClient( new BasicHttpBinding(), address );
 		}
 
 		/// <summary>
@@ -64,7 +57,7 @@ namespace Belmebex.Tests
 		/// </summary>
 		public string AddEspecsLicense( bool active, int seats, bool yearly, DateTime? endDate )
 		{
-			string serial = NewSerial();
+			string serial = "T-" + Guid.NewGuid().ToString( "N" );
 			Execute( "INSERT INTO product_license (serial, is_active, seat_count, yearly_license, end_date) VALUES (@s, @a, @n, @y, @e)",
 				"@s", serial, "@a", active, "@n", seats, "@y", yearly, "@e", endDate );
 			cleanup.Add( "DELETE FROM product_license WHERE serial = '" + serial + "'" );
@@ -76,7 +69,7 @@ namespace Belmebex.Tests
 		/// </summary>
 		public string AddMasterSpecCustomer( byte[] libraryList, bool yearly, DateTime? endDate )
 		{
-			string serial = NewSerial();
+			string serial = "T-" + Guid.NewGuid().ToString( "N" );
 			Execute( "INSERT INTO customer_customer (serial_masterspec, masterspec_list, masterspec_yearly, masterspec_end_date) VALUES (@s, @l, @y, @e)",
 				"@s", serial, "@l", libraryList, "@y", yearly, "@e", endDate );
 			cleanup.Add( "DELETE FROM customer_customer WHERE serial_masterspec = '" + serial + "'" );
@@ -84,16 +77,16 @@ namespace Belmebex.Tests
 		}
 
 		/// <summary>
-		/// A MasterSpec library (product_mslibrary) with its sections (product_mssection, ids as given).
+		/// A MasterSpec library (product_mslibrary) with its sections (product_mssection), given as id, number, id, number...
 		/// </summary>
-		public void AddLibrary( int bit, string formType, string name, params KeyValuePair<int, string>[] sections )
+		public void AddLibrary( int bit, string formType, string name, params object[] sections )
 		{
-			var ids = new List<string>();
-			foreach ( var section in sections )
+			var ids = new List<object>();
+			for ( int i = 0; i < sections.Length; i += 2 )
 			{
-				Execute( "INSERT INTO product_mssection (id, section_number) VALUES (@i, @n)", "@i", section.Key, "@n", section.Value );
-				cleanup.Add( "DELETE FROM product_mssection WHERE id = " + section.Key );
-				ids.Add( section.Key.ToString() );
+				Execute( "INSERT INTO product_mssection (id, section_number) VALUES (@i, @n)", "@i", sections[i], "@n", sections[i + 1] );
+				cleanup.Add( "DELETE FROM product_mssection WHERE id = " + sections[i] );
+				ids.Add( sections[i] );
 			}
 			Execute( "INSERT INTO product_mslibrary (bit, form_type, name, section_list) VALUES (@b, @f, @n, @l)",
 				"@b", bit, "@f", formType, "@n", name, "@l", string.Join( ",", ids ) );
@@ -105,11 +98,6 @@ namespace Belmebex.Tests
 			host.Close();
 			foreach ( string sql in cleanup )
 				Execute( sql );
-		}
-
-		private static string NewSerial()
-		{
-			return "T-" + Guid.NewGuid().ToString( "N" );
 		}
 
 		/// <summary>
@@ -129,9 +117,7 @@ namespace Belmebex.Tests
 			}
 		}
 
-		/// <summary>
-		/// Loaded configuration is read-only; the fixture changes it in place (mono: readOnly, .NET: _bReadOnly).
-		/// </summary>
+		/// <summary>Loaded configuration is read-only; this changes it in place (mono: readOnly, .NET: _bReadOnly).</summary>
 		private static T Unlock<T>( T element ) where T : ConfigurationElement
 		{
 			const BindingFlags Flags = BindingFlags.NonPublic | BindingFlags.Instance;

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using System.ServiceModel;
 using Belmebex.Licensing;
 using Belmebex.LicensingService;
@@ -28,11 +28,11 @@ namespace Belmebex.Tests
 			string yearly = service.AddEspecsLicense( true, 7, true, end );
 			string perpetual = service.AddEspecsLicense( true, 3, false, end );
 
-			EspecsLicenseInfo info = Call( c => c.RegisterEspecsLicense( Request( yearly ) ) );
+			EspecsLicenseInfo info = Especs( yearly );
 			Assert.Equal( 7, info.NumberOfSeats );
 			Assert.Equal( end, info.ExpirationDate );
 
-			info = Call( c => c.RegisterEspecsLicense( Request( perpetual ) ) );
+			info = Especs( perpetual );
 			Assert.Equal( 3, info.NumberOfSeats );
 			Assert.Null( info.ExpirationDate );
 		}
@@ -43,13 +43,13 @@ namespace Belmebex.Tests
 			string inactive = service.AddEspecsLicense( false, 5, false, null );
 			foreach ( string serial in new[] { inactive, "T-unknown-" + Guid.NewGuid().ToString( "N" ) } )
 			{
-				var fault = Assert.Throws<FaultException<RegistrationFault>>( () => Call( c => c.RegisterEspecsLicense( Request( serial ) ) ) );
+				var fault = Assert.Throws<FaultException<RegistrationFault>>( () => Especs( serial ) );
 				Assert.Equal( "The e-SPECS serial number \"" + serial + "\" was not recognized.", fault.Detail.ErrorMessage );
 			}
 
-			var msFault = Assert.Throws<FaultException<RegistrationFault>>( () => Call( c => c.RegisterMasterSpecLicense( Request( inactive ) ) ) );
+			var msFault = Assert.Throws<FaultException<RegistrationFault>>( () => MasterSpec( inactive ) );
 			Assert.Equal( "The MasterSpec serial number \"" + inactive + "\" was not recognized.", msFault.Detail.ErrorMessage );
-			msFault = Assert.Throws<FaultException<RegistrationFault>>( () => Call( c => c.RegisterMasterSpecLicenseWithSections( Request( inactive ) ) ) );
+			msFault = Assert.Throws<FaultException<RegistrationFault>>( () => WithSections( inactive ) );
 			Assert.Contains( inactive, msFault.Detail.ErrorMessage );
 		}
 
@@ -60,11 +60,11 @@ namespace Belmebex.Tests
 			string yearly = service.AddMasterSpecCustomer( new byte[] { 0x01, 0x02, 0x00, 0x80, 0xFF }, true, end );
 			string perpetual = service.AddMasterSpecCustomer( new byte[] { 0x05 }, false, end );
 
-			MasterSpecLicenseInfo info = Call( c => c.RegisterMasterSpecLicense( Request( yearly ) ) );
+			MasterSpecLicenseInfo info = MasterSpec( yearly );
 			Assert.Equal( unchecked( (int) 0x80000201 ), info.LibraryBits );
 			Assert.Equal( end, info.ExpirationDate );
 
-			info = Call( c => c.RegisterMasterSpecLicense( Request( perpetual ) ) );
+			info = MasterSpec( perpetual );
 			Assert.Equal( 5, info.LibraryBits );
 			Assert.Null( info.ExpirationDate );
 		}
@@ -76,15 +76,15 @@ namespace Belmebex.Tests
 			int id = new Random().Next( 1000000, 100000000 );
 			// Library bits 0 and 9 are licensed, bit 1 is not. The second library's one section id starts
 			// with the digits of the first library's first id; only whole ids match.
-			service.AddLibrary( 0, "FL", "Arch " + tag, Section( id, "012100" ), Section( id + 1, "0400" ), Section( id + 2, "00" ), Section( id + 3, "1000" ) );
-			service.AddLibrary( 9, "SF", "Civil " + tag, Section( id * 10 + 1, "101000" ) );
-			service.AddLibrary( 1, "OT", "Outline " + tag, Section( id + 4, "099000" ) );
+			service.AddLibrary( 0, "FL", "Arch " + tag, id, "012100", id + 1, "0400", id + 2, "00", id + 3, "1000" );
+			service.AddLibrary( 9, "SF", "Civil " + tag, id * 10 + 1, "101000" );
+			service.AddLibrary( 1, "OT", "Outline " + tag, id + 4, "099000" );
 			string serial = service.AddMasterSpecCustomer( new byte[] { 0x01, 0x02 }, false, null );
 
-			MasterSpecLicenseInfoWithSections info = Call( c => c.RegisterMasterSpecLicenseWithSections( Request( serial ) ) );
+			MasterSpecLicenseInfoWithSections info = WithSections( serial );
 			Assert.Equal( 513, info.LibraryBits );
-			Assert.Equal( new long[] { 0, 4, 10, 121 }, Sorted( info.Sections["FL Arch " + tag] ) );
-			Assert.Equal( new long[] { 1010 }, Sorted( info.Sections["SF Civil " + tag] ) );
+			Assert.Equal( new long[] { 0, 4, 10, 121 }, info.Sections["FL Arch " + tag].OrderBy( n => n ) );
+			Assert.Equal( new long[] { 1010 }, info.Sections["SF Civil " + tag] );
 			Assert.False( info.Sections.ContainsKey( "OT Outline " + tag ) );
 		}
 
@@ -96,10 +96,10 @@ namespace Belmebex.Tests
 			service.InterwebConnectionString = connectionString.Replace( "password=licensing", "password=wrong" );
 			try
 			{
-				var fault = Assert.Throws<FaultException<RegistrationFault>>( () => Call( c => c.RegisterEspecsLicense( Request( serial ) ) ) );
+				var fault = Assert.Throws<FaultException<RegistrationFault>>( () => Especs( serial ) );
 				Assert.StartsWith( "There was an error on the licensing server end when trying to register e-SPECS. Details: ", fault.Detail.ErrorMessage );
 				Assert.Contains( "Access denied for user 'licensing'", fault.Detail.ErrorMessage );
-				fault = Assert.Throws<FaultException<RegistrationFault>>( () => Call( c => c.RegisterMasterSpecLicense( Request( serial ) ) ) );
+				fault = Assert.Throws<FaultException<RegistrationFault>>( () => MasterSpec( serial ) );
 				Assert.StartsWith( "There was an error on the licensing server end when trying to register MasterSpec. Details: ", fault.Detail.ErrorMessage );
 				Assert.Contains( "Access denied for user 'licensing'", fault.Detail.ErrorMessage );
 			}
@@ -141,34 +141,30 @@ namespace Belmebex.Tests
 			Assert.Equal( end, withSections.ExpirationDate );
 		}
 
+		private EspecsLicenseInfo Especs( string serial )
+		{
+			return Call( c => c.RegisterEspecsLicense( Request( serial ) ) );
+		}
+
+		private MasterSpecLicenseInfo MasterSpec( string serial )
+		{
+			return Call( c => c.RegisterMasterSpecLicense( Request( serial ) ) );
+		}
+
+		private MasterSpecLicenseInfoWithSections WithSections( string serial )
+		{
+			return Call( c => c.RegisterMasterSpecLicenseWithSections( Request( serial ) ) );
+		}
+
 		private T Call<T>( Func<LicenseRegistration.LicensingServiceReference.EspecsLicensingServiceClient, T> operation )
 		{
-			var client = service.NewClient();
-			try
-			{
+			using ( var client = service.NewClient() )
 				return operation( client );
-			}
-			finally
-			{
-				client.Abort();
-			}
 		}
 
 		private static LicenseRegistrationRequest Request( string serial )
 		{
 			return new LicenseRegistrationRequest { CompanyName = "Acme", EmailAddress = "it@acme.example", MacAddress = "00:11:22:33:44:55", SerialNumber = serial };
-		}
-
-		private static KeyValuePair<int, string> Section( int id, string number )
-		{
-			return new KeyValuePair<int, string>( id, number );
-		}
-
-		private static long[] Sorted( HashSet<long> values )
-		{
-			var list = new List<long>( values );
-			list.Sort();
-			return list.ToArray();
 		}
 	}
 }

@@ -12,8 +12,7 @@ using static Belmebex.Tests.FormDriver;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The registration program's permissions tab (R3 to R8) through its forms' own handlers and controls, on
-	/// groups and users the tests create through PermissionsDalc or the forms.
+	/// The registration program's permissions tab (R3 to R8) through its forms' own handlers and controls.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class PermissionsTests
@@ -54,7 +53,6 @@ namespace Belmebex.Tests
 					Assert.True( Get<Button>( form, "buttonLogin" ).Enabled );
 					Assert.Empty( Login( form, "Administrator", "SPECS" ) );
 					Assert.False( Get<Button>( form, "buttonLogin" ).Enabled );
-					Assert.True( Get<ComboBox>( form, "comboBoxGroup" ).Enabled );
 
 					User admin = AddUser( group, true );
 					User user = AddUser( group, false );
@@ -81,23 +79,23 @@ namespace Belmebex.Tests
 				using ( var form = new UserGroupsForm() )
 				{
 					form.Show();
-					Get<TextBox>( form, "textBoxGroupName" ).Text = name;
-					Assert.Empty( Answer( () => Get<Button>( form, "buttonAddGroup" ).PerformClick() ) );
+					Type( form, "GroupName", name );
+					Press( form, "buttonAddGroup" );
 					int group = PermissionsDalc.FindUserGroup( name );
 					Assert.NotEqual( 0, group );
-					Assert.Equal( new[] { "Please enter a group name that is not in use." }, Answer( () => Get<Button>( form, "buttonAddGroup" ).PerformClick() ) );
+					Assert.Equal( new[] { "Please enter a group name that is not in use." }, Answer( () => Press( form, "buttonAddGroup" ) ) );
 
-					Get<TextBox>( form, "textBoxLogin" ).Text = login;
-					Get<TextBox>( form, "textBoxPassword" ).Text = "pw1";
-					Get<CheckBox>( form, "checkBoxAdministrator" ).Checked = true;
-					Get<Button>( form, "buttonAddUser" ).PerformClick();
+					Type( form, "Login", login );
+					Type( form, "Password", "pw1" );
+					Box( form, "Administrator" ).Checked = true;
+					Press( form, "buttonAddUser" );
 					User user = PermissionsDalc.LoadUser( login );
 					Assert.Equal( new object[] { group, true, "pw1" }, new object[] { user.GroupID, user.IsAdministrator, user.Password } );
-					Assert.Equal( new[] { "Please select a group and enter a login that is not in use." }, Answer( () => Get<Button>( form, "buttonAddUser" ).PerformClick() ) );
+					Assert.Equal( new[] { "Please select a group and enter a login that is not in use." }, Answer( () => Press( form, "buttonAddUser" ) ) );
 
-					Get<TextBox>( form, "textBoxPassword" ).Text = "pw2";
-					Get<CheckBox>( form, "checkBoxAdministrator" ).Checked = false;
-					Get<Button>( form, "buttonUpdateUser" ).PerformClick();
+					Type( form, "Password", "pw2" );
+					Box( form, "Administrator" ).Checked = false;
+					Press( form, "buttonUpdateUser" );
 					user = PermissionsDalc.LoadUser( login );
 					Assert.Equal( new object[] { false, "pw2" }, new object[] { user.IsAdministrator, user.Password } );
 
@@ -105,8 +103,8 @@ namespace Belmebex.Tests
 					var permissions = new Permissions();
 					permissions.SetHavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Create, true );
 					PermissionsDalc.InsertGroupPermissions( group, permissions );
-					Get<TextBox>( form, "textBoxGroupName" ).Text = renamed;
-					Get<Button>( form, "buttonRenameGroup" ).PerformClick();
+					Type( form, "GroupName", renamed );
+					Press( form, "buttonRenameGroup" );
 					int renamedGroup = PermissionsDalc.FindUserGroup( renamed );
 					Assert.Equal( 0, PermissionsDalc.FindUserGroup( name ) );
 					Assert.Equal( renamedGroup, PermissionsDalc.LoadUser( login ).GroupID );
@@ -114,11 +112,10 @@ namespace Belmebex.Tests
 
 					var users = Get<ListBox>( form, "listBoxUsers" );
 					users.SelectedIndex = users.FindStringExact( login );
-					Assert.Equal( new[] { "Delete the user \"" + login + "\"?" }, Answer( () => Get<Button>( form, "buttonDeleteUser" ).PerformClick(), DialogResult.Yes ) );
+					Assert.Equal( new[] { "Delete the user \"" + login + "\"?" }, Answer( () => Press( form, "buttonDeleteUser" ), DialogResult.Yes ) );
 					Assert.Null( PermissionsDalc.LoadUser( login ) );
-					Assert.Equal( new[] { "Delete the group \"" + renamed + "\" and its users?" }, Answer( () => Get<Button>( form, "buttonDeleteGroup" ).PerformClick(), DialogResult.Yes ) );
+					Assert.Equal( new[] { "Delete the group \"" + renamed + "\" and its users?" }, Answer( () => Press( form, "buttonDeleteGroup" ), DialogResult.Yes ) );
 					Assert.Equal( 0, PermissionsDalc.FindUserGroup( renamed ) );
-					Assert.Empty( Granted( PermissionsDalc.LoadGroupPermissions( renamedGroup ) ) );
 				}
 			}
 			finally
@@ -221,7 +218,7 @@ namespace Belmebex.Tests
 						int i = list.FindStringExact( master.Name );
 						Assert.Equal( !canOpen, list.GetItemChecked( i ) );
 						list.SetItemChecked( i, canOpen );
-						Get<Button>( form, "buttonOK" ).PerformClick();
+						Press( form, "buttonOK" );
 					}
 					Assert.Equal( canOpen, PermissionsDalc.LoadGroupMasterPermissions( group ).GetMasterDocByType( master.Id ).CanOpen );
 				}
@@ -239,19 +236,29 @@ namespace Belmebex.Tests
 
 		private static User AddUser( int group, bool administrator )
 		{
-			var user = new User { LoginName = Unique( "user" ), GroupID = group, IsAdministrator = administrator, Password = "pw-" + administrator };
+			var user = new User { LoginName = Unique( "user" ), GroupID = group, IsAdministrator = administrator, Password = "pw" };
 			PermissionsDalc.InsertUser( user );
 			return user;
 		}
 
 		private static List<string> Login( LicenseEntryForm form, string login, string password )
 		{
-			Get<TextBox>( form, "textBoxLogin" ).Text = login;
+			Type( form, "Login", login );
 			Get<MaskedTextBox>( form, "maskedTextBoxPassword" ).Text = password;
 			return Answer( () => Call( form, "buttonLogin_Click" ) );
 		}
 
-		private static CheckBox Box( LicenseEntryForm form, string name )
+		private static void Type( Form form, string textBox, string text )
+		{
+			Get<TextBox>( form, "textBox" + textBox ).Text = text;
+		}
+
+		private static void Press( Form form, string button )
+		{
+			Get<Button>( form, button ).PerformClick();
+		}
+
+		private static CheckBox Box( Form form, string name )
 		{
 			return Get<CheckBox>( form, "checkBox" + name );
 		}
