@@ -18,7 +18,7 @@ start)
 	fi
 	mariadbd --no-defaults --datadir="$dir/data" --socket="$sock" --port="$port" \
 		--bind-address=127.0.0.1 --lower-case-table-names=1 --user="$(id -un)" \
-		--pid-file="$dir/mysqld.pid" --log-error="$dir/error.log" --skip-log-bin >/dev/null 2>&1 &
+		--max-connections=500 --pid-file="$dir/mysqld.pid" --log-error="$dir/error.log" --skip-log-bin >/dev/null 2>&1 &
 	for i in $(seq 60); do client -e 'select 1' >/dev/null 2>&1 && break; sleep 0.5; done
 	client -e 'select 1' >/dev/null
 	;;

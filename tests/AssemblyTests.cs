@@ -22,7 +22,10 @@ namespace Belmebex.Tests
 	{
 		public BaseDocument BaseDoc;
 		public Project Project;
-		public string Suffix = Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+		/// <summary>
+		/// Letters only: digits in a section title would be read as the section's number.
+		/// </summary>
+		public string Suffix = new string( Guid.NewGuid().ToString( "N" ).Substring( 0, 8 ).Select( c => char.IsDigit( c ) ? (char) ( 'g' + c - '0' ) : c ).ToArray() );
 
 		/// <summary>
 		/// Sections 1000 "Walls …" (tags 5 WALL, 6 under 5 BRICK) and 2000 "Doors …" (tag 5 DOOR),
@@ -269,6 +272,68 @@ namespace Belmebex.Tests
 			Assert.Null( source.GetEspecsProject() );
 			world.Project.DeleteAssemblies();
 			Assert.Equal( 0, world.Project.GetAssemblies().Count );
+		}
+
+		[Fact]
+		public void AssociationDialogSavesExportsAndImportsSectionLinks()
+		{
+			LoadCodes();
+			var world = new BindingWorld();
+			var source = new ModelAssemblySource();
+			source.SetEspecsProject( world.Project );
+			source.Model.Add( Wall() );
+			source.ExportAssemblies();
+			string walls = "Walls " + world.Suffix, file = Path.Combine( Path.GetTempPath(), "bx-" + world.Suffix + ".csv" );
+
+			// The user picks the exported assembly, checks the walls section, exports, then saves on Done.
+			using ( var form = new AssemblyToSectionAssociationForm { ProjectID = world.Project.GetId() } )
+			{
+				form.Show();
+				var assemblies = FormDriver.Get<CheckedListBox>( form, "CheckedlistBoxAssemblies" );
+				var sections = FormDriver.Get<CheckedListBox>( form, "checkedListBoxSections" );
+				Assert.Equal( new[] { "B2010 - Exterior Walls" }, assemblies.Items.Cast<object>().Select( i => i.ToString() ) );
+				assemblies.SelectedIndex = 0;
+				int index = sections.FindStringExact( walls );
+				sections.SetItemChecked( index, true );
+				sections.SelectedIndex = index;
+				ChooseFile( FormDriver.Get<FileDialog>( form, "saveFileDialog1" ), file, () => FormDriver.Call( form, "buttonExport_Click" ) );
+				Assert.Equal( new[] { "Save Section Association changes?" }, FormDriver.Answer( () => FormDriver.Call( form, "buttonClose_Click" ), DialogResult.Yes ) );
+			}
+			Assert.Equal( new[] { walls }, world.Project.GetAllAssociatedSections()["B2010"] );
+			Assert.Equal( new[] { "ES80", "B2010,001000,B2010 - Exterior Walls," + walls }, File.ReadAllLines( file ) );
+
+			// Imported into the project without links, the file's rows are linked again when saved.
+			world.Project.RemoveSectionAssociations();
+			using ( var form = new AssemblyToSectionAssociationForm { ProjectID = world.Project.GetId() } )
+			{
+				form.Show();
+				ChooseFile( FormDriver.Get<FileDialog>( form, "openFileDialog1" ), file, () => FormDriver.Call( form, "buttonImport_Click" ) );
+				FormDriver.Answer( () => FormDriver.Call( form, "buttonClose_Click" ), DialogResult.Yes );
+			}
+			Assert.Equal( new[] { walls }, world.Project.GetAllAssociatedSections()["B2010"] );
+			File.Delete( file );
+		}
+
+		/// <summary>
+		/// Runs the action, typing the path into the file dialog it opens and pressing its Open/Save button.
+		/// </summary>
+		private static void ChooseFile( FileDialog dialog, string path, Action action )
+		{
+			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			using ( var timer = new Timer { Interval = 50 } )
+			{
+				timer.Tick += ( sender, e ) =>
+				{
+					var name = (ComboBox) typeof( FileDialog ).GetField( "fileNameComboBox", flags ).GetValue( dialog );
+					if ( name == null || !name.Visible )
+						return;
+					timer.Stop();
+					name.Text = path;
+					( (Button) typeof( FileDialog ).GetField( "openSaveButton", flags ).GetValue( dialog ) ).PerformClick();
+				};
+				timer.Start();
+				action();
+			}
 		}
 
 		[Fact]

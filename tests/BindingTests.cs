@@ -193,6 +193,17 @@ namespace Belmebex.Tests
 				Dictionary<int, int> map = grid.GetBaseDocumentAssociations();
 				Assert.Equal( world.BaseDoc.Id, map[world.BaseDoc.Id] );
 				Assert.Equal( -1, map[999999] );
+
+				// A target another row has already is refused; several rows may stay at "(None)".
+				var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				Func<string, bool> choose = target =>
+				{
+					var e = (System.Windows.Forms.DataGridViewCellValidatingEventArgs) Activator.CreateInstance( typeof( System.Windows.Forms.DataGridViewCellValidatingEventArgs ), flags, null, new object[] { 1, 1, target }, null );
+					typeof( ImportedBindingBaseDocSelectorGridView ).GetMethod( "OnCellValidating", flags ).Invoke( grid, new object[] { e } );
+					return !e.Cancel;
+				};
+				Assert.Single( FormDriver.Answer( () => Assert.False( choose( world.BaseDoc.GetName() ) ) ) );
+				Assert.Empty( FormDriver.Answer( () => Assert.True( choose( "(None)" ) ) ) );
 			}
 		}
 

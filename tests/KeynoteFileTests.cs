@@ -13,7 +13,7 @@ namespace Belmebex.Tests
 {
 	/// <summary>
 	/// Keynote jobs that read or write files (export, import, the CAD keynote text file) and the
-	/// section-wide jobs (regenerate, copy and replace), with the checkout rule they rest on.
+	/// section-wide jobs (regenerate, copy and replace), with the checkout rule they rest on; settings and find (K14, K15).
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class KeynoteFileTests : IDisposable
@@ -36,8 +36,10 @@ namespace Belmebex.Tests
 		/// nodes of the tree view are loaded in the background, then the exporter gets the view's tree,
 		/// checked as the view checks it.
 		/// </summary>
-		private static string Export( BaseDocument doc, string path )
+		private static string Export( BaseDocument doc, string path, KeynoteExportOptions options = null, Action<KeynotesTreeView> then = null )
 		{
+			options = options ?? new KeynoteExportOptions { IncludeSectionInValue = false };
+			options.ExportFilePath = path;
 			using ( var window = new Form() )
 			{
 				// Set up as the keynotes window sets up its tree view.
@@ -50,11 +52,12 @@ namespace Belmebex.Tests
 				bool done = false;
 				view.AfterLoadChildren += ( s, e ) =>
 				{
-					new KeynoteExporter( view.KeynoteTree, new KeynoteExportOptions { ExportFilePath = path, IncludeSectionInValue = false } ).Export();
+					new KeynoteExporter( view.KeynoteTree, options ).Export();
 					done = true;
 				};
 				view.KeynoteTree.LoadAllNodesAsync();
 				PumpUntil( () => done );
+				then?.Invoke( view );
 			}
 			return File.ReadAllText( path );
 		}
@@ -146,6 +149,36 @@ namespace Belmebex.Tests
 			string path = Path.Combine( folder, name );
 			File.WriteAllLines( path, lines );
 			return path;
+		}
+
+		[Fact]
+		public void SettingsPutTheSectionIntoExportedValuesAndFindSelectsTheMatch()
+		{
+			BaseDocument doc = CreateMaster();
+			// K14: the window hands its Settings to the settings dialog, then to the exporter.
+			var options = new KeynoteExportOptions();
+			try
+			{
+				using ( var form = new KeynoteSettingsForm( options, false ) )
+				{
+					form.Show();
+					SectionPickerTests.Control<CheckBox>( form, "checkBoxIncludeSectionNumber" ).Checked = true;
+					SectionPickerTests.Control<Button>( form, "buttonOK" ).PerformClick();
+				}
+				string text = Export( doc, Path.Combine( folder, "settings.txt" ), options, view =>
+				{
+					// K15: find selects the next node holding the text (any case), wrapping around.
+					Assert.Contains( "TYPE X GYPSUM BOARD", view.Find( "type x", Belmebex.Base.Controls.FindOccurrence.Next ).Text );
+					Assert.Same( view.SelectedNode, view.Find( "type x", Belmebex.Base.Controls.FindOccurrence.Previous ) );
+					Assert.Null( view.Find( "no such keynote", Belmebex.Base.Controls.FindOccurrence.Next ) );
+				} );
+				Assert.Contains( "092900.A01\t092900 - TYPE X GYPSUM BOARD\t092900\n", text.Replace( "\r", "" ) );
+			}
+			finally
+			{
+				options.IncludeSectionInValue = false;
+				options.Save();
+			}
 		}
 
 		[Fact]

@@ -96,6 +96,33 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
+		public void CopyAndEditDialogsWriteMasterKeynotesAtOnce()
+		{
+			BaseDocument doc = CreateMaster();
+			using ( var window = new System.Windows.Forms.Form() )
+			{
+				var view = new KeynotesTreeView { CheckBoxes = true, EnforceHierarchy = true };
+				window.Controls.Add( view );
+				window.Show();
+				view.SetMaster( doc );
+				// K3: the copy dialog comes filled in with the keynote's suffix, the next modifier and its value.
+				SectionPickerTests.WithDialog<KeynoteNewForm>( () => view.CopyKeynote( view.Keynotes.GetKeynote( Drywall, "A", 1 ) ), form =>
+				{
+					SectionPickerTests.Control<System.Windows.Forms.CheckBox>( form, "checkBoxKeepOpen" ).Checked = false;
+					SectionPickerTests.Control<System.Windows.Forms.Button>( form, "buttonAdd" ).PerformClick();
+				} );
+				// K4: in the edit dialog a master keynote's key can move to a free one.
+				SectionPickerTests.WithDialog<KeynoteEditForm>( () => view.EditKeynote( view.Keynotes.GetKeynote( Drywall, "A", 2 ) ), form =>
+				{
+					SectionPickerTests.Control<KeynoteEditControl>( form, "keynoteEditControl" ).SuffixModifier = 5;
+					SectionPickerTests.Control<System.Windows.Forms.Button>( form, "buttonOK" ).PerformClick();
+				} );
+			}
+			Assert.Equal( "TYPE X GYPSUM BOARD", new MasterKeynoteSet( doc ).GetKeynote( Drywall, "A", 5 ).Value );
+			Assert.Null( new MasterKeynoteSet( doc ).GetKeynote( Drywall, "A", 2 ) );
+		}
+
+		[Fact]
 		public void ProjectKeynotesComeFromTheMasterAndAreStoredAtCheckIn()
 		{
 			EspecsApplicationSettings.AuthorName = "author-one";

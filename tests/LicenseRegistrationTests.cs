@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
+using Belmebex.Connectivity.Servers;
+using Belmebex.Especs;
 using Belmebex.Licensing;
 using LicenseRegistration;
 using Xunit;
@@ -125,6 +128,68 @@ namespace Belmebex.Tests
 				}
 				Assert.Equal( before, Versions( "SELECT * FROM Versions" ) );
 			} );
+		}
+
+		private const string Critical = "SELECT GROUP_CONCAT(CONCAT(SectionNumber, '=', critical) ORDER BY SectionNumber) FROM BaseDocs";
+
+		[Fact]
+		public void MasterSpecFlagsOrSectionsAreLicensedInTheLibrary()
+		{
+			// The full-length MasterSpec library (base document 7), its sections in libraries ASC (32) and ASC_S (64).
+			string name = "MasterSpec " + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+			string db = name.Replace( " ", "_" );
+			BaseDocuments.Create( name, db, MasterFormat.MF04, "Q1 2024", 7 );
+			try
+			{
+				Sql( db, "INSERT INTO BaseDocs (SectionNumber, critical) VALUES (4, 1), (99, 0), (121, 0), (77, 2)" );
+				Sql( db, "INSERT INTO DocLibs VALUES (4, 64), (99, 64), (121, 32), (77, 32)" );
+				Assert.True( DocumentMasterLicense.IsMasterSpecAvalable() );
+				string serial = service.AddMasterSpecCustomer( new byte[] { 0, 0, 0, 0x80 }, false, null );
+				string tag = Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
+				int id = new Random().Next( 1000000, 100000000 );
+				service.AddLibrary( 31, "FL", "Arch " + tag, id, "0400", id + 1, "009900" );
+
+				// Below version 10: the licence bits (FullLengthAscBasic) become library flags.
+				WithVersions( () =>
+				{
+					RegisterMasterSpec( serial );
+					Assert.Equal( "4=0,77=2,99=0,121=1", Sql( db, Critical ) );
+					Assert.Equal( new object[] { serial, "Perpetual", 32, 0, 0 }, Versions( "SELECT SerialNumber, expires, FLL, SFL, OLL FROM Versions" ) );
+				} );
+				// From version 10: exactly the library's sections that the service names.
+				WithVersions( () =>
+				{
+					RegisterMasterSpec( serial );
+					Assert.Equal( "4=1,77=2,99=1,121=0", Sql( db, Critical ) );
+				}, "10.0" );
+			}
+			finally
+			{
+				Sql( "ESPECS_SYSTEM", "DELETE FROM DocTypes WHERE DocType = 7" );
+				Sql( "master", "DROP DATABASE IF EXISTS [" + db + "]" );
+				BaseDocuments.ReCacheBaseDocuments();
+			}
+		}
+
+		private static void RegisterMasterSpec( string serial )
+		{
+			using ( var form = new LicenseEntryForm() )
+			{
+				form.MasterSpecSerialNumberString = serial;
+				var messages = Click( form, "", "buttonLicenseMasterSpec_Click" );
+				Assert.Equal( "MasterSpec licensed successfully.", Get<Label>( form, "labelMasterSpecStatus" ).Text );
+				Assert.Equal( new[] { "Thank you for purchasing MasterSpec!", "Your MasterSpec license is non-expiring.", "" }, Lines( messages ) );
+			}
+		}
+
+		private static string Sql( string database, string sql )
+		{
+			using ( IDbConnection conn = ActiveServer.GetConnection( database ) )
+			{
+				IDbCommand cmd = conn.CreateCommand();
+				cmd.CommandText = sql;
+				return Convert.ToString( cmd.ExecuteScalar() );
+			}
 		}
 
 		/// <summary>Fills in the tab, clicks, waits for the background work; returns the messages shown.</summary>

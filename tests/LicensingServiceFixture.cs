@@ -21,7 +21,7 @@ namespace Belmebex.Tests
 		private static readonly string DbPort = Environment.GetEnvironmentVariable( "BELMEBEX_DB_PORT" ) ?? "13306";
 		private readonly ServiceHost host;
 		private readonly EndpointAddress address;
-		private readonly List<string> cleanup = new List<string>();
+		private readonly List<Action> cleanup = new List<Action>();
 
 		public LicensingServiceFixture()
 		{
@@ -60,7 +60,7 @@ namespace Belmebex.Tests
 			string serial = "T-" + Guid.NewGuid().ToString( "N" );
 			Execute( "INSERT INTO product_license (serial, is_active, seat_count, yearly_license, end_date) VALUES (@s, @a, @n, @y, @e)",
 				"@s", serial, "@a", active, "@n", seats, "@y", yearly, "@e", endDate );
-			cleanup.Add( "DELETE FROM product_license WHERE serial = '" + serial + "'" );
+			cleanup.Add( () => Execute( "DELETE FROM product_license WHERE serial = @s", "@s", serial ) );
 			return serial;
 		}
 
@@ -72,7 +72,7 @@ namespace Belmebex.Tests
 			string serial = "T-" + Guid.NewGuid().ToString( "N" );
 			Execute( "INSERT INTO customer_customer (serial_masterspec, masterspec_list, masterspec_yearly, masterspec_end_date) VALUES (@s, @l, @y, @e)",
 				"@s", serial, "@l", libraryList, "@y", yearly, "@e", endDate );
-			cleanup.Add( "DELETE FROM customer_customer WHERE serial_masterspec = '" + serial + "'" );
+			cleanup.Add( () => Execute( "DELETE FROM customer_customer WHERE serial_masterspec = @s", "@s", serial ) );
 			return serial;
 		}
 
@@ -85,19 +85,20 @@ namespace Belmebex.Tests
 			for ( int i = 0; i < sections.Length; i += 2 )
 			{
 				Execute( "INSERT INTO product_mssection (id, section_number) VALUES (@i, @n)", "@i", sections[i], "@n", sections[i + 1] );
-				cleanup.Add( "DELETE FROM product_mssection WHERE id = " + sections[i] );
+				object id = sections[i];
+				cleanup.Add( () => Execute( "DELETE FROM product_mssection WHERE id = @i", "@i", id ) );
 				ids.Add( sections[i] );
 			}
 			Execute( "INSERT INTO product_mslibrary (bit, form_type, name, section_list) VALUES (@b, @f, @n, @l)",
 				"@b", bit, "@f", formType, "@n", name, "@l", string.Join( ",", ids ) );
-			cleanup.Add( "DELETE FROM product_mslibrary WHERE name = '" + name + "'" );
+			cleanup.Add( () => Execute( "DELETE FROM product_mslibrary WHERE name = @n", "@n", name ) );
 		}
 
 		public void Dispose()
 		{
 			host.Close();
-			foreach ( string sql in cleanup )
-				Execute( sql );
+			foreach ( Action delete in cleanup )
+				delete();
 		}
 
 		/// <summary>

@@ -229,6 +229,53 @@ namespace Belmebex.Tests
 			}
 		}
 
+		[Fact]
+		public void SignedInUsersItemAndMasterPermissionsAreChecked()
+		{
+			const string Contact = ".\nContact your e-SPECS system administrator to reset permissions.";
+			BaseDocument master = BaseDocumentTests.CreateMaster();
+			string name = Unique( "Group" );
+			int group = PermissionsDalc.InsertUserGroup( name );
+			bool enabled = PermissionsDalc.GetPermissionsEnabled();
+			try
+			{
+				User user = AddUser( group, false );
+				var permissions = new Permissions();
+				permissions.SetHavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Modify, true );
+				PermissionsDalc.InsertUserPermissions( user.UserID, permissions );
+				var masters = new MasterDocPermissions();
+				masters.AddMaster( new MasterDoc( master.Id, master.Name, true ) );
+				PermissionsDalc.InsertUserMasterPermissions( user.UserID, masters );
+
+				Permission.PermissionsEnabled = true;
+				Assert.Equal( user.LoginName, Permission.Startup( user.LoginName ) );
+				Assert.Equal( user.UserID, Permission.UserID );
+				Assert.Empty( Answer( () => Assert.True( Permission.HavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Modify ) &&
+					Permission.HaveMasterPermission( master.Id, PermissionsMasterActionType.Open ) ) ) );
+				Assert.Equal( new[] { "You do not have permission to Delete Keynotes" + Contact },
+					Answer( () => Assert.False( Permission.HavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Delete ) ) ) );
+				Assert.Empty( Answer( () => Assert.False( Permission.HavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Create, false ) ) ) );
+
+				// An unknown login is user 0: every check is denied.
+				Assert.Equal( "", Permission.Startup( Unique( "nobody" ) ) );
+				Assert.Equal( 0, Permission.UserID );
+				Assert.False( Permission.HavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Modify, false ) );
+				Assert.Equal( new[] { "You do not have permission to Open '" + master.Name + "'" + Contact },
+					Answer( () => Assert.False( Permission.HaveMasterPermission( master.Id, PermissionsMasterActionType.Open ) ) ) );
+
+				// Switched off for everybody: every check passes.
+				Permission.PermissionsEnabled = false;
+				Assert.False( PermissionsDalc.GetPermissionsEnabled() );
+				Assert.Empty( Answer( () => Assert.True( Permission.HavePermission( PermissionsItemType.Keynotes, PermissionsActionType.Delete ) &&
+					Permission.HaveMasterPermission( master.Id, PermissionsMasterActionType.Open ) ) ) );
+			}
+			finally
+			{
+				PermissionsDalc.SetPermissionsEnabled( enabled );
+				DeleteGroups( name );
+			}
+		}
+
 		private static string Unique( string prefix )
 		{
 			return prefix + "-" + Guid.NewGuid().ToString( "N" ).Substring( 0, 10 );
@@ -283,6 +330,7 @@ namespace Belmebex.Tests
 				foreach ( User user in PermissionsDalc.LoadUsers( group ) )
 				{
 					PermissionsDalc.DeleteUserPermissions( user.UserID );
+					PermissionsDalc.DeleteUserMasterPermissions( user.UserID );
 					PermissionsDalc.DeleteUser( user.LoginName );
 				}
 				PermissionsDalc.DeleteGroupPermissions( group );

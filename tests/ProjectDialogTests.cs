@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Belmebex.Tests
 {
-	/// <summary>The rules inside the project dialogs (PR1, PR15, PR19), driven through their own controls.</summary>
+	/// <summary>The rules inside the project dialogs (PR1, PR8, PR15 to PR17, PR19), driven through their own controls.</summary>
 	[Collection( "SpecServer" )]
 	public class ProjectDialogTests
 	{
@@ -32,6 +32,59 @@ namespace Belmebex.Tests
 				form.DialogResult = DialogResult.Cancel;
 				Assert.Null( form.SelectedProject );
 			}
+		}
+
+		[Fact]
+		public void ProjectGroupDialogCreatesTheTypedGroupAndChoosesIt()
+		{
+			string name = ProjectTestData.Unique( "Dialog Group" );
+			Client chosen = null;
+			bool createBeforeTyping = true;
+			SectionPickerTests.WithDialog<ClientSelectionForm>( () => chosen = Clients.ChooseClient(), form =>
+			{
+				createBeforeTyping = Control<Button>( form, "buttonCreate" ).Enabled;
+				Control<TextBox>( form, "textBoxNewClient" ).Text = name;
+				Control<Button>( form, "buttonCreate" ).PerformClick();
+				Control<Button>( form, "buttonOK" ).PerformClick();
+			} );
+			Assert.False( createBeforeTyping );
+			Assert.Equal( name, chosen.Name );
+			Assert.Contains( Clients.GetClients().Cast<Client>(), c => c.Name == name );
+		}
+
+		[Fact]
+		public void FilesDialogLinksACheckedFileToTheSelectedAssemblyCode()
+		{
+			AssemblyTests.LoadCodes();
+			Project project = ProjectTestData.NewProject();
+			string path = System.IO.Path.Combine( System.IO.Path.GetTempPath(), ProjectTestData.Unique( "doors" ).Replace( ' ', '_' ) + ".txt" );
+			System.IO.File.WriteAllText( path, "door schedule" );
+			var file = new ProjectFile( project, path, System.IO.Path.GetFileName( path ), "", "Doors", new System.IO.FileInfo( path ).Length );
+			file.GetProperties();
+			project.StoreProjectFile( file );
+			System.IO.File.Delete( path );
+
+			// PR17: the file list shows the project's files; OK with none checked opens none.
+			string[] listed = null;
+			SectionPickerTests.WithDialog<ProjectFileListForm>( project.DisplayProjectFileList, form =>
+			{
+				listed = Control<CheckedListBox>( form, "checkedListBoxFiles" ).Items.Cast<ProjectFile>().Select( f => f.Name ).ToArray();
+				Control<Button>( form, "buttonOK" ).PerformClick();
+			} );
+			Assert.Equal( new[] { file.Name }, listed );
+
+			// PR16: with C1020 selected, checking the file and saving on OK links it to Interior Doors.
+			using ( var form = new ProjectFilesForm { ProjectName = project.Name, SelectAssembly = "C1020" } )
+			{
+				form.Show();
+				Assert.Equal( "C1020 - Interior Doors", Control<TreeView>( form, "treeViewAssemblies" ).SelectedNode.Text );
+				Control<CheckedListBox>( form, "checkedListBoxFiles" ).SetItemChecked( 0, true );
+				List<string> asked = FormDriver.Answer( Control<Button>( form, "buttonOK" ).PerformClick, DialogResult.Yes );
+				Assert.Equal( new[] { "Save changes to File Associations" }, asked );
+			}
+			ProjectFile stored = project.GetProjectFiles().Projectfiles.Single();
+			project.GetFileAssociations( stored );
+			Assert.Equal( new[] { "Interior Doors" }, stored.AssemblyList );
 		}
 
 		[Fact]

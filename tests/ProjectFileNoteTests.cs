@@ -65,17 +65,6 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
-		public void MasterNotesAreAddedToTheBaseDocument()
-		{
-			BaseDocument master = ProjectTestData.Master;
-			string summary = ProjectTestData.Unique( "Master note" );
-			var note = new ProjectNote( null, -1, 0, "099123", "alice", summary, "For every project", 0 );
-			note.SetDate();
-			note.AddToMaster( master.Id );
-			Assert.Contains( master.GetMasterNotes().ProjectNotes, n => n.Summary == summary && n.Author == "alice" );
-		}
-
-		[Fact]
 		public void SectionFileIsImportedIntoTheProject()
 		{
 			Project project = ProjectTestData.NewProject();

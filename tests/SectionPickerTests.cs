@@ -4,12 +4,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Belmebex.Base.Collections;
 using Belmebex.Especs;
+using Belmebex.Especs.Forms;
 using Xunit;
 
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The section pickers (jobs B9 to B13): each shows what the jobs before it stored, and only
+	/// The base-document and section dialogs (jobs B1, B8) and the section pickers (B9 to B13): each shows what the jobs before it stored, and only
 	/// licensed sections of a master.
 	/// </summary>
 	[Collection( "SpecServer" )]
@@ -29,6 +30,83 @@ namespace Belmebex.Tests
 			var docs = new BaseDocumentCollection();
 			docs.Add( doc );
 			return docs;
+		}
+
+		/// <summary>
+		/// Runs a call that shows a dialog modally; once a T is up, act works on it as the user does.
+		/// </summary>
+		internal static void WithDialog<T>( Action show, Action<T> act ) where T : Form
+		{
+			using ( var timer = new Timer { Interval = 50 } )
+			{
+				timer.Tick += ( sender, e ) =>
+				{
+					T form = Application.OpenForms.OfType<T>().FirstOrDefault( f => f.Visible );
+					if ( form == null )
+						return;
+					timer.Stop();
+					act( form );
+				};
+				timer.Start();
+				show();
+			}
+		}
+
+		internal static T Control<T>( Form form, string name )
+		{
+			return (T) form.GetType().GetField( name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue( form );
+		}
+
+		[Fact]
+		public void ChooseBaseDocumentGivesThePickedMasterAndNoneOnCancel()
+		{
+			BaseDocument doc = MasterWithUnlicensedSection();
+			BaseDocument chosen = null;
+			bool okBeforePick = true;
+			WithDialog<BaseDocumentSelectionForm>( () => chosen = BaseDocuments.ChooseBaseDocument(), form =>
+			{
+				okBeforePick = Control<Button>( form, "buttonOK" ).Enabled;
+				Control<BaseDocumentListBox>( form, "listBoxBaseDocuments" ).SelectedBaseDocument = BaseDocuments.GetBaseDocument( doc.Id );
+				Control<Button>( form, "buttonOK" ).PerformClick();
+			} );
+			Assert.False( okBeforePick );
+			Assert.Equal( doc.Id, chosen.Id );
+
+			WithDialog<BaseDocumentSelectionForm>( () => chosen = BaseDocuments.ChooseBaseDocument(), form =>
+			{
+				Control<BaseDocumentListBox>( form, "listBoxBaseDocuments" ).SelectedBaseDocument = BaseDocuments.GetBaseDocument( doc.Id );
+				Control<Button>( form, "buttonCancel" ).PerformClick();
+			} );
+			Assert.Null( chosen );
+		}
+
+		[Fact]
+		public void SectionPropertiesDialogStoresReleaseAndRevisionOnOkOnly()
+		{
+			BaseDocument doc = MasterWithUnlicensedSection();
+			bool stored = false;
+			string shown = null;
+			WithDialog<SectionPropertiesForm>( () => stored = doc.GetSection( 99123 ).ShowProperties(), form =>
+			{
+				shown = Control<TextBox>( form, "textBoxNumber" ).Text + " " + Control<TextBox>( form, "textBoxName" ).Text;
+				Control<TextBox>( form, "textBoxRelease" ).Text = "12";
+				Control<TextBox>( form, "textBoxRevision" ).Text = "05";
+				Control<Button>( form, "buttonOK" ).PerformClick();
+			} );
+			Assert.True( stored );
+			Assert.Equal( "099123 Interior Painting", shown );
+			Section read = BaseDocuments.GetBaseDocument( doc.Id ).GetSection( 99123 );
+			Assert.Equal( "12", read.GetMajorVersion() );
+			Assert.Equal( "05", read.GetMinorVersion() );
+
+			// Cancel stores nothing.
+			WithDialog<SectionPropertiesForm>( () => stored = doc.GetSection( 99123 ).ShowProperties(), form =>
+			{
+				Control<TextBox>( form, "textBoxRelease" ).Text = "13";
+				Control<Button>( form, "buttonCancel" ).PerformClick();
+			} );
+			Assert.False( stored );
+			Assert.Equal( "12", BaseDocuments.GetBaseDocument( doc.Id ).GetSection( 99123 ).GetMajorVersion() );
 		}
 
 		[Fact]

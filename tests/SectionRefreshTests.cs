@@ -70,25 +70,26 @@ namespace Belmebex.Tests
 			other.Bind( "SYSTEM", "Exterior Walls", 2000, 5 );
 			BindingWorld.Execute( "UPDATE BindingData SET DocType = @doc WHERE DocType = @other", "@doc", world.BaseDoc.Id, "@other", other.BaseDoc.Id );
 
+			// Section 4000 comes in by bindings as well; 3000 will be saved, 4000 not.
+			world.AddSection( 4000, "Floors " + world.Suffix, SectionLicenseStatus.Custom, "FLOOR" );
+			world.Bind( "SYSTEM", "Exterior Walls", 4000, 5 );
+
 			RefreshSectionsForm form = Open( world.Project );
 			Assert.Equal( new[] { "1000 Update Checklist Selection Manual Insert False", "2000 Remove Section Manual Insert False",
-				"2000 Add Section Bindings False", "3000 Add Section Bindings True" }, Rows( form ) );
+				"2000 Add Section Bindings False", "3000 Add Section Bindings True", "4000 Add Section Bindings True" }, Rows( form ) );
 			Apply( form );
 			Assert.Equal( "", Selected( world.Project.GetSection( 1000 ) ) );
 
-			// A section added by bindings and no longer called for is removed, unless it was saved.
-			BindingWorld.Execute( "DELETE FROM BindingData WHERE DocType = @doc AND SectionNumber = 3000", "@doc", world.BaseDoc.Id );
-			BindingWorld.Execute( "INSERT INTO SectionData (ProjectID, DocType, SectionNumber, DataLength, MarkupFlag, ArchiveFlag) VALUES (@p, @doc, '3000', 0, 0, 0)",
-				"@p", world.Project.GetId(), "@doc", world.BaseDoc.Id );
+			// Sections added by bindings and no longer called for are removed, unless they were saved.
+			ProjectSection roofs = world.Project.GetSection( 3000 );
+			roofs.SetContent( @"{\rtf1 Roofs edited\par}" );
+			roofs.StoreContent();
+			BindingWorld.Execute( "DELETE FROM BindingData WHERE DocType = @doc AND SectionNumber IN (3000, 4000)", "@doc", world.BaseDoc.Id );
 			form = Open( world.Project );
-			Assert.Contains( "3000 Remove Section Bindings False", Rows( form ) );
-			form.Close();
-			BindingWorld.Execute( "DELETE FROM SectionData WHERE ProjectID = @p", "@p", world.Project.GetId() );
-			form = Open( world.Project );
-			Assert.Contains( "3000 Remove Section Bindings True", Rows( form ) );
+			Assert.Equal( new[] { "3000 Remove Section Bindings False", "4000 Remove Section Bindings True" }, Rows( form ).Where( r => r.StartsWith( "3000" ) || r.StartsWith( "4000" ) ) );
 			Apply( form );
-			Assert.Equal( new long[] { 3000 }, form.GetSections().RemovedSections.Cast<Section>().Select( s => s.Id ) );
-			Assert.DoesNotContain( 3000L, world.Project.GetSections().Cast<Section>().Select( s => s.Id ) );
+			Assert.Equal( new long[] { 4000 }, form.GetSections().RemovedSections.Cast<Section>().Select( s => s.Id ) );
+			Assert.Equal( new long[] { 1000, 2000, 3000 }, world.Project.GetSections().Cast<Section>().Select( s => s.Id ).OrderBy( id => id ) );
 		}
 
 		private static string Selected( Section section )

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Reflection;
 using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
 using Xunit;
@@ -14,6 +15,18 @@ namespace Belmebex.Tests
 		{
 			Assert.Equal( "1.0", ActiveServer.GetEspecsServerVersion() );
 			Assert.Equal( 1.0, ActiveServer.GetEspecsServerVersionAsDouble() );
+		}
+
+		[Fact]
+		public void ServerFactsAreReadFromMaster()
+		{
+			// ServerDalc is internal (meant for ActiveServer): its calls are made as the library makes them.
+			Type dalc = typeof( ActiveServer ).Assembly.GetType( "Belmebex.Connectivity.Dalc.ServerDalc" );
+			Func<string, object> call = name => dalc.GetMethod( name, BindingFlags.Static | BindingFlags.NonPublic ).Invoke( null, null );
+			Assert.True( ( (Version) call( "GetSqlVersion" ) ).Major > 0 );
+			Assert.NotEmpty( (string) call( "GetServerName" ) );
+			Assert.NotEmpty( (string) call( "GetSqlEdition" ) );
+			Assert.True( System.IO.Directory.Exists( ActiveServer.GetDataDirectory() ) );
 		}
 
 		[Fact]

@@ -29,13 +29,13 @@ namespace Belmebex.Tests
 			Application.DoEvents();
 
 			Assert.Equal( new[] { "a:Out-Of-Date", "c:Up-To-Date", "d:Out-Of-Date", "e:Conflict", "b:Out-Of-Date" }, form.Rows() );
-			form.Menu( "toolStripMenuItemShowUpToDateItems" ).Checked = false;
+			form.MenuItem( "toolStripMenuItemShowUpToDateItems" ).Checked = false;
 			Assert.Equal( 4, form.Grid.Rows.Count );
-			form.Menu( "toolStripMenuItemShowUpToDateItems" ).Checked = true;
+			form.MenuItem( "toolStripMenuItemShowUpToDateItems" ).Checked = true;
 			Assert.Equal( 5, form.Grid.Rows.Count );
 
-			form.Menu( "takeNewestToolStripMenuItem" ).PerformClick();
-			form.Menu( "selectExportsOnlyToolStripMenuItem" ).PerformClick();
+			form.MenuItem( "takeNewestToolStripMenuItem" ).PerformClick();
+			form.MenuItem( "selectExportsOnlyToolStripMenuItem" ).PerformClick();
 			Assert.Equal( new[] { "a:Export", "c:", "d:Export", "e:Import", "b:" }, form.Actions() );
 
 			( (Button)form.Controls.Find( "buttonSync", true )[0] ).PerformClick();
@@ -158,7 +158,7 @@ namespace Belmebex.Tests
 				get { return GridView; }
 			}
 
-			public ToolStripMenuItem Menu( string name )
+			public ToolStripMenuItem MenuItem( string name )
 			{
 				var strip = (ToolStrip)Controls.Find( "toolStripSelections", true )[0];
 				return strip.Items.OfType<ToolStripDropDownButton>().SelectMany( b => b.DropDownItems.OfType<ToolStripMenuItem>() ).Single( m => m.Name == name );

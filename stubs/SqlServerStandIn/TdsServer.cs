@@ -61,6 +61,8 @@ namespace SqlServerStandIn
 		/// </summary>
 		public void Start()
 		{
+			if ( DataFolder.Length > 0 )
+				Directory.CreateDirectory( DataFolder );
 			listener = new TcpListener( IPAddress.Loopback, Port );
 			listener.Start();
 			Port = ( (IPEndPoint) listener.LocalEndpoint ).Port;

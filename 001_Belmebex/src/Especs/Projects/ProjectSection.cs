@@ -19,7 +19,7 @@ namespace Belmebex.Especs.Projects
     {
 
         /// <summary>
-        /// Null title, Unspecified format and -1 style flag or stylesheet mean "not loaded yet" and
+        /// Null title, Unknown format and -1 style flag or stylesheet mean "not loaded yet" and
         /// make the matching getter call Refresh.
         /// </summary>
         string title;
@@ -313,7 +313,7 @@ namespace Belmebex.Especs.Projects
         /// </returns>
         public override MasterFormat GetFormat()
         {
-            // If the database also holds Unspecified, every call goes back to the database.
+            // If the database also holds Unknown, every call goes back to the database.
             if (format == MasterFormat.Unknown)
             {
                 Refresh();

@@ -56,6 +56,9 @@ namespace Belmebex.Integration.Keynotes
 		void buttonOK_Click( object sender, EventArgs e )
 		{
 			UpdateKeynote();
+			// The key is now the keynote's own, so a validation on closing (Mono validates a
+			// modal form as it closes) does not find it taken.
+			this.keynoteEditControl.RememberCurrentKey();
 			this.Close();
 		}
 

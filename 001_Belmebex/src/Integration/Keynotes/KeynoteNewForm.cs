@@ -121,6 +121,9 @@ namespace Belmebex.Integration.Keynotes
 			}
 			else
 			{
+				// The key is now the added keynote's own, so a validation on closing (Mono validates
+				// a modal form as it closes) does not find it taken.
+				keynoteEditControl.RememberCurrentKey();
 				Close();
 			}
 			return newKeynote;
