@@ -76,15 +76,7 @@ namespace Belmebex.Tests
 
 		public static object Execute( string sql, params object[] nameValues )
 		{
-			using ( IDbConnection conn = ActiveServer.GetConnection() )
-			{
-				IDbCommand command = conn.CreateCommand();
-				command.CommandText = sql;
-				for ( int i = 0; i < nameValues.Length; i += 2 )
-					Connection.AddParameter( command, (string) nameValues[i], nameValues[i + 1] );
-				Connection.FormatParameters( command );
-				return command.ExecuteScalar();
-			}
+			return SpecServerFixture.Scalar( DatabaseNames.EspecsData, sql, nameValues );
 		}
 	}
 

@@ -40,7 +40,7 @@ namespace Belmebex.Tests
 			return world;
 		}
 
-		private static string Selected( Section section )
+		internal static string Selected( Section section )
 		{
 			return string.Join( ",", section.GetTags().Cast<Tag>().OfType<ProjectTag>()
 				.Where( t => t.Selected ).Select( t => t.Id + ":" + t.SelectionOrigin ) );

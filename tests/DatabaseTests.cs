@@ -11,18 +11,6 @@ namespace Belmebex.Tests
 	[Collection( "SpecServer" )]
 	public class DatabaseTests
 	{
-		private static object Scalar( string database, string sql, params object[] nameValues )
-		{
-			using ( IDbConnection cnn = ActiveServer.GetConnection( database ) )
-			{
-				IDbCommand cmd = cnn.CreateCommand();
-				cmd.CommandText = sql;
-				for ( int i = 0; i < nameValues.Length; i += 2 )
-					Connection.AddParameter( cmd, (string) nameValues[i], nameValues[i + 1] );
-				return cmd.ExecuteScalar();
-			}
-		}
-
 		private static string Critical( string database )
 		{
 			using ( IDbConnection cnn = ActiveServer.GetConnection( database ) )
@@ -42,9 +30,9 @@ namespace Belmebex.Tests
 		private static string CreateLibraryDatabase( string fragment )
 		{
 			string name = "BX" + fragment + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
-			Scalar( "master", "CREATE DATABASE [" + name + "]" );
-			Scalar( name, "CREATE TABLE Properties (Name varchar(128) NOT NULL PRIMARY KEY, Value varchar(1024))" );
-			Scalar( name, "INSERT INTO Properties (Name, Value) VALUES ('Version', '7.2'), ('Schema', '3')" );
+			SpecServerFixture.Scalar( "master", "CREATE DATABASE [" + name + "]" );
+			SpecServerFixture.Scalar( name, "CREATE TABLE Properties (Name varchar(128) NOT NULL PRIMARY KEY, Value varchar(1024))" );
+			SpecServerFixture.Scalar( name, "INSERT INTO Properties (Name, Value) VALUES ('Version', '7.2'), ('Schema', '3')" );
 			return name;
 		}
 
@@ -66,19 +54,19 @@ namespace Belmebex.Tests
 
 				// A custom id held by another library is replaced by the next free one.
 				string taken = "BXTAKEN" + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 );
-				int takenId = Convert.ToInt32( Scalar( "ESPECS_SYSTEM", "SELECT COALESCE(MAX(DocType), 999) + 1 FROM DocTypes" ) );
-				Scalar( "ESPECS_SYSTEM", "INSERT INTO DocTypes (DocType, TypeName, DB_Name) VALUES (@id, 'taken', @db)", "@id", takenId, "@db", taken );
+				int takenId = Convert.ToInt32( SpecServerFixture.Scalar( "ESPECS_SYSTEM", "SELECT COALESCE(MAX(DocType), 999) + 1 FROM DocTypes" ) );
+				SpecServerFixture.Scalar( "ESPECS_SYSTEM", "INSERT INTO DocTypes (DocType, TypeName, DB_Name) VALUES (@id, 'taken', @db)", "@id", takenId, "@db", taken );
 
 				var library = new LibraryDatabase( name ) { FilePath = db.FilePath, LibraryName = "Test library", LibraryID = takenId, FormatID = 1, Rank = 5 };
 				library.Attach();
 
 				Assert.True( ActiveServer.GetDatabase( name ).Attached );
-				Assert.Equal( takenId + 1, Convert.ToInt32( Scalar( "ESPECS_SYSTEM", "SELECT DocType FROM DocTypes WHERE DB_Name = @db", "@db", name ) ) );
-				Scalar( "ESPECS_SYSTEM", "DELETE FROM DocTypes WHERE DB_Name IN (@a, @b)", "@a", name, "@b", taken );
+				Assert.Equal( takenId + 1, Convert.ToInt32( SpecServerFixture.Scalar( "ESPECS_SYSTEM", "SELECT DocType FROM DocTypes WHERE DB_Name = @db", "@db", name ) ) );
+				SpecServerFixture.Scalar( "ESPECS_SYSTEM", "DELETE FROM DocTypes WHERE DB_Name IN (@a, @b)", "@a", name, "@b", taken );
 			}
 			finally
 			{
-				Scalar( "master", "DROP DATABASE IF EXISTS [" + name + "]" );
+				SpecServerFixture.Scalar( "master", "DROP DATABASE IF EXISTS [" + name + "]" );
 			}
 		}
 
@@ -100,7 +88,7 @@ namespace Belmebex.Tests
 			}
 			finally
 			{
-				Scalar( "master", "DROP DATABASE IF EXISTS [" + name + "]" );
+				SpecServerFixture.Scalar( "master", "DROP DATABASE IF EXISTS [" + name + "]" );
 			}
 		}
 
@@ -108,14 +96,14 @@ namespace Belmebex.Tests
 		public void LicensedLibraryFlagsSurviveALibraryReplacement()
 		{
 			string name = CreateLibraryDatabase( "MSFL" );
-			object fll = Scalar( "ESPECS_SYSTEM", "SELECT FLL FROM Versions" );
+			object fll = SpecServerFixture.Scalar( "ESPECS_SYSTEM", "SELECT FLL FROM Versions" );
 			try
 			{
-				Scalar( name, "CREATE TABLE BaseDocs (SectionNumber bigint NOT NULL PRIMARY KEY, critical int)" );
-				Scalar( name, "CREATE TABLE DocLibs (SectionNumber bigint NOT NULL, ActiveLib int NOT NULL)" );
-				Scalar( name, "INSERT INTO BaseDocs VALUES (10, 0), (20, 1), (30, 2), (40, 3)" );
-				Scalar( name, "INSERT INTO DocLibs VALUES (10, 2), (20, 4), (30, 2), (40, 2)" );
-				Scalar( "ESPECS_SYSTEM", "UPDATE Versions SET FLL = 2" );
+				SpecServerFixture.Scalar( name, "CREATE TABLE BaseDocs (SectionNumber bigint NOT NULL PRIMARY KEY, critical int)" );
+				SpecServerFixture.Scalar( name, "CREATE TABLE DocLibs (SectionNumber bigint NOT NULL, ActiveLib int NOT NULL)" );
+				SpecServerFixture.Scalar( name, "INSERT INTO BaseDocs VALUES (10, 0), (20, 1), (30, 2), (40, 3)" );
+				SpecServerFixture.Scalar( name, "INSERT INTO DocLibs VALUES (10, 2), (20, 4), (30, 2), (40, 2)" );
+				SpecServerFixture.Scalar( "ESPECS_SYSTEM", "UPDATE Versions SET FLL = 2" );
 
 				var library = new LibraryDatabase( name );
 				library.RefreshProperties();
@@ -134,8 +122,8 @@ namespace Belmebex.Tests
 			}
 			finally
 			{
-				Scalar( "ESPECS_SYSTEM", "UPDATE Versions SET FLL = @fll", "@fll", fll );
-				Scalar( "master", "DROP DATABASE IF EXISTS [" + name + "]" );
+				SpecServerFixture.Scalar( "ESPECS_SYSTEM", "UPDATE Versions SET FLL = @fll", "@fll", fll );
+				SpecServerFixture.Scalar( "master", "DROP DATABASE IF EXISTS [" + name + "]" );
 			}
 		}
 	}

@@ -162,8 +162,8 @@ namespace Belmebex.Tests
 				using ( var form = new KeynoteSettingsForm( options, false ) )
 				{
 					form.Show();
-					SectionPickerTests.Control<CheckBox>( form, "checkBoxIncludeSectionNumber" ).Checked = true;
-					SectionPickerTests.Control<Button>( form, "buttonOK" ).PerformClick();
+					FormDriver.Get<CheckBox>( form, "checkBoxIncludeSectionNumber" ).Checked = true;
+					FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
 				}
 				string text = Export( doc, Path.Combine( folder, "settings.txt" ), options, view =>
 				{

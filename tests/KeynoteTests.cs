@@ -108,14 +108,14 @@ namespace Belmebex.Tests
 				// K3: the copy dialog comes filled in with the keynote's suffix, the next modifier and its value.
 				SectionPickerTests.WithDialog<KeynoteNewForm>( () => view.CopyKeynote( view.Keynotes.GetKeynote( Drywall, "A", 1 ) ), form =>
 				{
-					SectionPickerTests.Control<System.Windows.Forms.CheckBox>( form, "checkBoxKeepOpen" ).Checked = false;
-					SectionPickerTests.Control<System.Windows.Forms.Button>( form, "buttonAdd" ).PerformClick();
+					FormDriver.Get<System.Windows.Forms.CheckBox>( form, "checkBoxKeepOpen" ).Checked = false;
+					FormDriver.Get<System.Windows.Forms.Button>( form, "buttonAdd" ).PerformClick();
 				} );
 				// K4: in the edit dialog a master keynote's key can move to a free one.
 				SectionPickerTests.WithDialog<KeynoteEditForm>( () => view.EditKeynote( view.Keynotes.GetKeynote( Drywall, "A", 2 ) ), form =>
 				{
-					SectionPickerTests.Control<KeynoteEditControl>( form, "keynoteEditControl" ).SuffixModifier = 5;
-					SectionPickerTests.Control<System.Windows.Forms.Button>( form, "buttonOK" ).PerformClick();
+					FormDriver.Get<KeynoteEditControl>( form, "keynoteEditControl" ).SuffixModifier = 5;
+					FormDriver.Get<System.Windows.Forms.Button>( form, "buttonOK" ).PerformClick();
 				} );
 			}
 			Assert.Equal( "TYPE X GYPSUM BOARD", new MasterKeynoteSet( doc ).GetKeynote( Drywall, "A", 5 ).Value );

@@ -184,12 +184,7 @@ namespace Belmebex.Tests
 
 		private static string Sql( string database, string sql )
 		{
-			using ( IDbConnection conn = ActiveServer.GetConnection( database ) )
-			{
-				IDbCommand cmd = conn.CreateCommand();
-				cmd.CommandText = sql;
-				return Convert.ToString( cmd.ExecuteScalar() );
-			}
+			return Convert.ToString( SpecServerFixture.Scalar( database, sql ) );
 		}
 
 		/// <summary>Fills in the tab, clicks, waits for the background work; returns the messages shown.</summary>

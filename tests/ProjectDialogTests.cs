@@ -12,11 +12,6 @@ namespace Belmebex.Tests
 	[Collection( "SpecServer" )]
 	public class ProjectDialogTests
 	{
-		private static T Control<T>( Form form, string name )
-		{
-			return (T) form.GetType().GetField( name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( form );
-		}
-
 		private static IEnumerable<TreeNode> All( TreeNodeCollection nodes )
 		{
 			return nodes.Cast<TreeNode>().SelectMany( n => new[] { n }.Concat( All( n.Nodes ) ) );
@@ -42,10 +37,10 @@ namespace Belmebex.Tests
 			bool createBeforeTyping = true;
 			SectionPickerTests.WithDialog<ClientSelectionForm>( () => chosen = Clients.ChooseClient(), form =>
 			{
-				createBeforeTyping = Control<Button>( form, "buttonCreate" ).Enabled;
-				Control<TextBox>( form, "textBoxNewClient" ).Text = name;
-				Control<Button>( form, "buttonCreate" ).PerformClick();
-				Control<Button>( form, "buttonOK" ).PerformClick();
+				createBeforeTyping = FormDriver.Get<Button>( form, "buttonCreate" ).Enabled;
+				FormDriver.Get<TextBox>( form, "textBoxNewClient" ).Text = name;
+				FormDriver.Get<Button>( form, "buttonCreate" ).PerformClick();
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
 			} );
 			Assert.False( createBeforeTyping );
 			Assert.Equal( name, chosen.Name );
@@ -68,8 +63,8 @@ namespace Belmebex.Tests
 			string[] listed = null;
 			SectionPickerTests.WithDialog<ProjectFileListForm>( project.DisplayProjectFileList, form =>
 			{
-				listed = Control<CheckedListBox>( form, "checkedListBoxFiles" ).Items.Cast<ProjectFile>().Select( f => f.Name ).ToArray();
-				Control<Button>( form, "buttonOK" ).PerformClick();
+				listed = FormDriver.Get<CheckedListBox>( form, "checkedListBoxFiles" ).Items.Cast<ProjectFile>().Select( f => f.Name ).ToArray();
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
 			} );
 			Assert.Equal( new[] { file.Name }, listed );
 
@@ -77,9 +72,9 @@ namespace Belmebex.Tests
 			using ( var form = new ProjectFilesForm { ProjectName = project.Name, SelectAssembly = "C1020" } )
 			{
 				form.Show();
-				Assert.Equal( "C1020 - Interior Doors", Control<TreeView>( form, "treeViewAssemblies" ).SelectedNode.Text );
-				Control<CheckedListBox>( form, "checkedListBoxFiles" ).SetItemChecked( 0, true );
-				List<string> asked = FormDriver.Answer( Control<Button>( form, "buttonOK" ).PerformClick, DialogResult.Yes );
+				Assert.Equal( "C1020 - Interior Doors", FormDriver.Get<TreeView>( form, "treeViewAssemblies" ).SelectedNode.Text );
+				FormDriver.Get<CheckedListBox>( form, "checkedListBoxFiles" ).SetItemChecked( 0, true );
+				List<string> asked = FormDriver.Answer( FormDriver.Get<Button>( form, "buttonOK" ).PerformClick, DialogResult.Yes );
 				Assert.Equal( new[] { "Save changes to File Associations" }, asked );
 			}
 			ProjectFile stored = project.GetProjectFiles().Projectfiles.Single();
@@ -100,8 +95,8 @@ namespace Belmebex.Tests
 			using ( var form = new ProjectNotesForm { project = project, projectnotes = project.GetProjectNotes(), sorttype = "NOTES BY SECTION", CurrentAuthor = "alice" } )
 			{
 				form.Show();
-				var tree = Control<TreeView>( form, "treeView_Notes" );
-				var remove = Control<Button>( form, "btn_remove" );
+				var tree = FormDriver.Get<TreeView>( form, "treeView_Notes" );
+				var remove = FormDriver.Get<Button>( form, "btn_remove" );
 				TreeNode Node( string summary ) => All( tree.Nodes ).Single( n => n.Tag is ProjectNote && ( (ProjectNote) n.Tag ).Summary == summary );
 
 				tree.SelectedNode = Node( "Paint" );
@@ -125,8 +120,8 @@ namespace Belmebex.Tests
 			{
 				Assert.Equal( "Project Tags - " + project.Name, form.Text );
 				form.Show();
-				Control<Button>( form, "buttonSelectAll" ).PerformClick();
-				Control<Button>( form, "buttonOK" ).PerformClick();
+				FormDriver.Get<Button>( form, "buttonSelectAll" ).PerformClick();
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
 				Assert.Equal( DialogResult.OK, form.DialogResult );
 			}
 			Assert.All( Projects.GetProject( project.GetId() ).GetProjectLevelTags(), t => Assert.True( t.Selected ) );

@@ -52,11 +52,6 @@ namespace Belmebex.Tests
 			}
 		}
 
-		internal static T Control<T>( Form form, string name )
-		{
-			return (T) form.GetType().GetField( name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue( form );
-		}
-
 		[Fact]
 		public void ChooseBaseDocumentGivesThePickedMasterAndNoneOnCancel()
 		{
@@ -65,17 +60,17 @@ namespace Belmebex.Tests
 			bool okBeforePick = true;
 			WithDialog<BaseDocumentSelectionForm>( () => chosen = BaseDocuments.ChooseBaseDocument(), form =>
 			{
-				okBeforePick = Control<Button>( form, "buttonOK" ).Enabled;
-				Control<BaseDocumentListBox>( form, "listBoxBaseDocuments" ).SelectedBaseDocument = BaseDocuments.GetBaseDocument( doc.Id );
-				Control<Button>( form, "buttonOK" ).PerformClick();
+				okBeforePick = FormDriver.Get<Button>( form, "buttonOK" ).Enabled;
+				FormDriver.Get<BaseDocumentListBox>( form, "listBoxBaseDocuments" ).SelectedBaseDocument = BaseDocuments.GetBaseDocument( doc.Id );
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
 			} );
 			Assert.False( okBeforePick );
 			Assert.Equal( doc.Id, chosen.Id );
 
 			WithDialog<BaseDocumentSelectionForm>( () => chosen = BaseDocuments.ChooseBaseDocument(), form =>
 			{
-				Control<BaseDocumentListBox>( form, "listBoxBaseDocuments" ).SelectedBaseDocument = BaseDocuments.GetBaseDocument( doc.Id );
-				Control<Button>( form, "buttonCancel" ).PerformClick();
+				FormDriver.Get<BaseDocumentListBox>( form, "listBoxBaseDocuments" ).SelectedBaseDocument = BaseDocuments.GetBaseDocument( doc.Id );
+				FormDriver.Get<Button>( form, "buttonCancel" ).PerformClick();
 			} );
 			Assert.Null( chosen );
 		}
@@ -88,10 +83,10 @@ namespace Belmebex.Tests
 			string shown = null;
 			WithDialog<SectionPropertiesForm>( () => stored = doc.GetSection( 99123 ).ShowProperties(), form =>
 			{
-				shown = Control<TextBox>( form, "textBoxNumber" ).Text + " " + Control<TextBox>( form, "textBoxName" ).Text;
-				Control<TextBox>( form, "textBoxRelease" ).Text = "12";
-				Control<TextBox>( form, "textBoxRevision" ).Text = "05";
-				Control<Button>( form, "buttonOK" ).PerformClick();
+				shown = FormDriver.Get<TextBox>( form, "textBoxNumber" ).Text + " " + FormDriver.Get<TextBox>( form, "textBoxName" ).Text;
+				FormDriver.Get<TextBox>( form, "textBoxRelease" ).Text = "12";
+				FormDriver.Get<TextBox>( form, "textBoxRevision" ).Text = "05";
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
 			} );
 			Assert.True( stored );
 			Assert.Equal( "099123 Interior Painting", shown );
@@ -102,8 +97,8 @@ namespace Belmebex.Tests
 			// Cancel stores nothing.
 			WithDialog<SectionPropertiesForm>( () => stored = doc.GetSection( 99123 ).ShowProperties(), form =>
 			{
-				Control<TextBox>( form, "textBoxRelease" ).Text = "13";
-				Control<Button>( form, "buttonCancel" ).PerformClick();
+				FormDriver.Get<TextBox>( form, "textBoxRelease" ).Text = "13";
+				FormDriver.Get<Button>( form, "buttonCancel" ).PerformClick();
 			} );
 			Assert.False( stored );
 			Assert.Equal( "12", BaseDocuments.GetBaseDocument( doc.Id ).GetSection( 99123 ).GetMajorVersion() );

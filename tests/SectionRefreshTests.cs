@@ -49,8 +49,8 @@ namespace Belmebex.Tests
 			Assert.Equal( DialogResult.OK, form.DialogResult );
 			Assert.Equal( new long[] { 3000 }, form.GetSections().AddedSections.Cast<Section>().Select( s => s.Id ) );
 			Assert.Equal( new long[] { 1000 }, form.GetSections().UpdatedSections.Cast<Section>().Select( s => s.Id ) );
-			Assert.Equal( "5:Bindings", Selected( world.Project.GetSection( 3000 ) ) );
-			Assert.Equal( "6:Bindings", Selected( world.Project.GetSection( 1000 ) ) );
+			Assert.Equal( "5:Bindings", BindingTests.Selected( world.Project.GetSection( 3000 ) ) );
+			Assert.Equal( "6:Bindings", BindingTests.Selected( world.Project.GetSection( 1000 ) ) );
 			Assert.Equal( SectionOrigin.AddedByBindings, world.Project.GetSection( 3000 ).GetOrigin() );
 			Assert.Equal( new long[] { 1000, 2000, 3000 }, world.Project.GetSections().Cast<Section>().Select( s => s.Id ).OrderBy( id => id ) );
 
@@ -78,7 +78,7 @@ namespace Belmebex.Tests
 			Assert.Equal( new[] { "1000 Update Checklist Selection Manual Insert False", "2000 Remove Section Manual Insert False",
 				"2000 Add Section Bindings False", "3000 Add Section Bindings True", "4000 Add Section Bindings True" }, Rows( form ) );
 			Apply( form );
-			Assert.Equal( "", Selected( world.Project.GetSection( 1000 ) ) );
+			Assert.Equal( "", BindingTests.Selected( world.Project.GetSection( 1000 ) ) );
 
 			// Sections added by bindings and no longer called for are removed, unless they were saved.
 			ProjectSection roofs = world.Project.GetSection( 3000 );
@@ -90,11 +90,6 @@ namespace Belmebex.Tests
 			Apply( form );
 			Assert.Equal( new long[] { 4000 }, form.GetSections().RemovedSections.Cast<Section>().Select( s => s.Id ) );
 			Assert.Equal( new long[] { 1000, 2000, 3000 }, world.Project.GetSections().Cast<Section>().Select( s => s.Id ).OrderBy( id => id ) );
-		}
-
-		private static string Selected( Section section )
-		{
-			return string.Join( ",", section.GetTags().Cast<Tag>().OfType<ProjectTag>().Where( t => t.Selected ).Select( t => t.Id + ":" + t.SelectionOrigin ) );
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
@@ -42,6 +43,23 @@ namespace Belmebex.Tests
 				while ( !File.Exists( Path.Combine( dir.FullName, "Belmebex.sln" ) ) )
 					dir = dir.Parent;
 				return dir.FullName;
+			}
+		}
+
+		/// <summary>
+		/// Runs one statement on the named database with named parameters (name, value, ...), as the
+		/// library's Dalc classes do, and returns the first column of the first row.
+		/// </summary>
+		public static object Scalar( string database, string sql, params object[] nameValues )
+		{
+			using ( IDbConnection conn = ActiveServer.GetConnection( database ) )
+			{
+				IDbCommand command = conn.CreateCommand();
+				command.CommandText = sql;
+				for ( int i = 0; i < nameValues.Length; i += 2 )
+					Connection.AddParameter( command, (string) nameValues[i], nameValues[i + 1] );
+				Connection.FormatParameters( command );
+				return command.ExecuteScalar();
 			}
 		}
 
