@@ -39,6 +39,20 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
+		public void HelpFileBesideTheProgramNamesEveryItemOfThePermissionsTab()
+		{
+			// R9: Help opens "Permissions Help.pdf" from the program's folder, where the build puts it.
+			string help = System.IO.File.ReadAllText( System.IO.Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "Permissions Help.pdf" ) );
+			Assert.StartsWith( "%PDF-", help );
+			using ( var form = new LicenseEntryForm() )
+			{
+				foreach ( Control label in Get<GroupBox>( form, "groupBoxpermissions" ).Controls )
+					if ( label is Label || label is CheckBox )
+						Assert.Contains( label.Text.TrimEnd( ':' ), help );
+			}
+		}
+
+		[Fact]
 		public void BuiltInAdministratorLoginOnlyWhileNoAdministratorExists()
 		{
 			Assert.Equal( 0, PermissionsDalc.AdminUserCount() );

@@ -80,6 +80,18 @@ namespace Belmebex.Tests
 			ProjectFile stored = project.GetProjectFiles().Projectfiles.Single();
 			project.GetFileAssociations( stored );
 			Assert.Equal( new[] { "Interior Doors" }, stored.AssemblyList );
+
+			// PR17 by assembly: the linked file is listed; OK with none checked opens (copies out) none.
+			string copy = System.IO.Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.Personal ), file.Name );
+			System.IO.File.Delete( copy );
+			int listedByAssembly = 0;
+			SectionPickerTests.WithDialog<ProjectFileListForm>( () => project.DisplayProjectFiles( new Belmebex.Integration.Assemblies.Assembly( "C1020", "Interior Doors" ) ), form =>
+			{
+				listedByAssembly = FormDriver.Get<CheckedListBox>( form, "checkedListBoxFiles" ).Items.Count;
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
+			} );
+			Assert.Equal( 1, listedByAssembly );
+			Assert.False( System.IO.File.Exists( copy ) );
 		}
 
 		[Fact]

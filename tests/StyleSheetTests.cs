@@ -70,9 +70,12 @@ namespace Belmebex.Tests
 		public void MasterWithoutStyleSheetUsesTheDefaultGuide()
 		{
 			BaseDocument doc = BaseDocumentTests.CreateMaster();
+			NewSheet( "Guide " + Guid.NewGuid().ToString( "N" ).Substring( 0, 8 ), 10 ).Store();
 			StyleSheet sheet = doc.GetStyleSheet();
 			Assert.Equal( StyleSheet.DefaultStyleSheetName, sheet.Name );
 			Assert.Equal( "Times New Roman", sheet.DefaultFontFormat.Name );
+			// The default's outline has no levels, and a sheet created later does not lend it one.
+			Assert.Empty( sheet.OutlineFormat.ListLevelStyles );
 		}
 
 		[Fact]

@@ -66,11 +66,14 @@ namespace Belmebex.Tests
 				Tern tern = form.Controls.OfType<Tern>().Single();
 				Assert.Equal( new[] { "TABLE OF CONTENTS", "Volume", "Subgroup", "Division" }, Lines( tern ).Take( 4 ) );
 
-				// The user clicks the entry line, presses Modify and sets the size to 12 points.
+				// The user clicks the entry line, presses Modify and sets the size to 12 points; the indent
+				// he leaves alone stays as it was.
+				submission.EntryStyle.Indent = 143;
 				tern.SetTerCursorPos( 4, 0, false );
 				typeof( Control ).GetMethod( "OnClick", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( tern, new object[] { EventArgs.Empty } );
 				Answer( DialogResult.OK, () => ToolStripButton( form, "Edit Style" ).PerformClick() );
 				Assert.Equal( 12, submission.EntryStyle.FontSize );
+				Assert.Equal( 143, submission.EntryStyle.Indent );
 				Assert.Contains( @"\fs24 TCE;", tern.Data );
 
 				// ... then sets a right tab on the volume line and saves.

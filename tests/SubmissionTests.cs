@@ -35,6 +35,7 @@ namespace Belmebex.Tests
 			Assert.True( copy.bIncludeDates && copy.bIncludeVolumes && !copy.bIncludeAuthors );
 			Assert.Equal( "asmith", copy.Author );
 			Assert.Contains( "Legend text", copy.LegendRTF );
+			Assert.Contains( "Legend text", new Submission( copyId, "Bid Set B", project.GetId(), DateTime.Today, "asmith", "Arial" ).GetLegend() );
 			copy.RefreshSubmissionData();
 			SubmissionEntry[] entries = SubmissionData.LoadEntries( copy );
 			Assert.Equal( new[] { "SECTION 011000 - SUMMARY", "Site plan" }, entries.Select( e => e.Name ) );

@@ -322,11 +322,11 @@ CREATE TABLE StyleSheets (
 	Modified DATETIME NOT NULL
 );
 -- The sheet used when a base document names none: a font, a page format (one-inch margins, in
--- twips) and an outline with no levels.
+-- twips) and an outline with no levels (OutlineID 0, a group number that no created outline takes).
 INSERT INTO Fonts (ID, Name, Size, Effects, Color) VALUES (1, 'Times New Roman', 10, 0, 0);
 INSERT INTO PageFormat (ID, MarginLeft, MarginRight, MarginTop, MarginBottom, Gutter, DSP) VALUES (1, 1440, 1440, 1440, 1440, 0, 0);
 INSERT INTO StyleSheets (ID, Name, DefaultFontID, PageFormatID, CoverID, TOCID, OutlineID, Modified)
-	VALUES (1, 'Default Style Guide', 1, 1, 1, 1, 1, NOW());
+	VALUES (1, 'Default Style Guide', 1, 1, 1, 1, 0, NOW());
 
 -- Submissions (VersionControl).
 CREATE TABLE Submission (

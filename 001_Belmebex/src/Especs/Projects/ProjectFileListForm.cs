@@ -6,8 +6,8 @@ namespace Belmebex.Especs.Projects
 {
 	/// <summary>
 	/// Dialog listing project files with a check box each. Set <see cref="FileList"/> and
-	/// <see cref="CurrentProject"/> before showing it; after OK, FileList holds only the checked
-	/// files, which the caller then opens.
+	/// <see cref="CurrentProject"/> before showing it; OK removes the unchecked files from that
+	/// list, so the caller opens only the checked ones.
 	/// </summary>
 	public class ProjectFileListForm : Form
 	{
@@ -23,7 +23,7 @@ namespace Belmebex.Especs.Projects
 		}
 
 		/// <summary>
-		/// Gets or sets the files to list; after OK, the files the user checked.
+		/// Gets or sets the files to list; after OK, only the files the user checked remain in it.
 		/// </summary>
 		public List<ProjectFile> FileList { get; set; }
 
@@ -50,12 +50,7 @@ namespace Belmebex.Especs.Projects
 
 		private void buttonOK_Click(object sender, EventArgs e)
 		{
-			List<ProjectFile> checkedFiles = new List<ProjectFile>();
-			foreach (ProjectFile file in checkedListBoxFiles.CheckedItems)
-			{
-				checkedFiles.Add(file);
-			}
-			FileList = checkedFiles;
+			FileList.RemoveAll(file => !checkedListBoxFiles.CheckedItems.Contains(file));
 
 			DialogResult = DialogResult.OK;
 			Close();

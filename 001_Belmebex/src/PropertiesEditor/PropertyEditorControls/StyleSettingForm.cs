@@ -83,9 +83,9 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 			CurParaStyle.FontColor = fontColor;
 			CurParaStyle.Justification = GetJustification(comboBoxJustification.SelectedIndex);
 			CurParaStyle.FontStyle = (TOCFontStyle)comboBoxCapitalization.SelectedIndex;
-			CurParaStyle.Indent = (int)numericUpDownIndent.Value * TwipsPerPoint;
-			CurParaStyle.Spacebefore = (int)numericUpDownSpaceBefore.Value * TwipsPerPoint;
-			CurParaStyle.Spaceafter = (int)numericUpDownSpaceAfter.Value * TwipsPerPoint;
+			CurParaStyle.Indent = (int)(numericUpDownIndent.Value * TwipsPerPoint);
+			CurParaStyle.Spacebefore = (int)(numericUpDownSpaceBefore.Value * TwipsPerPoint);
+			CurParaStyle.Spaceafter = (int)(numericUpDownSpaceAfter.Value * TwipsPerPoint);
 
 			DialogResult = DialogResult.OK;
 			Close();
@@ -142,7 +142,7 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 
 		private decimal ToPoints(int twips)
 		{
-			return Math.Max(0, twips / TwipsPerPoint);
+			return Math.Max(0, (decimal)twips / TwipsPerPoint);
 		}
 
 		/// <summary>
@@ -249,6 +249,7 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 
 			AddLabel("Indent (pt):", 12, 133);
 			this.numericUpDownIndent.Maximum = 720;
+			this.numericUpDownIndent.DecimalPlaces = 2;
 			this.numericUpDownIndent.Location = new Point(110, 130);
 			this.numericUpDownIndent.Size = new Size(60, 20);
 			this.numericUpDownIndent.TabIndex = 8;
@@ -256,12 +257,14 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 
 			AddLabel("Before (pt):", 180, 133);
 			this.numericUpDownSpaceBefore.Maximum = 720;
+			this.numericUpDownSpaceBefore.DecimalPlaces = 2;
 			this.numericUpDownSpaceBefore.Location = new Point(250, 130);
 			this.numericUpDownSpaceBefore.Size = new Size(50, 20);
 			this.numericUpDownSpaceBefore.TabIndex = 9;
 
 			AddLabel("After (pt):", 310, 133);
 			this.numericUpDownSpaceAfter.Maximum = 720;
+			this.numericUpDownSpaceAfter.DecimalPlaces = 2;
 			this.numericUpDownSpaceAfter.Location = new Point(370, 130);
 			this.numericUpDownSpaceAfter.Size = new Size(50, 20);
 			this.numericUpDownSpaceAfter.TabIndex = 10;

@@ -606,7 +606,7 @@ namespace Belmebex.VersionControl.Dalc
                         byte[] data = (byte[])sqlReader["LegendRTF"];
 
                         ASCIIEncoding encoding = new ASCIIEncoding();
-                        submission.LegendRTF = encoding.GetString(data);
+                        rtf = submission.LegendRTF = encoding.GetString(data);
                     }
                 }
             }
