@@ -2,15 +2,19 @@ using System;
 using System.Configuration;
 using System.Linq;
 using System.Windows.Forms;
+using Belmebex.AccessControl;
 using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
 using Belmebex.Especs;
+using Belmebex.Licensing;
+using Belmebex.UserPermissions;
 
 namespace Belmebex.Example
 {
 	/// <summary>
 	/// Does the host's part (normally a CAD add-in's): sets the spec server's connection settings from
-	/// App.config, then opens the dialog named on the command line and exits when it closes.
+	/// App.config, signs the user in (a licence seat, then the permission session), then opens the
+	/// dialog named on the command line and exits when it closes.
 	/// </summary>
 	internal static class Program
 	{
@@ -26,10 +30,36 @@ namespace Belmebex.Example
 
 			Application.EnableVisualStyles();
 
+			if ( args.Length > 0 && args[0] == "server" )
+				return Open( args );
+			// The host signs in as the signed-in user: a seat of the licence, or no dialog opens.
+			var license = new EspecsLicense( new EspecsUser( Environment.UserName ) );
+			LoginError loginError = license.Login();
+			if ( loginError != LoginError.None )
+			{
+				Console.Error.WriteLine( "Sign-in refused: " + loginError );
+				return 1;
+			}
+			Permission.Startup( Environment.UserName );
+			try
+			{
+				return Open( args );
+			}
+			finally
+			{
+				license.Logout();
+			}
+		}
+
+		/// <summary>
+		/// Opens the dialog named on the command line and prints what came back.
+		/// </summary>
+		private static int Open( string[] args )
+		{
 			switch ( args.Length > 0 ? args[0] : string.Empty )
 			{
 				case "server":
-					Console.WriteLine( "e-SPECS Server version: " + ActiveServer.GetEspecsServerVersion() );
+					Console.WriteLine( "Spec server version: " + ActiveServer.GetEspecsServerVersion() );
 					Console.WriteLine( "Data directory: " + ActiveServer.GetDataDirectory() );
 					return 0;
 				case "synchronize-task": // SY1: <local folder> <other folder>; the host's task keeps two folders' files in step
@@ -254,7 +284,7 @@ namespace Belmebex.Example
 					Especs.EspecsApplicationSettings.AuthorName = args.Length > 2 ? args[2] : Environment.UserName;
 					var keynotesControl = new Integration.Keynotes.KeynotesFormControl();
 					keynotesControl.KeynotesForm.SetProject( Especs.Projects.Projects.GetProject( args[1] ) );
-					Host( keynotesControl, () => { keynotesControl.KeynotesForm.CheckInAllSections(); return "Checked in"; } );
+					Host( keynotesControl, () => { keynotesControl.KeynotesForm.CheckInAllSections(); return "Checked in"; }, true );
 					return 0;
 				case "keynote-edit": // K4 (host API): <master> <section> <key, e.g. 092900.A01>
 					Integration.Keynotes.MasterKeynoteSet masterKeynotes = BaseDocuments.GetBaseDocument( int.Parse( args[1] ) ).GetKeynotes();
@@ -293,9 +323,11 @@ namespace Belmebex.Example
 
 		/// <summary>
 		/// Shows a control the host places in its own windows (no dialog of the library opens it), and
-		/// prints what the user chose when the window closes.
+		/// prints what the user chose when the window closes. With run, the window is shown as
+		/// keynotes-project shows its own (Application.Run): under Mono a modal loop disables a Form
+		/// hosted in the control (KeynotesFormControl).
 		/// </summary>
-		private static int Host( Control control, Func<string> result )
+		private static int Host( Control control, Func<string> result, bool run = false )
 		{
 			using ( var form = new Form { Text = control.GetType().Name, Width = 520, Height = 420 } )
 			{
@@ -306,7 +338,13 @@ namespace Belmebex.Example
 				form.AcceptButton = ok;
 				string chosen = null;
 				form.FormClosing += ( sender, e ) => chosen = result();
-				form.ShowDialog();
+				if ( run )
+				{
+					ok.Click += ( sender, e ) => form.Close();
+					Application.Run( form );
+				}
+				else
+					form.ShowDialog();
 				Console.WriteLine( chosen );
 			}
 			return 0;
