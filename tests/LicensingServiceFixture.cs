@@ -53,7 +53,7 @@ namespace Belmebex.Tests
 		}
 
 		/// <summary>
-		/// An e-SPECS licence row (product_license); returns its new serial.
+		/// A licence row (product_license); returns its new serial.
 		/// </summary>
 		public string AddEspecsLicense( bool active, int seats, bool yearly, DateTime? endDate )
 		{

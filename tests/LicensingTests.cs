@@ -82,7 +82,7 @@ namespace Belmebex.Tests
 					Assert.InRange( LicensingDalc.EspecsExpirationDate(), DateTime.Now.AddMinutes( -1 ), DateTime.Now );
 				}
 
-				// The e-SPECS registration alone leaves the MasterSpec serial and flags as they are.
+				// The licence registration alone leaves the MasterSpec serial and flags as they are.
 				EspecsLicense.SetEspecsRegistrationData( "Other", "a@b.example", new DateTime( 2030, 12, 24 ), 3 );
 				Assert.Equal( new object[] { "12-24-2030", 3, "Other", "AB12-9999", (int) flags[MasterSpecLicenseGroup.FullLength] },
 					Versions( "SELECT especsexpires, numberAllowed, CompanyName, SerialNumber, FLL FROM Versions" ) );

@@ -1,7 +1,7 @@
 -- Schema of the licensing service's database `interweb` (MariaDB), with the tables and columns
 -- that Dalc/LicensingServiceDalc.cs reads. No rows ship: a serial is known only once a row puts it in.
 
--- e-SPECS licences: one row a serial.
+-- Licences: one row a serial.
 CREATE TABLE IF NOT EXISTS product_license (
 	serial VARCHAR(64) NOT NULL,
 	is_active BOOLEAN NOT NULL,

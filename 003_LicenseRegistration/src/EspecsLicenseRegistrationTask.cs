@@ -6,7 +6,7 @@ using LicenseRegistration.LicensingServiceReference;
 namespace LicenseRegistration
 {
     /// <summary>
-    /// Performs the e-SPECS registration process. To be used with a <see cref="BackgroundWorker"/>.
+    /// Performs the licence registration process. To be used with a <see cref="BackgroundWorker"/>.
     /// </summary>
     public class EspecsLicenseRegistrationTask : BackgroundTask
     {
@@ -22,7 +22,7 @@ namespace LicenseRegistration
 
         /// <summary>
         /// Executes the task: asks the licensing service about the serial, then stores the company,
-        /// e-mail, expiry and seats on the e-SPECS server.
+        /// e-mail, expiry and seats on the spec server.
         /// </summary>
         public override void Start()
         {
@@ -46,7 +46,7 @@ namespace LicenseRegistration
 
                 DoWorkEventArgs.Result = new EspecsLicenseRegistrationTaskResult(licenseData);
 
-                ReportWorkComplete("e-SPECS registration complete.");
+                ReportWorkComplete("License registration complete.");
             }
             finally
             {

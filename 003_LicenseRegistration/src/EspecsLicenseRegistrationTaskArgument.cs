@@ -17,7 +17,7 @@ namespace LicenseRegistration
         }
 
         /// <summary>
-        /// Gets the parameters for e-SPECS license registration.
+        /// Gets the parameters for the licence registration.
         /// </summary>
         public LicenseRegistrationRequest EspecsLicenseRequest { get; private set; }
     }

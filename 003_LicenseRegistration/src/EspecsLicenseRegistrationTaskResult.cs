@@ -10,7 +10,7 @@ namespace LicenseRegistration
         /// <summary>
         /// Initialize a new instance of <see cref="EspecsLicenseRegistrationTaskResult"/>.
         /// </summary>
-        /// <param name="especsLicenseInfo">e-SPECS licensing information returned from the licensing service.</param>
+        /// <param name="especsLicenseInfo">Licensing information returned from the licensing service.</param>
         public EspecsLicenseRegistrationTaskResult(EspecsLicenseInfo especsLicenseInfo)
         {
             EspecsLicenseInfo = especsLicenseInfo;

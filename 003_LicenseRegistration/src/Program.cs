@@ -12,7 +12,7 @@ namespace LicenseRegistration
     internal static class Program
     {
         /// <summary>
-        /// Points the library at the e-SPECS server named in App.config, then shows the main window.
+        /// Points the library at the spec server named in App.config, then shows the main window.
         /// </summary>
         [STAThread]
         private static void Main()

@@ -1,5 +1,5 @@
 // Stand-in for SQL Server for this project's tests and example: rewrites the T-SQL that the library
-// sends (sql-inventory.md §4) into MariaDB's dialect, and maps the catalogue and system procedures
+// sends into MariaDB's dialect, and maps the catalogue and system procedures
 // onto MariaDB's own. Only what MariaDB can't read is touched; the session runs with sql_mode MSSQL,
 // which already reads [brackets].
 using System.Linq;

@@ -183,9 +183,9 @@ namespace SubSystems.TE
 		/// <summary>
 		/// Whether changes are tracked, and the reviewer they are recorded for.
 		/// </summary>
-		public bool TrackChanges { get; private set; }
+		private bool TrackChanges { get; set; }
 
-		public string TrackingReviewer { get; private set; }
+		private string TrackingReviewer { get; set; }
 
 		private int CaretLine
 		{

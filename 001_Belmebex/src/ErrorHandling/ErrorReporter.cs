@@ -11,11 +11,11 @@ namespace Belmebex.ErrorHandling
 	{
 		static ErrorReporter()
 		{
-			DialogCaption = "e-SPECS";
+			DialogCaption = "Specifications";
 		}
 
 		/// <summary>
-		/// Title of every message box shown; "e-SPECS" until a caller sets it.
+		/// Title of every message box shown; "Specifications" until a caller sets it.
 		/// </summary>
 		public static string DialogCaption { get; set; }
 

@@ -3,7 +3,7 @@ using System;
 namespace Belmebex.Especs
 {
 	/// <summary>
-	/// Values that describe the running e-SPECS library.
+	/// Values that describe the running library.
 	/// </summary>
 	public static class EspecsConstants
 	{

@@ -10,7 +10,7 @@ using Belmebex.ErrorHandling;
 namespace Belmebex.Connectivity.Servers
 {
 	/// <summary>
-	/// The e-SPECS Server the library works with. The host application fills in
+	/// The spec server the library works with. The host application fills in
 	/// <see cref="ConnectionSettings"/> once; every data access class then opens its connections
 	/// here.
 	/// </summary>
@@ -106,7 +106,7 @@ namespace Belmebex.Connectivity.Servers
 		}
 
 		/// <summary>
-		/// The e-SPECS Server version stored in ESPECS_SYSTEM's Versions table, as "major.minor"
+		/// The spec server version stored in ESPECS_SYSTEM's Versions table, as "major.minor"
 		/// (e.g. "10.1"); an empty string when it holds no such number.
 		/// </summary>
 		public static string GetEspecsServerVersion()

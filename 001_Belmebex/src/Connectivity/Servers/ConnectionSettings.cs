@@ -1,13 +1,13 @@
 namespace Belmebex.Connectivity.Servers
 {
 	/// <summary>
-	/// How the library reaches the e-SPECS Server. The host application fills these in before the
+	/// How the library reaches the spec server. The host application fills these in before the
 	/// first database call (see <see cref="ActiveServer.ConnectionSettings"/>).
 	/// </summary>
 	public class ConnectionSettings
 	{
 		/// <summary>
-		/// Starts with an Unknown connection type, Windows authentication and the e-SPECS DSN name.
+		/// Starts with an Unknown connection type, Windows authentication and the spec server's DSN name.
 		/// </summary>
 		public ConnectionSettings()
 		{

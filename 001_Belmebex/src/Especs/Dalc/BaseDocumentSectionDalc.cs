@@ -458,7 +458,7 @@ namespace Belmebex.Especs.Dalc
                 command.ExecuteNonQuery();
 
                 // One DocLibs row is written for each enum member whose bits are set in the
-                // libraries. A member with value zero never passes the test.
+                // libraries; Unknown is skipped. A member with value zero never passes the test.
                 foreach (MasterSpecContentLibraryFlags flag in Enum.GetValues(typeof(MasterSpecContentLibraryFlags)))
                 {
                     if (flag != MasterSpecContentLibraryFlags.Unknown && (libraries & flag) != 0)

@@ -54,7 +54,7 @@ namespace Belmebex.Especs.Projects
 			this.Name = "PleaseWaitForm";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "e-SPECS";
+			this.Text = "Please Wait";
 			this.ResumeLayout(false);
 
 		}
