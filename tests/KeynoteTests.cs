@@ -141,19 +141,38 @@ namespace Belmebex.Tests
 			Assert.Equal( new[] { "A01 NEW WORK" }, set.GetAnnotations().Select( k => k.Key + " " + k.Value ) );
 
 			// K2/K4 on a project are queued and written at check-in (K13), which also releases the lock.
-			set.AddNewKeynote( Drywall, "B", -1, "SHAFT WALL", true, -1, set.NewKeynoteOrigin );
+			// A keynote added and then edited before check-in is still inserted.
+			Keynote shaft = set.AddNewKeynote( Drywall, "B", -1, "SHAFT WALL", true, -1, set.NewKeynoteOrigin );
+			set.ModifyKeynote( Drywall, shaft.Id, "B", 2, "SHAFT WALL LINER", true, -1, shaft.Origin );
 			Keynote accessory = set.GetKeynote( Drywall, "B", 1 );
 			set.ModifyKeynote( Drywall, accessory.Id, "B", 1, accessory.Value, true, accessory.TagId, accessory.Origin );
-			Assert.DoesNotContain( new ConsoleKeynoteSet( project ).GetKeynotesBySection( Drywall ), k => k.Value == "SHAFT WALL" );
+			Assert.DoesNotContain( new ConsoleKeynoteSet( project ).GetKeynotesBySection( Drywall ), k => k.Value == "SHAFT WALL LINER" );
 			set.CheckInAllSections();
 			Assert.True( string.IsNullOrEmpty( project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) ) );
 
 			// K18: the console view shows the stored selected keynotes, takes no lock and allows no edit.
 			ConsoleKeynoteSet console = Projects.GetProject( project.GetId() ).GetConsoleKeynotes();
-			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY", "SHAFT WALL" }, console.GetKeynotesBySection( Drywall ).Select( k => k.Value ) );
+			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY", "SHAFT WALL LINER" }, console.GetKeynotesBySection( Drywall ).Select( k => k.Value ) );
 			Assert.Equal( KeynoteOrigin.Project, console.GetKeynote( Drywall, "B", 2 ).Origin );
 			Assert.False( console.CanModifyKeynotes( Drywall ) );
 			Assert.True( string.IsNullOrEmpty( project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) ) );
+		}
+
+		[Fact]
+		public void ExpandingTheAnnotationsNodeCopiesTheMastersAnnotationsIntoTheProject()
+		{
+			EspecsApplicationSettings.AuthorName = "author-one";
+			BaseDocument doc = CreateMaster();
+			doc.GetKeynotes().GetAnnotations();
+			doc.GetKeynotes().AddNewKeynote( Keynote.AnnotationSectionID, "A", -1, "NEW WORK", true, -1, KeynoteOrigin.Master );
+			Project project = CreateProject( doc );
+
+			// K1: the ANNOTATIONS node loads as a section does; the project stores the master's annotations.
+			var tree = new KeynoteTree( project.GetKeynotes() );
+			tree.LoadChildren( tree.GetAnnotationsNode(), true );
+			Assert.Equal( new[] { "A", "A01 - NEW WORK" }, tree.GetAnnotationsNode().Children.GetDepthFirstEnumerator().Select( n => n.Text ) );
+			( (ProjectKeynoteSet) tree.Keynotes ).CheckInAllSections();
+			Assert.Equal( new[] { "NEW WORK" }, new ConsoleKeynoteSet( project ).GetAnnotations().Select( k => k.Value ) );
 		}
 	}
 }

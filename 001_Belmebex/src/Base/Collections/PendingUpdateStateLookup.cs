@@ -5,7 +5,8 @@ namespace Belmebex.Base.Collections
 
 	/// <summary>
 	/// Remembers the pending update state of items, matching items with the given comparer. Only
-	/// items with a state other than None are held; a later state replaces the earlier one.
+	/// items with a state other than None are held; a later state replaces the earlier one, except
+	/// that a New item stays New when modified and is forgotten when removed, as it was never saved.
 	/// </summary>
 	public class PendingUpdateStateLookup<T> : IPendingUpdateStateLookup<T>
 	{
@@ -56,6 +57,18 @@ namespace Belmebex.Base.Collections
 		/// </summary>
 		public void SetState(T item, PendingUpdateState state)
 		{
+			if (GetState(item) == PendingUpdateState.New)
+			{
+				if (state == PendingUpdateState.Modified)
+				{
+					state = PendingUpdateState.New;
+				}
+				else if (state == PendingUpdateState.Removed)
+				{
+					state = PendingUpdateState.None;
+				}
+			}
+
 			states.Remove(item);
 			if (state != PendingUpdateState.None)
 			{

@@ -218,7 +218,9 @@ namespace Belmebex.Integration.Keynotes
 		{
 			// A tree without a keynote set has no root, and so no section nodes.
 			if (GetRootNode() == null)
+			{
 				return null;
+			}
 
 			// Looks through every descendant of the root, since section nodes sit under division
 			// nodes rather than directly under the root.
@@ -360,8 +362,8 @@ namespace Belmebex.Integration.Keynotes
 		{
 			List<DataTreeNode> loadingNodes = new List<DataTreeNode>();
 
-			// Section -2 is not mapped to the annotations node here, so that node is not included
-			// in the loading list.
+			// Section -2 finds the annotations node here too, as its data is a Section with that ID,
+			// so that node is included in the loading list.
 			foreach (long sectionID in e.SourceKeynotes.GetSectionsHavingSelectedKeynotes())
 			{
 				DataTreeNode node = GetSectionNode(sectionID);

@@ -707,7 +707,7 @@ namespace Belmebex.Integration.Keynotes
         }
 
         /// <summary>
-        /// A later state overwrites the earlier one for the same keynote; the lookup matches
+        /// A later state overwrites the earlier one (New stays New or is dropped); the lookup matches
         /// keynotes by ID through KeynoteIdComparer. A lookup is created for a section on its first
         /// edit, even if the section was never checked out.
         /// </summary>
