@@ -23,7 +23,9 @@ start)
 	client -e 'select 1' >/dev/null
 	;;
 stop)
-	[ -f "$dir/mysqld.pid" ] && kill "$(cat "$dir/mysqld.pid")" 2>/dev/null || true
+	pid=$(cat "$dir/mysqld.pid" 2>/dev/null) || exit 0
+	kill "$pid" 2>/dev/null || exit 0
+	for i in $(seq 60); do kill -0 "$pid" 2>/dev/null || exit 0; sleep 0.5; done   # until the port is free
 	;;
 sql)
 	shift; client "$@"
