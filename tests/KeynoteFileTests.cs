@@ -237,7 +237,37 @@ namespace Belmebex.Tests
 			Assert.DoesNotContain( set.GetKeynotesBySection( Drywall ), k => k.Value == "FIRE TAPE" );
 			set.ReloadKeynotes( Drywall );
 			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY" }, set.GetKeynotesBySection( Drywall ).Select( k => k.Value ) );
+
+			// K16 on a project: check-in stores the copies and releases the target's lock, also of a
+			// section dropped from the project meanwhile.
+			set.CopyAndReplaceKeynotes( Drywall, Painting );
 			set.CheckInAllSections();
+			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY" }, new ConsoleKeynoteSet( project ).GetKeynotesBySection( Painting ).Select( k => k.Value ) );
+			set.GetKeynotesBySection( Painting );
+			project.RemoveSection( Painting );
+			set.ReloadSections();
+			set.CheckInAllSections();
+			Assert.Equal( 0L, Convert.ToInt64( SpecServerFixture.Scalar( "ESPECS", "SELECT COUNT(*) FROM Checkouts WHERE ProjectID = @id", "@id", project.GetId() ) ) );
+		}
+
+		[Fact]
+		public void AnnotationsAndSectionKeynotesOfAKeynoteFileImportIntoAMaster()
+		{
+			BaseDocument doc = CreateMaster();
+			string ekn = Path.Combine( folder, "import.ekn" );
+			File.WriteAllText( ekn, "<KeynoteSet MasterFormat=\"MF04\"><Division ID=\"9\" Title=\"FINISHES\"><Section Number=\"099100\" Title=\"PAINTING\">" +
+				"<Keynote Key=\"099100.C01\" Value=\"PRIMER\" /></Section></Division><Annotations><Keynote Key=\"A01\" Value=\"NEW WORK\" /></Annotations></KeynoteSet>" );
+
+			// K10: the import dialog, Append chosen, then the window's import.
+			MasterKeynoteSet master = doc.GetKeynotes();
+			using ( var form = new KeynotesImportForm( FileKeynoteSet.LoadFromFile( ekn ), master ) )
+			{
+				form.Show();
+				FormDriver.Get<Button>( form, "buttonOK" ).PerformClick();
+				Import( master, form.Keynotes, form.ImportMode );
+			}
+			Assert.Contains( new MasterKeynoteSet( doc ).GetKeynotesBySection( Painting ), k => k.Key == "099100.C01" && k.Value == "PRIMER" );
+			Assert.Equal( new[] { "NEW WORK" }, new MasterKeynoteSet( doc ).GetAnnotations().Select( k => k.Value ) );
 		}
 	}
 }

@@ -36,11 +36,10 @@ namespace Belmebex.Integration.Keynotes
 		public void DisableInvalidSelections()
 		{
 			SectionCollection destinationSections = DestinationKeynotes.GetSections();
-			foreach (DataTreeNode node in Roots.GetBreadthFirstEnumerator().Where(x => x.Data is Section || x.Data is AnnotationRootNodeData).ToList())
+			foreach (DataTreeNode node in Roots.GetBreadthFirstEnumerator().Where(x => x.Data is Section).ToList())
 			{
-				Section section = node.Data as Section;
-				long sectionId = (section == null) ? Keynote.AnnotationSectionID : section.Id;
-				bool valid = ((section == null) || destinationSections.ContainsSection(sectionId)) && DestinationKeynotes.CanModifyKeynotes(sectionId);
+				long sectionId = ((Section)node.Data).Id;
+				bool valid = ((node.Data is AnnotationRootNodeData) || destinationSections.ContainsSection(sectionId)) && DestinationKeynotes.CanModifyKeynotes(sectionId);
 
 				node.Enabled = valid;
 				if (valid)

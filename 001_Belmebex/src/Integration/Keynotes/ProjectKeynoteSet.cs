@@ -299,11 +299,6 @@ namespace Belmebex.Integration.Keynotes
         public override bool RemoveSection(long sectionID, bool deleteFromServer = true)
         {
             bool success = base.RemoveSection(sectionID, deleteFromServer);
-            if (success)
-            {
-                // Drops the checkout entry without checking the section in with the project.
-                keynoteCheckouts.Remove(sectionID);
-            }
             return success;
         }
 
