@@ -7,6 +7,7 @@ using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
 using Belmebex.Especs;
 using Belmebex.Licensing;
+using Belmebex.Licensing.Dalc;
 using Belmebex.UserPermissions;
 
 namespace Belmebex.Example
@@ -32,22 +33,25 @@ namespace Belmebex.Example
 
 			if ( args.Length > 0 && args[0] == "server" )
 				return Open( args );
-			// The host signs in as the signed-in user: a seat of the licence, or no dialog opens.
+			// The host signs in as the signed-in user: a seat of an unexpired licence, or no dialog opens.
+			// A user who already holds a seat (another run) signs in on it; only a seat taken here is given back.
 			var license = new EspecsLicense( new EspecsUser( Environment.UserName ) );
-			LoginError loginError = license.Login();
+			bool seatTaken = !license.IsLoggedin;
+			LoginError loginError = LicensingDalc.EspecsExpirationDate() < DateTime.Today ? LoginError.LicenseExpired : license.Login();
 			if ( loginError != LoginError.None )
 			{
 				Console.Error.WriteLine( "Sign-in refused: " + loginError );
 				return 1;
 			}
-			Permission.Startup( Environment.UserName );
 			try
 			{
+				Permission.Startup( Environment.UserName );
 				return Open( args );
 			}
 			finally
 			{
-				license.Logout();
+				if ( seatTaken )
+					license.Logout();
 			}
 		}
 
