@@ -67,7 +67,7 @@ namespace Belmebex.Tests
 			Assert.Equal( doc.GetName(), found.GetName() );
 			Assert.Equal( MasterFormat.MF04, found.GetFormat() );
 			Assert.Equal( "Q1 2024", found.GetVersion() );
-			Assert.Equal( "1.0", found.GetSchema() );
+			Assert.Equal( "10.1", found.GetSchema() );
 			Assert.True( found.IsAccessible() );
 			Assert.Equal( BaseDocumentType.Custom, found.Type );
 			Assert.Equal( new[] { 1, 2, 3, 9 }, found.GetDivisions().Select( d => d.Id ) );

@@ -31,18 +31,18 @@ namespace Belmebex.Tests
 			using ( var form = new LicenseEntryForm() )
 			{
 				Show( form );
-				Assert.Equal( "A newer version of e-SPECS is available. Installed version: 1  Latest version: 10.1", Get<Label>( form, "labelVersionCheck" ).Text );
-				Assert.True( Get<LinkLabel>( form, "linkLabelLatestVersion" ).Visible );
+				Assert.Equal( "Your e-SPECS Server is up to date. Installed version: 10.1  Latest version: 10.1", Get<Label>( form, "labelVersionCheck" ).Text );
+				Assert.False( Get<LinkLabel>( form, "linkLabelLatestVersion" ).Visible );
 			}
 			WithVersions( () =>
 			{
 				using ( var form = new LicenseEntryForm() )
 				{
 					Show( form );
-					Assert.Equal( "Your e-SPECS Server is up to date. Installed version: 10.1  Latest version: 10.1", Get<Label>( form, "labelVersionCheck" ).Text );
-					Assert.False( Get<LinkLabel>( form, "linkLabelLatestVersion" ).Visible );
+					Assert.Equal( "A newer version of e-SPECS is available. Installed version: 1  Latest version: 10.1", Get<Label>( form, "labelVersionCheck" ).Text );
+					Assert.True( Get<LinkLabel>( form, "linkLabelLatestVersion" ).Visible );
 				}
-			}, "10.1" );
+			}, "1.0" );
 		}
 
 		[Fact]
@@ -155,7 +155,7 @@ namespace Belmebex.Tests
 					RegisterMasterSpec( serial );
 					Assert.Equal( "4=0,77=2,99=0,121=1", Sql( db, Critical ) );
 					Assert.Equal( new object[] { serial, "Perpetual", 32, 0, 0 }, Versions( "SELECT SerialNumber, expires, FLL, SFL, OLL FROM Versions" ) );
-				} );
+				}, "9.0" );
 				// From version 10: exactly the library's sections that the service names.
 				WithVersions( () =>
 				{

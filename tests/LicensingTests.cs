@@ -67,7 +67,7 @@ namespace Belmebex.Tests
 				var license = new EspecsLicense( new EspecsUser( "reader" ) );
 				Assert.Equal( "AB12-9999", license.SerialNumber );
 				Assert.Equal( "AB12", license.SiteCode );
-				Assert.Equal( "1.0", license.AppVersion );
+				Assert.Equal( "10.1", license.AppVersion );
 				Assert.Equal( new object[] { "Acme", "it@acme.example", 12 },
 					new object[] { LicensingDalc.GetCompanyName(), LicensingDalc.GetCompanyEmail(), LicensingDalc.GetAvailableLicenses() } );
 				Assert.Equal( msEnd, LicensingDalc.MasterSpecExpirationDate() );

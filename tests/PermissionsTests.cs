@@ -25,16 +25,17 @@ namespace Belmebex.Tests
 				Show( form );
 				var tabs = Get<TabControl>( form, "tabControl" );
 				var page = Get<TabPage>( form, "tabPageUserRights" );
-				Assert.Equal( new[] { "The Permissions feature is only available in e-SPECS 10.0 or newer" }, Answer( () => tabs.SelectedTab = page ) );
-				Assert.NotSame( page, tabs.SelectedTab );
-
-				bool enabled = PermissionsDalc.GetPermissionsEnabled();
 				WithVersions( () =>
 				{
-					Assert.Empty( Answer( () => tabs.SelectedTab = page ) );
-					Assert.Same( page, tabs.SelectedTab );
-					Assert.Equal( !enabled, Get<CheckBox>( form, "checkBoxDisablePermissions" ).Checked );
-				}, "10.0" );
+					Assert.Equal( new[] { "The Permissions feature is only available in e-SPECS 10.0 or newer" }, Answer( () => tabs.SelectedTab = page ) );
+					Assert.NotSame( page, tabs.SelectedTab );
+				}, "9.0" );
+
+				// A fresh server (its seeded version) opens the tab.
+				bool enabled = PermissionsDalc.GetPermissionsEnabled();
+				Assert.Empty( Answer( () => tabs.SelectedTab = page ) );
+				Assert.Same( page, tabs.SelectedTab );
+				Assert.Equal( !enabled, Get<CheckBox>( form, "checkBoxDisablePermissions" ).Checked );
 			}
 		}
 

@@ -9,8 +9,8 @@ namespace Belmebex.Tests
 		[Fact]
 		public void ServerVersionIsReadFromEspecsSystem()
 		{
-			Assert.Equal( "1.0", ActiveServer.GetEspecsServerVersion() );
-			Assert.Equal( 1.0, ActiveServer.GetEspecsServerVersionAsDouble() );
+			Assert.Equal( "10.1", ActiveServer.GetEspecsServerVersion() );
+			Assert.Equal( 10.1, ActiveServer.GetEspecsServerVersionAsDouble() );
 		}
 	}
 }

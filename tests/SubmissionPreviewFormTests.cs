@@ -66,14 +66,15 @@ namespace Belmebex.Tests
 				Tern tern = form.Controls.OfType<Tern>().Single();
 				Assert.Equal( new[] { "TABLE OF CONTENTS", "Volume", "Subgroup", "Division" }, Lines( tern ).Take( 4 ) );
 
-				// The user clicks the entry line, presses Modify and sets the size to 12 points; the indent
-				// he leaves alone stays as it was.
+				// The user clicks the entry line, presses Modify, sets the size to 12 points and types 7.149
+				// points of space before (shown 7.15, 143 twips); the indent he leaves alone stays as it was.
 				submission.EntryStyle.Indent = 143;
 				tern.SetTerCursorPos( 4, 0, false );
 				typeof( Control ).GetMethod( "OnClick", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( tern, new object[] { EventArgs.Empty } );
 				Answer( DialogResult.OK, () => ToolStripButton( form, "Edit Style" ).PerformClick() );
 				Assert.Equal( 12, submission.EntryStyle.FontSize );
 				Assert.Equal( 143, submission.EntryStyle.Indent );
+				Assert.Equal( 143, submission.EntryStyle.Spacebefore );
 				Assert.Contains( @"\fs24 TCE;", tern.Data );
 
 				// ... then sets a right tab on the volume line and saves.
@@ -187,7 +188,7 @@ namespace Belmebex.Tests
 
 		/// <summary>
 		/// Runs the action and answers each dialog it opens (a message box or the style dialog) as the
-		/// user would; returns the captions answered. The style dialog gets a font size of 12.
+		/// user would; returns the captions answered. The style dialog gets a font size of 12 and 7.149 points of space before.
 		/// </summary>
 		private static List<string> Answer( DialogResult result, Action action )
 		{
@@ -204,6 +205,7 @@ namespace Belmebex.Tests
 						if ( dialog is StyleSettingForm )
 						{
 							dialog.Controls.OfType<NumericUpDown>().First().Value = 12;
+							FormDriver.Get<NumericUpDown>( dialog, "numericUpDownSpaceBefore" ).Value = 7.149m;
 							dialog.AcceptButton.PerformClick();
 						}
 						else

@@ -28,8 +28,9 @@ CREATE TABLE Versions (
 	SFL INT,
 	OLL INT
 );
--- The row the code expects; only the schema version is set, nothing is registered.
-INSERT INTO Versions (especs_version, numberAllowed, FLL, SFL, OLL) VALUES ('1.0', 0, 0, 0, 0);
+-- The row the code expects; only the server version (the latest, as stubs/LatestVersion names it) is set,
+-- nothing is registered.
+INSERT INTO Versions (especs_version, numberAllowed, FLL, SFL, OLL) VALUES ('10.1', 0, 0, 0, 0);
 
 -- One row per occupied seat; inserted positionally (login, login time).
 CREATE TABLE LicenseBin (

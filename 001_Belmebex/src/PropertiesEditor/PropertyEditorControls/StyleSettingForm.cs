@@ -83,9 +83,9 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 			CurParaStyle.FontColor = fontColor;
 			CurParaStyle.Justification = GetJustification(comboBoxJustification.SelectedIndex);
 			CurParaStyle.FontStyle = (TOCFontStyle)comboBoxCapitalization.SelectedIndex;
-			CurParaStyle.Indent = (int)(numericUpDownIndent.Value * TwipsPerPoint);
-			CurParaStyle.Spacebefore = (int)(numericUpDownSpaceBefore.Value * TwipsPerPoint);
-			CurParaStyle.Spaceafter = (int)(numericUpDownSpaceAfter.Value * TwipsPerPoint);
+			CurParaStyle.Indent = (int)Math.Round(numericUpDownIndent.Value * TwipsPerPoint, MidpointRounding.AwayFromZero);
+			CurParaStyle.Spacebefore = (int)Math.Round(numericUpDownSpaceBefore.Value * TwipsPerPoint, MidpointRounding.AwayFromZero);
+			CurParaStyle.Spaceafter = (int)Math.Round(numericUpDownSpaceAfter.Value * TwipsPerPoint, MidpointRounding.AwayFromZero);
 
 			DialogResult = DialogResult.OK;
 			Close();
