@@ -254,8 +254,7 @@ namespace Belmebex.Tests
 		public void AnnotationsAndSectionKeynotesOfAKeynoteFileImportIntoAMaster()
 		{
 			BaseDocument doc = CreateMaster();
-			string ekn = Path.Combine( folder, "import.ekn" );
-			File.WriteAllText( ekn, "<KeynoteSet MasterFormat=\"MF04\"><Division ID=\"9\" Title=\"FINISHES\"><Section Number=\"099100\" Title=\"PAINTING\">" +
+			string ekn = WriteText( "import.ekn", "<KeynoteSet MasterFormat=\"MF04\"><Division ID=\"9\" Title=\"FINISHES\"><Section Number=\"099100\" Title=\"PAINTING\">" +
 				"<Keynote Key=\"099100.C01\" Value=\"PRIMER\" /></Section></Division><Annotations><Keynote Key=\"A01\" Value=\"NEW WORK\" /></Annotations></KeynoteSet>" );
 
 			// K10: the import dialog, Append chosen, then the window's import.

@@ -83,9 +83,9 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 			CurParaStyle.FontColor = fontColor;
 			CurParaStyle.Justification = GetJustification(comboBoxJustification.SelectedIndex);
 			CurParaStyle.FontStyle = (TOCFontStyle)comboBoxCapitalization.SelectedIndex;
-			CurParaStyle.Indent = (int)Math.Round(numericUpDownIndent.Value * TwipsPerPoint, MidpointRounding.AwayFromZero);
-			CurParaStyle.Spacebefore = (int)Math.Round(numericUpDownSpaceBefore.Value * TwipsPerPoint, MidpointRounding.AwayFromZero);
-			CurParaStyle.Spaceafter = (int)Math.Round(numericUpDownSpaceAfter.Value * TwipsPerPoint, MidpointRounding.AwayFromZero);
+			CurParaStyle.Indent = ToTwips(numericUpDownIndent.Value);
+			CurParaStyle.Spacebefore = ToTwips(numericUpDownSpaceBefore.Value);
+			CurParaStyle.Spaceafter = ToTwips(numericUpDownSpaceAfter.Value);
 
 			DialogResult = DialogResult.OK;
 			Close();
@@ -143,6 +143,11 @@ namespace Belmebex.PropertiesEditor.PropertyEditorControls
 		private decimal ToPoints(int twips)
 		{
 			return Math.Max(0, (decimal)twips / TwipsPerPoint);
+		}
+
+		private int ToTwips(decimal points)
+		{
+			return (int)Math.Round(points * TwipsPerPoint, MidpointRounding.AwayFromZero);
 		}
 
 		/// <summary>
