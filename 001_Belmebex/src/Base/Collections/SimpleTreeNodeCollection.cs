@@ -103,9 +103,14 @@ namespace Belmebex.Base.Collections
               }
             set
               {
-                // The setter neither updates the new node's Collection nor raises NodeAdded or
-                // NodeRemoved, unlike Add, Insert and Remove.
+                // The setter detaches the replaced node and attaches the new one, raising
+                // NodeRemoved and NodeAdded like Remove and Add.
+                var old = this.backingList[index];
                 this.backingList[index] = value;
+                old.Collection = null;
+                this.OnNodeRemoved(new EventArgs<SimpleTreeNode<T>>(old));
+                value.Collection = this;
+                this.OnNodeAdded(new EventArgs<SimpleTreeNode<T>>(value));
               }
           }
 
