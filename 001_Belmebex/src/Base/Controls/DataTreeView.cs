@@ -301,6 +301,11 @@ namespace Belmebex.Base.Controls
 
     public void RefreshViewNodes()
     {
+      if (dataTree == null)
+      {
+        return;
+      }
+
       RefreshViewNodes(dataTree.Roots);
 
       if (AutoExpandRootNodes)
