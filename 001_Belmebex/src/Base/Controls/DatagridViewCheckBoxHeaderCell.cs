@@ -191,13 +191,13 @@ namespace Belmebex.Base.Controls
 
             // get the count of how many checked rows we have
             int checkedRows = 0;
-            // Every cell in this column must hold a bool, because a null or DBNull value makes the
-            // cast throw.
+            // Only cells holding a bool true are counted; a null or DBNull value counts as
+            // unchecked.
             foreach (DataGridViewRow row in DataGridView.Rows)
             {
                 // The cell is looked up by this header's column index, so the count follows the
                 // column even when it is moved or renamed.
-                if ((bool)row.Cells[ColumnIndex].Value == true)
+                if ((row.Cells[ColumnIndex].Value as bool?) == true)
                         checkedRows++;
             }
 
