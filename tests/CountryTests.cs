@@ -47,8 +47,10 @@ namespace Belmebex.Tests
 		public void ReplacingTheListDropsTheStatesOfRemovedCountriesAndAFailedReplaceKeepsTheOldList()
 		{
 			Countries.SetCountries( CountryCollection.FromGeoNamesFiles( CountryInfo, Admin1 ) );
+			Assert.Equal( 2, Countries.GetCountries().Count );
 			Countries.SetCountries( CountryCollection.FromGeoNamesFiles( CountryInfo.Where( l => !l.StartsWith( "US" ) ).ToArray(), Admin1 ) );
 			Assert.Empty( new Country( "United States", "US" ).GetStates() );
+			Assert.Equal( new[] { "Canada" }, Countries.GetCountries().Select( c => c.Name ) );
 			Assert.Equal( "Ontario", new Country( "Canada", "CA" ).GetStates().Single().Name );
 
 			var bad = new CountryCollection { new Country( "Mexico", "MX" ), new Country( "Too long", "CODE-TOO-LONG" ) };

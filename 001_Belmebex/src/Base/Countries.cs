@@ -3,7 +3,7 @@ using Belmebex.Base.Dalc;
 namespace Belmebex.Base
 {
     /// <summary>
-    /// The country list is cached after the first load and never reloaded here.
+    /// The country list is cached after the first load and loaded again after SetCountries.
     /// </summary>
     public static class Countries
     {
@@ -12,9 +12,10 @@ namespace Belmebex.Base
 
         public static void SetCountries(CountryCollection countries)
         {
-            // Saves through the DAL without updating the cached list, so GetCountries can still
-            // return the older one.
+            // Saves through the DAL and drops the cached list, so GetCountries loads the saved
+            // one.
             CountryDalc.SetCountries(countries);
+            Countries.countries = null;
         }
 
         /* Public Methods */
