@@ -81,21 +81,28 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
-		public void FailedTaskStillClosesTheDialogWithOk()
+		public void FailedTaskIsReportedAndKeepsTheDialogOpen()
 		{
 			var form = new NoteSyncForm { Fail = true };
 			form.Local = Notes( "a", 5 );
 			form.Remote = Notes();
 			form.Show();
 			Application.DoEvents();
-			( (Button)form.Controls.Find( "buttonSync", true )[0] ).PerformClick();
-			for ( int i = 0; i < 500 && form.Visible; i++ )
+			List<string> shown = FormDriver.Answer( () =>
 			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep( 10 );
-			}
+				( (Button)form.Controls.Find( "buttonSync", true )[0] ).PerformClick();
+				for ( int i = 0; i < 500 && FormDriver.Get<System.ComponentModel.BackgroundWorker>( form, "backgroundWorkerSync" ).IsBusy; i++ )
+				{
+					Application.DoEvents();
+					System.Threading.Thread.Sleep( 10 );
+				}
+				for ( int i = 0; i < 50; i++ )
+					Application.DoEvents();
+			} );
 
-			Assert.Equal( DialogResult.OK, form.DialogResult );
+			Assert.Equal( new[] { "remote set unreachable" }, shown );
+			Assert.True( form.Visible );
+			Assert.Equal( DialogResult.None, form.DialogResult );
 			Assert.False( form.Remote.ContainsKey( "a" ) );
 			Assert.False( form.Log.Saved );
 		}

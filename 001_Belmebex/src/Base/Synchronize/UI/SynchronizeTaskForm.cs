@@ -92,14 +92,21 @@ namespace Belmebex.Base.Synchronize.UI {
         
         private void buttonSync_Click(object sender, EventArgs e) {
             // RunWorkerAsync throws if the worker is already busy, so a second click during a sync
-            // raises an exception.
+            // is ignored.
+            if (backgroundWorkerSync.IsBusy) {
+                return;
+            }
             backgroundWorkerSync.RunWorkerAsync();
         }
 
         private void backgroundWorkerSync_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-            // Closes with OK even when the worker was cancelled or threw, because the completed
-            // event does not check e.Cancelled or e.Error.
-            DialogResult = DialogResult.OK;
+            // Reports a worker error and keeps the dialog open; closes with Cancel when the worker
+            // was cancelled and with OK otherwise.
+            if (e.Error != null) {
+                ErrorReporter.ReportError(e.Error);
+                return;
+            }
+            DialogResult = e.Cancelled ? DialogResult.Cancel : DialogResult.OK;
             Close();
         }
 
