@@ -64,13 +64,15 @@ namespace Belmebex.Connectivity
 		// Returns the reference to the registry key for a user DSN.
 		private static RegistryKey GetUserDsnKey( string name, bool writable = false )
 		{
-			return UserDsnParentKey.OpenSubKey( name, writable );
+			var parentKey = UserDsnParentKey;
+			return parentKey == null ? null : parentKey.OpenSubKey( name, writable );
 		}
 
 		// Returns the reference to the registry key for a system DSN.
 		private static RegistryKey GetSystemDsnKey( string name, bool writable = false )
 		{
-			return SystemDsnParentKey.OpenSubKey( name, writable );
+			var parentKey = SystemDsnParentKey;
+			return parentKey == null ? null : parentKey.OpenSubKey( name, writable );
 		}
 
 		// Returns the names of the SQL Server instances found on the network.
