@@ -158,6 +158,7 @@ namespace Belmebex.Tests
 			Assert.True( BaseDocument.CompareVersions( "Q1 2005", "Q2 2005" ) < 0 );
 			Assert.True( BaseDocument.CompareVersions( "Q1 2006", "Q4 2005" ) > 0 );
 			Assert.True( BaseDocument.CompareVersions( "Q1 2005 R2", "Q1 2005 R1" ) > 0 );
+			Assert.True( BaseDocument.CompareVersions( "Q1 2005 R12", "Q1 2005 R2" ) > 0 );
 			Assert.True( BaseDocument.CompareVersions( "Q1 2005", "Q1 2005 R1" ) < 0 );
 			Assert.Equal( 0, BaseDocument.CompareVersions( "Q3 2011", "Q3 2011" ) );
 			Assert.Equal( new DateTime( 2011, 7, 1 ), BaseDocument.GetDateFromVersion( "Q3 2011 (R2) draft" ) );

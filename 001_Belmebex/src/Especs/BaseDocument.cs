@@ -251,9 +251,10 @@ namespace Belmebex.Especs
             string rev2 = m2.Groups["revision"].Value;
 
             // An empty revision sorts before any revision, so "Q1 2005" comes before "Q1 2005 R1".
-            // Revisions are compared as text, so the brackets and spacing are part of the
-            // comparison.
-            return string.Compare(rev1, rev2, true);
+            // Revisions are compared by their number, so the brackets and spacing are ignored.
+            long r1 = rev1.Length == 0 ? -1 : long.Parse(Regex.Match(rev1, @"\d+").Value);
+            long r2 = rev2.Length == 0 ? -1 : long.Parse(Regex.Match(rev2, @"\d+").Value);
+            return r1.CompareTo(r2);
         }
 
         /// <summary>
@@ -602,9 +603,8 @@ namespace Belmebex.Especs
         /// </summary>
         public virtual void StoreStyleSheetID()
         {
-            // This uses the DatabaseName field as it stands and does not load it when empty.
             // StyleSheet must be set, or the call throws NullReferenceException.
-            LibraryDatabaseDalc.SetLibraryProperty(DatabaseName, "StyleSheetID",
+            LibraryDatabaseDalc.SetLibraryProperty(GetDbName(), "StyleSheetID",
                 StyleSheet.Id.ToString());
         }
 
@@ -613,9 +613,8 @@ namespace Belmebex.Especs
         /// </summary>
         public virtual void StoreVersion()
         {
-            // Like StoreStyleSheetID, this writes to the current DatabaseName without loading it
-            // first.
-            LibraryDatabaseDalc.SetLibraryProperty(DatabaseName, "Version", Version);
+            // This writes to the database name, loading it first when it is empty.
+            LibraryDatabaseDalc.SetLibraryProperty(GetDbName(), "Version", Version);
         }
 
         public override string ToString()
