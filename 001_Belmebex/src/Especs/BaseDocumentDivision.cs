@@ -34,9 +34,9 @@ namespace Belmebex.Especs
 		{
 			get
 			{
-				// Throws if the division was built without a base document, as the parameterless
-				// constructor does; GetParentID guards against that case, this getter does not.
-				return BaseDocument.GetFormat();
+				// A division built without a base document, as the parameterless constructor
+				// does, reports Unknown; GetParentID guards against that case in the same way.
+				return BaseDocument != null ? BaseDocument.GetFormat() : MasterFormat.Unknown;
 			}
 			set
 			{
