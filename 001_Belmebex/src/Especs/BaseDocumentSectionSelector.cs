@@ -217,6 +217,10 @@ namespace Belmebex.Especs
             {
                 this.sectionTreeView.SelectedNode = null;
             }
+            else
+            {
+                this.sectionTreeView.SelectedNode = foundNode;
+            }
         }
 
         /// <summary>
