@@ -514,6 +514,7 @@ namespace Belmebex.Especs.Dalc
                 Connection.AddParameter(command, "@docType", baseDocumentId);
                 Connection.AddParameter(command, "@sectionId", sectionId);
                 Connection.AddParameter(command, "@styleSheetId", styleSheetId);
+                Connection.FormatParameters(command);
 
                 command.ExecuteNonQuery();
             }
