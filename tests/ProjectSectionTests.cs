@@ -225,8 +225,9 @@ namespace Belmebex.Tests
 			Project project;
 			NewSection( out project );
 			string name = ProjectTestData.Unique( "Field" );
-			MergeFieldDalc.AddMergeField( new MergeField( 0, name, MergFieldTypes.MFT_CUSTOM ) );
+			MergeFieldDalc.AddMergeField( new MergeField( 0, name, MergFieldTypes.MFT_CUSTOM ) { Color = System.Drawing.Color.FromArgb( 255, 10, 20, 30 ) } );
 			MergeField field = MergeFieldDalc.GetMergeFields().Single( f => f.Name == name );
+			Assert.Equal( System.Drawing.Color.FromArgb( 255, 10, 20, 30 ).ToArgb(), field.Color.ToArgb() );
 
 			field.FieldValue = "Blue";
 			project.AddCustomMergeField( field );

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 
 using Belmebex.Connectivity;
 using Belmebex.Connectivity.Servers;
@@ -80,6 +81,9 @@ namespace Belmebex.Especs.Dalc
                         {
                             string colorAsName = Convert.ToString(reader["Color"]);
                             Color colorAsObject = System.Drawing.Color.FromName(colorAsName);
+                            int argb;
+                            if (!colorAsObject.IsKnownColor && int.TryParse(colorAsName, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out argb))
+                                colorAsObject = Color.FromArgb(argb);
 
                             field.Color = colorAsObject;
                             field.IsStatic = true;
