@@ -197,7 +197,9 @@ namespace Belmebex.Especs.Dalc
         {
             foreach (StyleSheetListLevelStyle listLevelStyle in format.ListLevelStyles)
             {
-                DeleteStyle(listLevelStyle.Style, cmd);
+                StyleSheetStyle style = listLevelStyle.Style;
+                style.Id = listLevelStyle.StyleId;
+                DeleteStyle(style, cmd);
                 DeleteListFormat(listLevelStyle.ListFormatId, cmd);
             }
 
@@ -286,8 +288,10 @@ namespace Belmebex.Especs.Dalc
         private static void UpdateStyleSheet(StyleSheet existingStyleSheet, StyleSheet newStyleSheet)
         {
             using (IDbConnection conn = ActiveServer.GetConnection())
+            using (IDbTransaction transaction = conn.BeginTransaction())
             {
                 IDbCommand cmd = conn.CreateCommand();
+                cmd.Transaction = transaction;
 
                 UpdateFont(existingStyleSheet.DefaultFontId, newStyleSheet.DefaultFontFormat, cmd);
                 newStyleSheet.DefaultFontId = newStyleSheet.DefaultFontFormat.Id;
@@ -311,6 +315,7 @@ namespace Belmebex.Especs.Dalc
                 Connection.AddParameter(cmd, "@id", newStyleSheet.Id);
                 Connection.FormatParameters(cmd, ActiveServer.ConnectionSettings.ConnectionType);
                 cmd.ExecuteNonQuery();
+                transaction.Commit();
             }
         }
 
@@ -401,9 +406,8 @@ namespace Belmebex.Especs.Dalc
                         listLevelStyle.ListLevel = OurConvert.ToInt(reader["OutlineLevel"]);
                         listLevelStyle.Name = OurConvert.ToString(reader["Name"]);
                         listLevelStyle.ListFormatId = OurConvert.ToInt(reader["ListStyleID"]);
-                        // Only IDs are set on each level. Style and ListFormat stay unloaded, so
-                        // DeleteOutlineFormat on a format read this way has no Style objects to
-                        // walk.
+                        // Only IDs are set on each level. Style and ListFormat load on first read,
+                        // and a Style loaded that way has no Id of its own.
                         listLevelStyle.StyleId = OurConvert.ToInt(reader["StyleID"]);
                         listLevelStyles.Add(listLevelStyle);
                     }
