@@ -280,8 +280,7 @@ namespace Belmebex.Especs
 
             // When nothing matches, the selection is cleared so the previous file is not reported
             // as the section.
-            if (newSelected == null)
-                directoryTreeView1.SelectedNode = null;
+            directoryTreeView1.SelectedNode = newSelected;
         }
 
         void directoryTreeView1_AfterSelect(object sender, TreeViewEventArgs e)
