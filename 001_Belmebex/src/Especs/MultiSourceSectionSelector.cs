@@ -177,10 +177,10 @@ namespace Belmebex.Especs
 
         private void comboBoxSource_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // This is raised before the switch, so handlers that read SelectedSection here still
-            // see the previous selector.
-            OnPropertyChanged("SectionSource");
+            // This is raised after the switch, so handlers that read SelectedSection here
+            // see the new selector.
             SetSectionSelector();
+            OnPropertyChanged("SectionSource");
         }
 
         private void AddSectionSelectors()
