@@ -50,10 +50,10 @@ namespace Belmebex.Especs.Projects.Dalc
                     // This section has not been marked up & there are no archived versions
                     // so we want to load the non MarkupUpdate RTF data
                     comm.Parameters.Clear();
-                    // This query has no ArchiveFlag filter, so it can match an archived non-markup
-                    // row. ExecuteScalar returns only the first column of the first row.
+                    // This query filters on ArchiveFlag, so only the current non-markup row
+                    // matches. ExecuteScalar returns only the first column of the first row.
                     comm.CommandText = "SELECT SectionRTF FROM SectionData WHERE ProjectId = @projectId AND " +
-                        "SectionNumber = @sectionId AND MarkupFlag = 0";
+                        "SectionNumber = @sectionId AND MarkupFlag = 0 AND ArchiveFlag = 0";
                     Connection.AddParameter(comm, "@projectId", projectId);
                     Connection.AddParameter(comm, "@sectionId", sectionId);
                     Connection.FormatParameters(comm, ActiveServer.ConnectionSettings.ConnectionType);
