@@ -240,6 +240,11 @@ namespace Belmebex.Tests
 
 			project.AddProjectCustomMergeFieldValue( ProjectTestData.SectionId, field );
 			project.AddProjectCustomMergeFieldValue( ProjectTestData.SectionId, field );
+			field.FieldValue = "Red";
+			project.AddProjectCustomMergeFieldValue( ProjectTestData.SectionId, field );
+			field.FieldValue = "Green";
+			Assert.Equal( 1, Convert.ToInt32( SpecServerFixture.Scalar( "ESPECS", "SELECT COUNT(*) FROM ProjectMergeFieldValues WHERE ProjectID = @project AND MergeFieldID = @field",
+				"@project", project.GetId(), "@field", field.ID ) ) );
 			Assert.Single( project.GetCustomMergeFields().MergeFields, f => f.Name == name && f.FieldValue == "Green" );
 			project.DeleteProjectCustomMergeFieldValue( ProjectTestData.SectionId, field.ID );
 			Assert.DoesNotContain( project.GetCustomMergeFields().MergeFields, f => f.Name == name );

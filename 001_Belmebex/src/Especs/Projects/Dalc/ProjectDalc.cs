@@ -80,7 +80,8 @@ namespace Belmebex.Especs.Projects.Dalc
             {
                 IDbCommand cmd = conn.CreateCommand();
                 cmd.CommandText = "INSERT INTO ProjectMergeFieldValues( ProjectID, SectionID, MergeFieldID, Value) ";
-                cmd.CommandText += " VALUES(@projectID, @sectionID, @FieldID, @FieldValue)";
+                cmd.CommandText += " SELECT @projectID, @sectionID, @FieldID, @FieldValue WHERE NOT EXISTS (SELECT [id] FROM ProjectMergeFieldValues " +
+                                   "WHERE ProjectID = @projectID AND SectionID = @sectionID AND MergeFieldID = @FieldID)";
 
                 Connection.AddParameter(cmd, "@projectID", projectID);
                 Connection.AddParameter(cmd, "@sectionID", sectionID);
@@ -227,13 +228,13 @@ namespace Belmebex.Especs.Projects.Dalc
 "           AND bindings.bindingvalue IS NOT NULL) unboundAssembliesWithBoundParents\r\n" +
 "WHERE   DrawingId = unboundAssembliesWithBoundParents.CadDrawingId\r\n" +
 "        AND\r\n" +
-"        (Code = unboundAssembliesWithBoundParents.UnboundAssemblyCode\r\n" +
+"        ((Code = unboundAssembliesWithBoundParents.UnboundAssemblyCode\r\n" +
 "        AND Description = unboundAssembliesWithBoundParents.UnboundAssemblyDescription)\r\n" +
 "        OR \r\n" +
 "        (\r\n" +
 "            --Include parameters of assembly as well\r\n" +
 "            Code LIKE unboundAssembliesWithBoundParents.UnboundAssemblyCode + '::Parameter::%'\r\n" +
-"        )";
+"        ))";
 
                     Connection.AddParameter(cmd, "@ProjectId", projectId);
                     Connection.AddParameter(cmd, "@BindingDocType", bindingDocType);
