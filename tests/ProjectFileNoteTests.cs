@@ -35,6 +35,9 @@ namespace Belmebex.Tests
 
 			stored.ChangeFileName( "doors.txt" );
 			Assert.Equal( "doors.txt", project.GetProjectFiles().Projectfiles.Single().Name );
+			// Storing it again from a temp copy that is gone fails and keeps the stored file.
+			Assert.ThrowsAny<IOException>( () => project.StoreProjectFile( stored ) );
+			Assert.Equal( "doors.txt", project.GetProjectFiles().Projectfiles.Single().Name );
 
 			project.RemoveProjectFile( stored );
 			Assert.Empty( project.GetProjectFiles().Projectfiles );

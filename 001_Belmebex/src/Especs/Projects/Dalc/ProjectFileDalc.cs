@@ -57,14 +57,9 @@ namespace Belmebex.Especs.Projects.Dalc
                 IDbCommand cmd = connection.CreateCommand();
                 IDbTransaction transaction = connection.BeginTransaction();
                 cmd.Transaction = transaction;
+                int previousId = file.ID;
                 try
                 {
-                    // The existing row with this file's ID is deleted before the insert, so
-                    // storing the same file again replaces it rather than adding a second row. The
-                    // delete runs through RemoveProjectFile on its own connection and transaction,
-                    // so it is already committed even if the insert below is rolled back.
-                    RemoveProjectFile(project, file);
-
                     int id = project.GetId();
 
                     // A file with an empty FullPath is stored as a single zero byte with Length 1,
@@ -120,6 +115,20 @@ namespace Belmebex.Especs.Projects.Dalc
                 // succeeded. Any exception above rolls back and rethrows before reaching this
                 // line.
                 cmd.Transaction.Commit();
+
+                // The row with this file's previous ID is deleted only after the new row is
+                // committed, so storing the same file again replaces it rather than adding a
+                // second row. The delete runs through RemoveProjectFile on its own connection.
+                int newId = file.ID;
+                file.ID = previousId;
+                try
+                {
+                    RemoveProjectFile(project, file);
+                }
+                finally
+                {
+                    file.ID = newId;
+                }
             } // connection
         }
 
@@ -472,12 +481,9 @@ namespace Belmebex.Especs.Projects.Dalc
                 IDbCommand cmd = connection.CreateCommand();
                 IDbTransaction transaction = connection.BeginTransaction();
                 cmd.Transaction = transaction;
+                int previousId = file.ID;
                 try
                 {
-                    // As with project files, the old row is deleted on its own connection and is
-                    // committed even if the insert below fails.
-                    RemoveMasterFile(master, file);
-
                     string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
                     byte[] fileBytes = new byte[1];
@@ -536,6 +542,19 @@ namespace Belmebex.Especs.Projects.Dalc
                     throw;
                 }
                 cmd.Transaction.Commit();
+
+                // As with project files, the old row is deleted on its own connection only after
+                // the new row is committed.
+                int newId = file.ID;
+                file.ID = previousId;
+                try
+                {
+                    RemoveMasterFile(master, file);
+                }
+                finally
+                {
+                    file.ID = newId;
+                }
             } // connection
         }
 
