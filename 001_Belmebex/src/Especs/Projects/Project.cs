@@ -374,9 +374,8 @@ namespace Belmebex.Especs.Projects
         {
             if (this.ProjectLevelTags == null)
             {
-                // The private id is used, not GetId, so on a project whose id is still -1 this
-                // queries with -1 and does not reload.
-                this.ProjectLevelTags = ProjectDalc.GetProjectLevelTags(this.id);
+                // GetId is used, so a project whose id is still -1 is reloaded before the query.
+                this.ProjectLevelTags = ProjectDalc.GetProjectLevelTags(this.GetId());
             }
 
             return this.ProjectLevelTags;
@@ -390,7 +389,7 @@ namespace Belmebex.Especs.Projects
             if (this.ProjectLevelTags != null)
             {
                 // Nothing is written when the tags were never loaded or set.
-                ProjectDalc.StoreProjectLevelTags(this.id, this.ProjectLevelTags);
+                ProjectDalc.StoreProjectLevelTags(this.GetId(), this.ProjectLevelTags);
             }
         }
 
@@ -573,14 +572,13 @@ namespace Belmebex.Especs.Projects
         /// <param name="Name"></param>
         public void InsertSection(String sectionID, String DocType, String Name)
         {
-            // The private id is used directly, so the record must already be loaded;
-            // GetBaseDocument may still trigger a Refresh.
-            ProjectDalc.InsertSection(this.id, this.GetBaseDocument().Id, sectionID, DocType, Name);
+            // GetId loads the record when needed; GetBaseDocument may still trigger a Refresh.
+            ProjectDalc.InsertSection(this.GetId(), this.GetBaseDocument().Id, sectionID, DocType, Name);
         }
 
         public void InsertSectionData(String sectionID, String styleFlag, String rtf)
         {
-            ProjectDalc.InsertSectionData(this.id, sectionID, this.GetBaseDocument().Id.ToString(), styleFlag, rtf);
+            ProjectDalc.InsertSectionData(this.GetId(), sectionID, this.GetBaseDocument().Id.ToString(), styleFlag, rtf);
         }
 
         public void InsertSectionAssociation(string sectionID, string assembly)
@@ -621,7 +619,7 @@ namespace Belmebex.Especs.Projects
 
         public void UpdateSectionDataRaw(string sectionID, byte[] blob)
         {
-            ProjectDalc.UpdateSectionDataRaw(id, sectionID, blob);
+            ProjectDalc.UpdateSectionDataRaw(GetId(), sectionID, blob);
         }
 
         /// <summary>
@@ -648,12 +646,12 @@ namespace Belmebex.Especs.Projects
         /// <returns>The collection of fields and their default values.</returns>
         public MergeFieldCollection GetCustomMergeFields()
         {
-            return ProjectDalc.GetCustomMergeFields(this.id);
+            return ProjectDalc.GetCustomMergeFields(this.GetId());
         }
 
         public void AddCustomMergeField(MergeField field)
         {
-            ProjectDalc.AddCustomMergeField(this.id, field);
+            ProjectDalc.AddCustomMergeField(this.GetId(), field);
         }
 
         /// <summary>
@@ -662,12 +660,12 @@ namespace Belmebex.Especs.Projects
         /// <returns>The collection of fields and their values.</returns>
         public MergeFieldCollection GetCustomMergeFieldValues()
         {
-            return ProjectDalc.GetCustomMergeFieldValues(this.id);
+            return ProjectDalc.GetCustomMergeFieldValues(this.GetId());
         }
 
         public void DeleteCustomMergeField(int fieldID)
         {
-            ProjectDalc.DeleteCustomMergeFieldValue(this.id, fieldID);
+            ProjectDalc.DeleteCustomMergeFieldValue(this.GetId(), fieldID);
         }
 
         public void AddProjectCustomMergeFieldValue(long sectionID, MergeField field)
@@ -675,7 +673,7 @@ namespace Belmebex.Especs.Projects
             // Merge field values are keyed by the section's SQLID, not by the section id passed
             // in.
             ProjectSection ps = GetSection(sectionID);
-            ProjectDalc.AddProjectCustomMergeFieldValue(this.id, ps.SQLID, field);
+            ProjectDalc.AddProjectCustomMergeFieldValue(this.GetId(), ps.SQLID, field);
         }
 
         /// <summary>
@@ -695,7 +693,7 @@ namespace Belmebex.Especs.Projects
         public void DeleteProjectCustomMergeFieldValue(long sectionID, int fieldID)
         {
             ProjectSection ps = GetSection(sectionID);
-            ProjectDalc.DeleteProjectCustomMergeFieldValue(this.id, ps.SQLID, fieldID);
+            ProjectDalc.DeleteProjectCustomMergeFieldValue(this.GetId(), ps.SQLID, fieldID);
         }
 
         /// <summary>
