@@ -180,8 +180,9 @@ namespace Belmebex.Especs.Projects
         {
             Icon icon = Icon.ExtractAssociatedIcon( filename );
             System.IO.Stream stream;
-            stream = new FileStream( filename, FileMode.CreateNew );
+            stream = new MemoryStream();
             icon.Save( stream );
+            stream.Position = 0;
             return ( stream );
         }
 
