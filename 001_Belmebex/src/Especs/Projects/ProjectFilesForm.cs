@@ -140,10 +140,9 @@ namespace Belmebex.Especs.Projects {
             }
 
             // Node text is expected as "code - description"; the part after " - " is what goes
-            // into AssemblyList. With no separator IndexOf gives -1 and Substring(2) drops the
-            // first two characters.
+            // into AssemblyList. With no separator the whole node text is used.
             int index = treeViewAssemblies.SelectedNode.Text.IndexOf(" - ");
-            string code = treeViewAssemblies.SelectedNode.Text.Substring(index + 3);
+            string code = index > -1 ? treeViewAssemblies.SelectedNode.Text.Substring(index + 3) : treeViewAssemblies.SelectedNode.Text;
             if (e.NewValue == System.Windows.Forms.CheckState.Checked) {
                 if (!file.AssemblyList.Contains(code)) {
                     file.AssemblyList.Add(code);
@@ -326,7 +325,7 @@ namespace Belmebex.Especs.Projects {
 
                 if (root == null && !rootWarpped) {
                     // lets go other way
-                    root = forward ? treeViewAssemblies.Nodes[0] : GetLastNode(treeViewAssemblies.Nodes[1]);
+                    root = forward ? treeViewAssemblies.Nodes[0] : GetLastNode(treeViewAssemblies.Nodes[treeViewAssemblies.Nodes.Count - 1]);
                     // Prevent endless loop when no match found
                     rootWarpped = true;
                 }
