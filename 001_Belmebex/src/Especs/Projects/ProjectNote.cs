@@ -54,7 +54,7 @@ namespace Belmebex.Especs.Projects
             // seconds is stored as 91.
             DateTime convertedDate = DateTime.SpecifyKind( DateTime.Parse( "1/1/1970 00:00:00" ), DateTimeKind.Utc );
 
-            TimeSpan span = DateTime.Now.Subtract( convertedDate );
+            TimeSpan span = DateTime.UtcNow.Subtract( convertedDate );
             _date = Convert.ToInt64( span.TotalSeconds );
         }
 

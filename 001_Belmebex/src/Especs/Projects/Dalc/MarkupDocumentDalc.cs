@@ -213,10 +213,9 @@ namespace Belmebex.Especs.Projects.Dalc
                     // Builds the Unix epoch in UTC so the edit date can be logged as seconds since
                     // 1970.
                     DateTime date = DateTime.SpecifyKind(System.DateTime.Parse("1/1/1970 00:00:00"), DateTimeKind.Utc);
-                    // DateTime.Now is local time, and Subtract ignores DateTimeKind. The logged
-                    // value is therefore local seconds since the epoch, including a fractional
-                    // part. For example, 1970-01-02 00:00:00 local time gives 86400.
-                    double editDate = System.DateTime.Now.Subtract(date).TotalSeconds;
+                    // The logged value is UTC seconds since the epoch, including a fractional part.
+                    // For example, 1970-01-02 00:00:00 UTC gives 86400.
+                    double editDate = System.DateTime.UtcNow.Subtract(date).TotalSeconds;
 
                     // log the fact that the user modified this document
                     comm.Parameters.Clear();
