@@ -102,6 +102,7 @@ namespace Belmebex.Especs
                 // the maintenance notice instead of the browser.
                 HttpWebRequest  req  = (HttpWebRequest)WebRequest.Create(HomeURL);
                 HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
+                resp.Close();
             }
             catch(WebException)
             {
