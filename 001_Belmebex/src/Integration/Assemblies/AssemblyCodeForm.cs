@@ -461,7 +461,7 @@ namespace Belmebex.Integration.Assemblies
 				if (selNode == null && !resetSearch)
 				{
 					// Start search from first node (or last node if going backwards)
-					selNode = (forward ? treeViewCodes.Nodes[0] : GetLastNode(treeViewCodes.Nodes[1]));
+					selNode = (forward ? treeViewCodes.Nodes[0] : GetLastNode(treeViewCodes.Nodes[treeViewCodes.Nodes.Count - 1]));
 					resetSearch = true;
 				}
 
