@@ -149,6 +149,13 @@ namespace Belmebex.Tests
 			AssemblyCode only = AssemblyCodes.GetAssemblyCodes().Single();
 			Assert.Equal( "D - Services", only.ToString() );
 			Assert.Equal( -1, only.CategoryId );
+
+			// An empty description keeps the level and category in their own fields.
+			string file = Path.GetTempFileName();
+			File.WriteAllLines( file, new[] { "E\t\t1\t4" } );
+			AssemblyCode blank = AssemblyCodes.ReadAssemblyCodesFromFile( file ).Single();
+			File.Delete( file );
+			Assert.Equal( "E  1 4", blank.Code + " " + blank.Description + " " + blank.Level + " " + blank.CategoryId );
 		}
 
 		[Fact]

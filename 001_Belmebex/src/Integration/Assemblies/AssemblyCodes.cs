@@ -24,9 +24,8 @@ namespace Belmebex.Integration.Assemblies
 			{
 				if (!string.IsNullOrWhiteSpace(line))
 				{
-					// RemoveEmptyEntries collapses consecutive tabs, so an empty field moves the
-					// later values into earlier positions.
-					string[] tokens = line.Split(AssemblyCodeFileValueSeparator, StringSplitOptions.RemoveEmptyEntries);
+					// Empty fields are kept so that later values stay in their own positions.
+					string[] tokens = line.Split(AssemblyCodeFileValueSeparator, StringSplitOptions.None);
 
 					if (tokens.Length >= 3)
 					{
@@ -41,7 +40,7 @@ namespace Belmebex.Integration.Assemblies
 							if (Int32.TryParse(tokens[2], out level))
 							{
 								int sortOrder = -1;
-								if (tokens.Length > 3)
+								if (tokens.Length > 3 && tokens[3].Length > 0)
 								{	// Optional arg
 									if (!Int32.TryParse(tokens[3], out sortOrder))
 									{
