@@ -81,7 +81,7 @@ namespace Belmebex.Integration.Assemblies
 			{
 				ret = false;
 			}
-			else if (!IncludedCategories.Contains(assembly.CategoryId))
+			else if (IncludedCategories == null || !IncludedCategories.Contains(assembly.CategoryId))
 			{
 				ret = false;
 			}
