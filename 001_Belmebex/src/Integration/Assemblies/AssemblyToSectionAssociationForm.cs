@@ -437,7 +437,7 @@ namespace Belmebex.Integration.Assemblies {
                         associations.Remove(_selAssemblyCode);
                     } else {
                         // else needs to re-check the checkbox in the list
-                        CheckedlistBoxAssemblies.SetItemChecked(CheckedlistBoxAssemblies.SelectedIndex, true);
+                        e.NewValue = CheckState.Checked;
                     }
                 }
             }
@@ -574,6 +574,10 @@ namespace Belmebex.Integration.Assemblies {
                         if (section != null) {
                             AssemblyCode ac;
                             _systemAssemblies.TryGetAssemblyCode(code, out ac);
+
+                            if (ac == null) {
+                                continue;
+                            }
 
                             int j = CheckedlistBoxAssemblies.FindString(ac.Code + " - " + ac.Description);
 
