@@ -39,8 +39,10 @@ namespace Belmebex.Integration.Assemblies.Dalc
             using (IDbConnection conn = ActiveServer.GetConnection())
             {
                 IDbCommand command = conn.CreateCommand();
-                // Every stored category is replaced. No transaction is opened here, unlike
-                // SetAssemblyCodes, so rows deleted before a failing insert are not restored.
+                IDbTransaction transaction = conn.BeginTransaction();
+                command.Transaction = transaction;
+                // Every stored category is replaced. All changes run in one transaction, so
+                // rows deleted before a failing insert are restored.
                 command.CommandText = "DELETE FROM AssemblyCategories";
                 command.ExecuteNonQuery();
 
@@ -59,6 +61,7 @@ namespace Belmebex.Integration.Assemblies.Dalc
                     Connection.FormatParameters(command, Belmebex.Connectivity.Servers.ActiveServer.ConnectionSettings.ConnectionType);
                     command.ExecuteNonQuery();
                 }
+                transaction.Commit();
             }
         }
     }
