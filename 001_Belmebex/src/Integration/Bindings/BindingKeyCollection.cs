@@ -67,8 +67,8 @@ namespace Belmebex.Integration.Bindings
 
         /// <summary>
         /// Returns the text after the parameter's binding code and delimiter for every key starting
-        /// with that code, compared ignoring case. A key equal to the code alone would make
-        /// Substring run past its end.
+        /// with that code, compared ignoring case. A key too short to hold the code and delimiter
+        /// is skipped.
         /// </summary>
         public IList<string> GetParameterValues(AssemblyParameter parameter)
         {
@@ -78,7 +78,8 @@ namespace Belmebex.Integration.Bindings
             foreach (BindingKey bindingKey in this)
             {
                 String bindingValue = bindingKey.Key;
-                if (bindingValue.StartsWith(key, StringComparison.InvariantCultureIgnoreCase))
+                if (bindingValue.StartsWith(key, StringComparison.InvariantCultureIgnoreCase)
+                    && bindingValue.Length >= key.Length + Assembly.Delimeter.Length)
                 {
                     String value = bindingValue.Substring(key.Length + Assembly.Delimeter.Length);
                     values.Add(value);
