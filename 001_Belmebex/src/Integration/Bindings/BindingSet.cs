@@ -130,8 +130,15 @@ namespace Belmebex.Integration.Bindings
                                 Section projSection = null;
                                 if (!sectionCollection.TryGetSection(section.Id, out projSection))
                                 {
-                                    projSection = new ProjectSection(proj, section.Id, section.GetTitle(), section.BaseDoc.Id);
-                                    sectionCollection.Add(projSection);
+                                    try
+                                    {
+                                        projSection = new ProjectSection(proj, section.Id, section.GetTitle(), section.BaseDoc.Id);
+                                        sectionCollection.Add(projSection);
+                                    }
+                                    catch (Belmebex.ErrorHandling.BaseDocumentSectionNotFoundException)
+                                    {
+                                        continue;
+                                    }
                                 }
 
                                 ((ProjectSection)projSection).SelectTags(section.GetBoundTags(), SelectionOrigin.Bindings);
