@@ -34,7 +34,7 @@ namespace Belmebex.Integration.Bindings
         {
             if (this.parentId == -1)
             {
-                this.Refresh();
+                this.LoadParentId();
             }
 
             return this.parentId;
@@ -47,7 +47,7 @@ namespace Belmebex.Integration.Bindings
         {
             if (this.parentId == -1)
             {
-                this.Refresh();
+                this.LoadParentId();
             }
 
             if (this.parentId == 4 || this.parentId == 0)
@@ -86,6 +86,16 @@ namespace Belmebex.Integration.Bindings
         public void Refresh()
         {
             BoundTagDalc.GetTagInfo(this.Id, this.Section, out this.text, out this.parentId);
+        }
+
+        private void LoadParentId()
+        {
+            string keptText = this.text;
+            this.Refresh();
+            if (keptText != null)
+            {
+                this.text = keptText;
+            }
         }
     }
 }
