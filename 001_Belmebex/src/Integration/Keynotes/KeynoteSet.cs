@@ -608,8 +608,8 @@ namespace Belmebex.Integration.Keynotes
         /// </summary>
         public void SwapKeynotes(Keynote first, Keynote second)
         {
-            var newSecondSuffix = first.Suffix;
-            var newSecondModifier = first.SuffixModifier;
+            var newSecondSuffix = first?.Suffix;
+            var newSecondModifier = first?.SuffixModifier ?? 0;
             var sourceKeynote = first;
             var destinationKeynote = second;
             if ((sourceKeynote != null) && (destinationKeynote != null))
