@@ -37,7 +37,7 @@ namespace Belmebex.Integration.Keynotes
             {
                 // A hidden formatting checkbox counts as off, so the raw section number is shown
                 // whatever its stale checked state.
-                if (!checkBoxSectionNumberFormatting.Visible || !checkBoxSectionNumberFormatting.Checked)
+                if (!showSectionNumberFormatting || !checkBoxSectionNumberFormatting.Checked)
                     return SampleKeynoteSectionNumber;
 
                 return Section.FormatDisplayNumberSpacing(SampleKeynoteSectionNumber, ProjectSectionNumberSpacing);
@@ -47,6 +47,7 @@ namespace Belmebex.Integration.Keynotes
 
         #region Private Fields
         private KeynoteExportOptions settings;
+		private bool showSectionNumberFormatting;
 		private IContainer components;
 		private CheckBox checkBoxIncludeSectionNumber;
 		private Button buttonCancel;
@@ -72,6 +73,7 @@ namespace Belmebex.Integration.Keynotes
 			// Visibility must be set before LoadSettings runs on Load, because load and save skip
 			// the formatting setting when the box is hidden.
 			checkBoxSectionNumberFormatting.Visible = showSectionNumberFormattingCheckbox;
+			showSectionNumberFormatting = showSectionNumberFormattingCheckbox;
 			// Called before Load, so the first preview reflects the designer defaults; the
 			// CheckedChanged handlers refresh it once settings load.
 			UpdateSampleDisplays();
@@ -116,7 +118,7 @@ namespace Belmebex.Integration.Keynotes
 			// Check boxes for "true" settings.
 			checkBoxIncludeSectionNumber.Checked = settings.IncludeSectionInValue;
 
-			if (checkBoxSectionNumberFormatting.Visible)
+			if (showSectionNumberFormatting)
 				checkBoxSectionNumberFormatting.Checked = settings.UseProjectSectionNumberFormatting;
 		}
 
@@ -126,7 +128,7 @@ namespace Belmebex.Integration.Keynotes
 			settings.IncludeSectionInValue = checkBoxIncludeSectionNumber.Checked;
 
 			// Leaves the stored formatting choice unchanged when the option was not offered.
-			if (checkBoxSectionNumberFormatting.Visible)
+			if (showSectionNumberFormatting)
 				settings.UseProjectSectionNumberFormatting = checkBoxSectionNumberFormatting.Checked;
 			
 			settings.Save();
