@@ -101,9 +101,10 @@ namespace Belmebex.Integration.Keynotes
 						break;
 					}
 				}
-				// This returns before the unchecked test below, so with masters hidden the
-				// suffix's checked state is not considered.
-				return addResult;
+				// Without a project keynote child the suffix is hidden; otherwise the
+				// unchecked test below still applies.
+				if (!addResult)
+					return false;
 			}
 			
 			// Next check to see if unchecked keynotes should be shown or not
@@ -119,7 +120,7 @@ namespace Belmebex.Integration.Keynotes
 		private bool CheckDivision(BaseDocumentDivision division)
 		{
 			// Handle section filters.
-			if (!ShowAllSections)
+			if (!ShowAllSections && (Section == null || Section.Id != AnnotationSectionId))
 			{
 				// With section filtering on and no section chosen, every division is hidden.
 				if (Section == null)
