@@ -15,9 +15,9 @@ namespace Belmebex.Utilities {
     public struct SHFILEINFO {
         public System.IntPtr hIcon;
         /// <summary>
-        /// iIcon is declared as IntPtr, so its size follows the process bitness.
+        /// iIcon is declared as Int32, matching the 4-byte Win32 int in every process bitness.
         /// </summary>
-        public System.IntPtr iIcon;
+        public System.Int32 iIcon;
         public System.UInt32 dwAttributes;
         /// <summary>
         /// ByValTStr is a fixed inline buffer of SizeConst characters. The character set follows
