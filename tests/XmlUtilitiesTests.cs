@@ -32,7 +32,8 @@ namespace Belmebex.Tests
 		public void VersionSelectsPatternAndUnknownVersionThrows()
 		{
 			Assert.Equal( "ab", XmlUtilities.StripIllegalXmlCharactersFromString( "a\u0001b", "none" ) );
-			Assert.Equal( "a&#x80;b", XmlUtilities.StripIllegalXmlCharactersFromString( "a&#x80;b", "1.0" ) );
+			Assert.Equal( "ab", XmlUtilities.StripIllegalXmlCharactersFromString( "a&#x80;b", "1.0" ) );
+			Assert.Equal( "a&#x8090;b", XmlUtilities.StripIllegalXmlCharactersFromString( "a&#x8090;b", "1.0" ) );
 			Assert.Equal( "ab", XmlUtilities.StripIllegalXmlCharactersFromString( "a&#x80;b", "1.1" ) );
 			Assert.Throws<Exception>( () => XmlUtilities.StripIllegalXmlCharactersFromString( "a", "2.0" ) );
 		}

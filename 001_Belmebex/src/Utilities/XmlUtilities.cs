@@ -29,7 +29,7 @@ namespace Belmebex.Utilities
             switch (XMLVersion)
             {
                 case "1.0":
-                    expressionString = "&#x((10?|[2-F])FFF[EF]|FDD[0-9A-F]|7F|8[0-46-9A-F]9[0-9A-F]|0?[0-8|B|C|E-F]|1[0-F]);";
+                    expressionString = "&#x((10?|[2-F])FFF[EF]|FDD[0-9A-F]|7F|8[0-46-9A-F]|9[0-9A-F]|0?[0-8|B|C|E-F]|1[0-F]);";
                     break;
                 case "1.1":
                     expressionString = "&#x((10?|[2-F])FFF[EF]|FDD[0-9A-F]|[19][0-9A-F]|7F|8[0-46-9A-F]|0?[1-8BCEF]|0?[0-8|B|C|E-F]|1[0-F]);";
@@ -37,7 +37,7 @@ namespace Belmebex.Utilities
                 // With "none" the pattern matches raw control characters, whereas "1.0" and "1.1"
                 // match escaped character references of the form "&#x...;".
                 case "none":
-                    expressionString = "[\\u0000-\\u0008\\u000B\\u000C\\u000E\\u000F\\u001D]";
+                    expressionString = "[\\u0000-\\u0008\\u000B\\u000C\\u000E-\\u001F]";
                     break;
                 default:
                     throw new Exception("Error: Invalid XML Version!");
