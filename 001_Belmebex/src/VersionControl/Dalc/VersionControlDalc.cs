@@ -1186,11 +1186,15 @@ namespace Belmebex.VersionControl.Dalc
 
                         SubmissionDivision div = new SubmissionDivision(divID, subgroup, divName, divNumber);
 
-                        // Appendix rows skip the name check, so an appendix division appears once
-                        // per entry row the view returns for it.
+                        // Appendix rows are kept apart so that they follow the other divisions,
+                        // and each appendix division is kept once.
                         if (div.Name.StartsWith("APPENDIX "))
                         {
-                            appendix.Add(div);
+                            if (!divNames.Contains(div.Name))
+                            {
+                                divNames.Add(div.Name);
+                                appendix.Add(div);
+                            }
                         }
                         else if (!divNames.Contains(div.Name))
                         {
@@ -1237,7 +1241,7 @@ namespace Belmebex.VersionControl.Dalc
 
             // Section entries are saved without data (builddata is false), so their RTF is fetched
             // later on demand.
-            foreach (SubmissionEntry entry in div.entries.SubmissionEntries)
+            foreach (SubmissionEntry entry in div.entries.SubmissionEntries.Cast<SubmissionEntry>().ToList())
             {
                 switch (entry.Type)
                 {
