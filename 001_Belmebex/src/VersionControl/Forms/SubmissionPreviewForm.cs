@@ -899,9 +899,10 @@ namespace Belmebex.VersionControl.Forms
                 else
                 {
                     
-                    // e.Cancel is never set, so the form closes in every branch; the result only
-                    // tells the caller which choice was made.
+                    // The close is cancelled, so the form stays open; the result only tells the
+                    // caller which choice was made.
                     DialogResult = DialogResult.Cancel;
+                    e.Cancel = true;
                 }
 
             }
@@ -1120,12 +1121,13 @@ namespace Belmebex.VersionControl.Forms
                     // volume: "Bid" and "Vol 1" give "Bid - Vol 1.rtf".
                     string strfile = Path.Combine(fi.DirectoryName, Submission.Name + " - " + volume.Name + ".rtf");
                     FileInfo fileinf = new FileInfo(strfile);
-                    // An existing file is left as it is, and the conversions below read that file
-                    // rather than the current editor contents.
-                    if (!fileinf.Exists)
+                    // An existing file is replaced, so the conversions below read the current
+                    // editor contents.
+                    if (fileinf.Exists)
                     {
-                        File.WriteAllText(strfile,ternPreviewView.Data);
+                        fileinf.Delete();
                     }
+                    File.WriteAllText(strfile,ternPreviewView.Data);
                     if (bCreatePDF == true)
                     {
                         labelProgress.Text = "Building PDF file output";
@@ -1166,7 +1168,7 @@ namespace Belmebex.VersionControl.Forms
                             }
                         }
                     }
-                    // This deletes strfile whether or not it was written above.
+                    // This deletes strfile once the conversions have read it.
                     if (bRetainRTF == false)
                     {
                         File.Delete(strfile);
