@@ -11,15 +11,13 @@ namespace Belmebex.WebStats
 	/// </summary>
 	public class WebStatistic : WebRequest
 	{
-		static HttpWebRequest request;
-
 		public static void PostStatisticsData(string uri)
 		{
 			try
 			{
-				request = (HttpWebRequest)WebRequest.Create(uri);
+				HttpWebRequest req = (HttpWebRequest)WebRequest.Create(uri);
 
-				request.BeginGetResponse(new AsyncCallback(FinishWebRequest), null);
+				req.BeginGetResponse(new AsyncCallback(FinishWebRequest), req);
 			}
 			catch(System.Net.WebException) { }
 		}
@@ -32,7 +30,7 @@ namespace Belmebex.WebStats
 		{
 			try
 			{
-				request.EndGetResponse(result).Close();
+				((HttpWebRequest)result.AsyncState).EndGetResponse(result).Close();
 			}
 			catch(System.Net.WebException) { }
 		}
