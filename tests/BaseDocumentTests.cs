@@ -8,7 +8,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Base documents (masters): create, look up, settings, default divisions (jobs B2 to B5).
+	/// Base documents (masters): create, look up, settings, default divisions.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class BaseDocumentTests

@@ -15,7 +15,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Bindings (area 8): binding sets, call-offs, the keynote binding dialogs, the imported-binding
+	/// Bindings: binding sets, call-offs, the keynote binding dialogs, the imported-binding
 	/// grid, the binding tree and the bindings report, on a project of a project group that uses
 	/// its own bindings.
 	/// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// M1 and M2: the country and state list loaded from GeoNames lines into the server and read back.
+	/// The country and state list loaded from GeoNames lines into the server and read back.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class CountryTests

@@ -13,7 +13,7 @@ namespace Belmebex.Tests
 {
 	/// <summary>
 	/// Keynote jobs that read or write files (export, import, the CAD keynote text file) and the
-	/// section-wide jobs (regenerate, copy and replace), with the checkout rule they rest on; settings and find (K14, K15).
+	/// section-wide jobs (regenerate, copy and replace), with the checkout rule they rest on; settings and find.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class KeynoteFileTests : IDisposable
@@ -93,14 +93,14 @@ namespace Belmebex.Tests
 			master.GetKeynotesBySection( Drywall );
 			master.ModifyKeynote( Drywall, master.GetKeynote( Drywall, "B", 1 ).Id, "B", 1, "ACCESSORY", false, 13, KeynoteOrigin.Master );
 
-			// K11: only checked keynotes, text columns key/value/parent; XML keeps the tag ids.
+			// Only checked keynotes, text columns key/value/parent; XML keeps the tag ids.
 			string text = Export( doc, Path.Combine( folder, "master.txt" ) );
 			Assert.Equal( "09\tFINISHES\n092900\tSECTION 092900 - GYPSUM BOARD\t09\n092900.A00\tGYPSUM BOARD\t092900\n092900.A01\tTYPE X GYPSUM BOARD\t092900\n" +
 				"099100\tSECTION 099100 - PAINTING\t09\n099100.A00\tPAINTING\t099100\n", text.Replace( "\r", "" ) );
 			string ekn = Path.Combine( folder, "master.ekn" );
 			Assert.Contains( "<Keynote Key=\"092900.A01\" Value=\"TYPE X GYPSUM BOARD\" TagID=\"12\" />", Export( doc, ekn ) );
 
-			// K10: a keynote file read back, then imported into a project: Replace keeps the keys, Append
+			// A keynote file read back, then imported into a project: Replace keeps the keys, Append
 			// adds after the last modifier; values already present are skipped either way.
 			FileKeynoteSet file = FileKeynoteSet.LoadFromFile( ekn );
 			Assert.Equal( new[] { Drywall, Painting }, file.GetSectionsHavingSelectedKeynotes() );
@@ -155,7 +155,7 @@ namespace Belmebex.Tests
 		public void SettingsPutTheSectionIntoExportedValuesAndFindSelectsTheMatch()
 		{
 			BaseDocument doc = CreateMaster();
-			// K14: the window hands its Settings to the settings dialog, then to the exporter.
+			// The window hands its Settings to the settings dialog, then to the exporter.
 			var options = new KeynoteExportOptions();
 			try
 			{
@@ -167,7 +167,7 @@ namespace Belmebex.Tests
 				}
 				string text = Export( doc, Path.Combine( folder, "settings.txt" ), options, view =>
 				{
-					// K15: find selects the next node holding the text (any case), wrapping around.
+					// Find selects the next node holding the text (any case), wrapping around.
 					Assert.Contains( "TYPE X GYPSUM BOARD", view.Find( "type x", Belmebex.Base.Controls.FindOccurrence.Next ).Text );
 					Assert.Same( view.SelectedNode, view.Find( "type x", Belmebex.Base.Controls.FindOccurrence.Previous ) );
 					Assert.Null( view.Find( "no such keynote", Belmebex.Base.Controls.FindOccurrence.Next ) );
@@ -188,7 +188,7 @@ namespace Belmebex.Tests
 			Project project = CreateProject( doc );
 			string path = WriteText( "project.txt", "05\tMETALS", "055000\tSECTION 055000 - METAL FABRICATIONS\t05", "055000.A01\tSTEEL LINTEL\t055000" );
 
-			// K12: with the project's keynote file set to sync on check-in, only the changed section is rewritten.
+			// With the project's keynote file set to sync on check-in, only the changed section is rewritten.
 			ProjectKeynoteSet set = project.GetKeynotes();
 			set.KeynoteFileName = path;
 			set.UpdateKeynoteFileOnCheckIn = true;
@@ -201,7 +201,7 @@ namespace Belmebex.Tests
 				"09\tFINISHES", "092900\tSECTION 092900 - GYPSUM BOARD\t09", "092900.A00\tGYPSUM BOARD\t092900",
 				"092900.A01\tTYPE X GYPSUM BOARD\t092900", "092900.A02\tACOUSTIC INSULATION\t092900" }, File.ReadAllLines( path ) );
 
-			// K17: writing the whole set replaces the file's contents with every section's selected keynotes.
+			// Writing the whole set replaces the file's contents with every section's selected keynotes.
 			using ( KeynoteTextFile file = KeynoteTextFile.Open( path, true, SectionNumberSpacing.None ) )
 			{
 				file.SetKeynotes( Projects.GetProject( project.GetId() ).GetConsoleKeynotes() );
@@ -220,12 +220,12 @@ namespace Belmebex.Tests
 			master.AddNewKeynote( Drywall, "C", -1, "FIRE TAPE", true, -1, KeynoteOrigin.Master );
 			master.RemoveKeynote( Drywall, master.GetKeynote( Drywall, "B", 1 ).Id );
 
-			// K16: the target's keynotes are replaced by copies of the source's.
+			// The target's keynotes are replaced by copies of the source's.
 			master.CopyAndReplaceKeynotes( Drywall, Painting );
 			Assert.Equal( new[] { "A00 GYPSUM BOARD", "A01 TYPE X GYPSUM BOARD", "C01 FIRE TAPE" },
 				new MasterKeynoteSet( doc ).GetKeynotesBySection( Painting ).Select( k => k.Suffix + k.SuffixModifier.ToString( "D2" ) + " " + k.Value ) );
 
-			// K9: regenerate drops the edits and builds the keynotes again from the tags; reload rereads the store.
+			// Regenerate drops the edits and builds the keynotes again from the tags; reload rereads the store.
 			master.RegenerateKeynotes( Drywall );
 			Assert.Equal( new[] { "A00", "A01", "B01" }, new MasterKeynoteSet( doc ).GetKeynotesBySection( Drywall ).Select( k => k.Suffix + k.SuffixModifier.ToString( "D2" ) ) );
 
@@ -238,7 +238,7 @@ namespace Belmebex.Tests
 			set.ReloadKeynotes( Drywall );
 			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY" }, set.GetKeynotesBySection( Drywall ).Select( k => k.Value ) );
 
-			// K16 on a project: check-in stores the copies and releases the target's lock, also of a
+			// On a project: check-in stores the copies and releases the target's lock, also of a
 			// section dropped from the project meanwhile.
 			set.CopyAndReplaceKeynotes( Drywall, Painting );
 			set.CheckInAllSections();
@@ -257,7 +257,7 @@ namespace Belmebex.Tests
 			string ekn = WriteText( "import.ekn", "<KeynoteSet MasterFormat=\"MF04\"><Division ID=\"9\" Title=\"FINISHES\"><Section Number=\"099100\" Title=\"PAINTING\">" +
 				"<Keynote Key=\"099100.C01\" Value=\"PRIMER\" /></Section></Division><Annotations><Keynote Key=\"A01\" Value=\"NEW WORK\" /></Annotations></KeynoteSet>" );
 
-			// K10: the import dialog, Append chosen, then the window's import.
+			// The import dialog, Append chosen, then the window's import.
 			MasterKeynoteSet master = doc.GetKeynotes();
 			using ( var form = new KeynotesImportForm( FileKeynoteSet.LoadFromFile( ekn ), master ) )
 			{

@@ -9,7 +9,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Keynote jobs (area 6): a master's keynotes and a project's keynotes on data that the tests
+	/// Keynote jobs: a master's keynotes and a project's keynotes on data that the tests
 	/// create through the library's own classes.
 	/// </summary>
 	[Collection( "SpecServer" )]
@@ -71,13 +71,13 @@ namespace Belmebex.Tests
 			BaseDocument doc = CreateMaster();
 			MasterKeynoteSet set = doc.GetKeynotes();
 
-			// K1: only licensed sections; the title and the PART 2 tags become selected keynotes, stored.
+			// Only licensed sections; the title and the PART 2 tags become selected keynotes, stored.
 			Assert.Equal( new[] { Drywall, Painting }, set.GetSections().Select( s => s.Id ).OrderBy( id => id ) );
 			Assert.Equal( new[] { "092900.A00 GYPSUM BOARD", "092900.A01 TYPE X GYPSUM BOARD", "092900.B01 ACCESSORY" },
 				set.GetKeynotesBySection( Drywall ).Select( k => k.Key + " " + k.Value ) );
 			Assert.True( set.GetKeynotesBySection( Drywall ).All( k => k.Selected ) );
 
-			// K2 add (next modifier), K4 edit, K6 swap, K5 remove, K7 renumber.
+			// Add (next modifier), edit, swap, remove, renumber.
 			Keynote bead = set.AddNewKeynote( Drywall, "B", -1, "CORNER BEAD", true, -1, set.NewKeynoteOrigin );
 			Keynote trim = set.AddNewKeynote( Drywall, "B", 5, "TRIM", true, -1, set.NewKeynoteOrigin );
 			Assert.Equal( 2, bead.SuffixModifier );
@@ -105,13 +105,13 @@ namespace Belmebex.Tests
 				window.Controls.Add( view );
 				window.Show();
 				view.SetMaster( doc );
-				// K3: the copy dialog comes filled in with the keynote's suffix, the next modifier and its value.
+				// The copy dialog comes filled in with the keynote's suffix, the next modifier and its value.
 				SectionPickerTests.WithDialog<KeynoteNewForm>( () => view.CopyKeynote( view.Keynotes.GetKeynote( Drywall, "A", 1 ) ), form =>
 				{
 					FormDriver.Get<System.Windows.Forms.CheckBox>( form, "checkBoxKeepOpen" ).Checked = false;
 					FormDriver.Get<System.Windows.Forms.Button>( form, "buttonAdd" ).PerformClick();
 				} );
-				// K4: in the edit dialog a master keynote's key can move to a free one.
+				// In the edit dialog a master keynote's key can move to a free one.
 				SectionPickerTests.WithDialog<KeynoteEditForm>( () => view.EditKeynote( view.Keynotes.GetKeynote( Drywall, "A", 2 ) ), form =>
 				{
 					FormDriver.Get<KeynoteEditControl>( form, "keynoteEditControl" ).SuffixModifier = 5;
@@ -132,15 +132,15 @@ namespace Belmebex.Tests
 			doc.GetKeynotes().AddNewKeynote( Keynote.AnnotationSectionID, "A", -1, "NEW WORK", true, -1, KeynoteOrigin.Master );
 			Project project = CreateProject( doc );
 
-			// K1: loading checks the section out and copies the master's selected keynotes;
-			// K8: the selection follows the checklist (ACCESSORIES is not chosen in the project).
+			// Loading checks the section out and copies the master's selected keynotes;
+			// the selection follows the checklist (ACCESSORIES is not chosen in the project).
 			ProjectKeynoteSet set = project.GetKeynotes();
 			Assert.Equal( new[] { "A00+", "A01+", "B01-" }, set.GetKeynotesBySection( Drywall ).Select( k => k.Suffix + k.SuffixModifier.ToString( "D2" ) + ( k.Selected ? "+" : "-" ) ) );
 			Assert.Equal( "author-one", project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) );
 			Assert.Equal( SectionKeynoteStatus.GeneratedUpToDate, project.GetSection( Drywall ).GetKeynoteStatus() );
 			Assert.Equal( new[] { "A01 NEW WORK" }, set.GetAnnotations().Select( k => k.Key + " " + k.Value ) );
 
-			// K2/K4 on a project are queued and written at check-in (K13), which also releases the lock.
+			// Adds and edits on a project are queued and written at check-in, which also releases the lock.
 			// A keynote added and then edited before check-in is still inserted.
 			Keynote shaft = set.AddNewKeynote( Drywall, "B", -1, "SHAFT WALL", true, -1, set.NewKeynoteOrigin );
 			set.ModifyKeynote( Drywall, shaft.Id, "B", 2, "SHAFT WALL LINER", true, -1, shaft.Origin );
@@ -150,7 +150,7 @@ namespace Belmebex.Tests
 			set.CheckInAllSections();
 			Assert.True( string.IsNullOrEmpty( project.GetSection( Drywall ).GetCheckoutAuthor( SectionCheckoutType.Keynotes ) ) );
 
-			// K18: the console view shows the stored selected keynotes, takes no lock and allows no edit.
+			// The console view shows the stored selected keynotes, takes no lock and allows no edit.
 			ConsoleKeynoteSet console = Projects.GetProject( project.GetId() ).GetConsoleKeynotes();
 			Assert.Equal( new[] { "GYPSUM BOARD", "TYPE X GYPSUM BOARD", "ACCESSORY", "SHAFT WALL LINER" }, console.GetKeynotesBySection( Drywall ).Select( k => k.Value ) );
 			Assert.Equal( KeynoteOrigin.Project, console.GetKeynote( Drywall, "B", 2 ).Origin );
@@ -167,7 +167,7 @@ namespace Belmebex.Tests
 			doc.GetKeynotes().AddNewKeynote( Keynote.AnnotationSectionID, "A", -1, "NEW WORK", true, -1, KeynoteOrigin.Master );
 			Project project = CreateProject( doc );
 
-			// K1: the ANNOTATIONS node loads as a section does; the project stores the master's annotations.
+			// The ANNOTATIONS node loads as a section does; the project stores the master's annotations.
 			var tree = new KeynoteTree( project.GetKeynotes() );
 			tree.LoadChildren( tree.GetAnnotationsNode(), true );
 			Assert.Equal( new[] { "A", "A01 - NEW WORK" }, tree.GetAnnotationsNode().Children.GetDepthFirstEnumerator().Select( n => n.Text ) );

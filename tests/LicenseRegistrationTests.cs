@@ -12,7 +12,7 @@ using static Belmebex.Tests.FormDriver;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The registration program's licence jobs (R1, R2) through LicenseEntryForm's own handlers, its background
+	/// The registration program's licence jobs through LicenseEntryForm's own handlers, its background
 	/// task on the in-process licensing service and the spec-server stand-in, with licence rows the tests put in.
 	/// </summary>
 	[Collection( "SpecServer" )]

@@ -8,8 +8,8 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The licensing service's three operations through real WCF calls of the registration program's client
-	/// (jobs LS1 to LS3), on licence rows the tests put in, and the rules they rest on.
+	/// The licensing service's three operations through real WCF calls of the registration program's client,
+	/// on licence rows the tests put in, and the rules they rest on.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class LicensingServiceTests : IClassFixture<LicensingServiceFixture>

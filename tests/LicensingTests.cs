@@ -9,8 +9,8 @@ using static Belmebex.Tests.FormDriver;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The library's licence jobs on the spec server: seats at sign-in (L1), the registration writers and
-	/// readers (L2, L3). The MasterSpec jobs (L4 to L6) run through the registration program's task in
+	/// The library's licence jobs on the spec server: seats at sign-in, the registration writers and
+	/// readers. The MasterSpec jobs run through the registration program's task in
 	/// LicenseRegistrationTests.
 	/// </summary>
 	[Collection( "SpecServer" )]

@@ -12,7 +12,7 @@ using static Belmebex.Tests.FormDriver;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The registration program's permissions tab (R3 to R8) through its forms' own handlers and controls.
+	/// The registration program's permissions tab through its forms' own handlers and controls.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class PermissionsTests
@@ -42,7 +42,7 @@ namespace Belmebex.Tests
 		[Fact]
 		public void HelpFileBesideTheProgramNamesEveryItemOfThePermissionsTab()
 		{
-			// R9: Help opens "Permissions Help.pdf" from the program's folder, where the build puts it.
+			// Help opens "Permissions Help.pdf" from the program's folder, where the build puts it.
 			string help = System.IO.File.ReadAllText( System.IO.Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "Permissions Help.pdf" ) );
 			Assert.StartsWith( "%PDF-", help );
 			using ( var form = new LicenseEntryForm() )

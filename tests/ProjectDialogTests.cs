@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Belmebex.Tests
 {
-	/// <summary>The rules inside the project dialogs (PR1, PR8, PR15 to PR17, PR19), driven through their own controls.</summary>
+	/// <summary>The rules inside the project dialogs, driven through their own controls.</summary>
 	[Collection( "SpecServer" )]
 	public class ProjectDialogTests
 	{
@@ -59,7 +59,7 @@ namespace Belmebex.Tests
 			project.StoreProjectFile( file );
 			System.IO.File.Delete( path );
 
-			// PR17: the file list shows the project's files; OK with none checked opens none.
+			// The file list shows the project's files; OK with none checked opens none.
 			string[] listed = null;
 			SectionPickerTests.WithDialog<ProjectFileListForm>( project.DisplayProjectFileList, form =>
 			{
@@ -68,7 +68,7 @@ namespace Belmebex.Tests
 			} );
 			Assert.Equal( new[] { file.Name }, listed );
 
-			// PR16: with C1020 selected, checking the file and saving on OK links it to Interior Doors.
+			// With C1020 selected, checking the file and saving on OK links it to Interior Doors.
 			using ( var form = new ProjectFilesForm { ProjectName = project.Name, SelectAssembly = "C1020" } )
 			{
 				form.Show();
@@ -81,7 +81,7 @@ namespace Belmebex.Tests
 			project.GetFileAssociations( stored );
 			Assert.Equal( new[] { "Interior Doors" }, stored.AssemblyList );
 
-			// PR17 by assembly: the linked file is listed; OK with none checked opens (copies out) none.
+			// By assembly: the linked file is listed; OK with none checked opens (copies out) none.
 			string copy = System.IO.Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.Personal ), file.Name );
 			System.IO.File.Delete( copy );
 			int listedByAssembly = 0;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Belmebex.Tests
 {
-	/// <summary>Project files, notes and section import (PR11, PR16 to PR19).</summary>
+	/// <summary>Project files, notes and section import.</summary>
 	[Collection( "SpecServer" )]
 	public class ProjectFileNoteTests
 	{

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Belmebex.Tests
 {
-	/// <summary>Project sections, checkouts, content, tags, project-level tags, markups and merge fields (PR9 to PR15, PR20, PR21).</summary>
+	/// <summary>Project sections, checkouts, content, tags, project-level tags, markups and merge fields.</summary>
 	[Collection( "SpecServer" )]
 	public class ProjectSectionTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Belmebex.Tests
 {
-	/// <summary>Project groups and projects (jobs PR2 to PR8).</summary>
+	/// <summary>Project groups and projects.</summary>
 	[Collection( "SpecServer" )]
 	public class ProjectTests
 	{

@@ -10,7 +10,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// The base-document and section dialogs (jobs B1, B8) and the section pickers (B9 to B13): each shows what the jobs before it stored, and only
+	/// The base-document and section dialogs and the section pickers: each shows what the jobs before it stored, and only
 	/// licensed sections of a master.
 	/// </summary>
 	[Collection( "SpecServer" )]

@@ -12,7 +12,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// SR1: the section refresh dialog on a project whose exported model is bound to master sections.
+	/// The section refresh dialog on a project whose exported model is bound to master sections.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class SectionRefreshTests

@@ -9,8 +9,8 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Master sections: add, store their parts, read them back, delete (jobs B6 to B8), master notes
-	/// and files (B16) and the section-number helpers (B17).
+	/// Master sections: add, store their parts, read them back, delete, master notes
+	/// and files and the section-number helpers.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class SectionTests

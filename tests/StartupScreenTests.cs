@@ -10,7 +10,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// SS1 and SS2: the start page as a host places it, with its address answered (or not) on this machine.
+	/// The start page as a host places it, with its address answered (or not) on this machine.
 	/// </summary>
 	[Collection( "SpecServer" )]   // dialogs run one at a time, on one thread
 	public class StartupScreenTests

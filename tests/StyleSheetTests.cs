@@ -8,7 +8,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Style sheets (job B14) and the system merge-field list (B15).
+	/// Style sheets and the system merge-field list.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class StyleSheetTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// SubmissionPreviewForm on the Tern stand-in (jobs V4 to V7), set up as the host sets it up; the
+	/// SubmissionPreviewForm on the Tern stand-in, set up as the host sets it up; the
 	/// user's clicks and answers to message boxes are made by the test.
 	/// </summary>
 	[Collection( "SpecServer" )]

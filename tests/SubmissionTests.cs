@@ -8,7 +8,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// Submissions of a project (jobs V1 to V3, V8), through the library's classes as the host joins them.
+	/// Submissions of a project, through the library's classes as the host joins them.
 	/// </summary>
 	[Collection( "SpecServer" )]
 	public class SubmissionTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// SY1: a host's synchronize task (here: notes kept locally and remotely) through SynchronizeTaskForm.
+	/// A host's synchronize task (here: notes kept locally and remotely) through SynchronizeTaskForm.
 	/// </summary>
 	[Collection( "SpecServer" )]   // dialogs run one at a time, on one thread
 	public class SynchronizeTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace Belmebex.Tests
 {
 	/// <summary>
-	/// M3 (usage statistic to an address on this machine) and M4 (error log files).
+	/// The usage statistic (to an address on this machine) and the error log files.
 	/// </summary>
 	[Collection( "SpecServer" )]   // dialogs run one at a time, on one thread
 	public class UtilityTests

@@ -66,16 +66,16 @@ namespace Belmebex.Example
 					Console.WriteLine( "Spec server version: " + ActiveServer.GetEspecsServerVersion() );
 					Console.WriteLine( "Data directory: " + ActiveServer.GetDataDirectory() );
 					return 0;
-				case "synchronize-task": // SY1: <local folder> <other folder>; the host's task keeps two folders' files in step
+				case "synchronize-task": // <local folder> <other folder>; the host's task keeps two folders' files in step
 					Console.WriteLine( new FolderSynchronizeForm( args[1], args[2] ).ShowDialog() );
 					return 0;
-				case "refresh-sections": // SR1: <project> [include assemblies: true|false]
+				case "refresh-sections": // <project> [include assemblies: true|false]
 					var refresh = new Belmebex.Integration.SectionRefresh.RefreshSectionsForm( Belmebex.Especs.Projects.Projects.GetProject( args[1] ), args.Length < 3 || bool.Parse( args[2] ) );
 					Console.WriteLine( refresh.ShowDialog() + ( refresh.GetSections() == null ? "" : string.Format( ": added {0}, removed {1}, updated {2}",
 						refresh.GetSections().AddedSections.Cast<object>().Count(), refresh.GetSections().RemovedSections.Cast<object>().Count(),
 						refresh.GetSections().UpdatedSections.Cast<object>().Count() ) ) );
 					return 0;
-				case "start-page": // SS1, SS2: <home url> <version url> [recent project]...
+				case "start-page": // <home url> <version url> [recent project]...
 					var startPage = new Belmebex.Especs.StartupScreenCtrl { HomeURL = args[1], VersionUrl = args[2] };
 					string[] recent = args.Skip( 3 ).Concat( new[] { "", "", "", "", "" } ).ToArray();
 					startPage.Project1 = recent[0]; startPage.Project2 = recent[1]; startPage.Project3 = recent[2]; startPage.Project4 = recent[3]; startPage.Project5 = recent[4];
@@ -89,7 +89,7 @@ namespace Belmebex.Example
 					startWindow.ShowDialog();
 					Console.WriteLine( "BPMImageID: " + startPage.BPMImageID );
 					return 0;
-				// Base documents and sections (issue 7). <master> is a base-document id, <section> a section number.
+				// Base documents and sections. <master> is a base-document id, <section> a section number.
 				case "choose-base-document":
 					BaseDocument chosen = BaseDocuments.ChooseBaseDocument();
 					Console.WriteLine( "Chosen: " + ( chosen == null ? "(none)" : chosen.Id + " " + chosen.GetName() ) );
@@ -142,7 +142,7 @@ namespace Belmebex.Example
 					var styleSheets = new StyleSheetComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
 					styleSheets.Populate();
 					return Host( styleSheets, () => styleSheets.SelectedStyleSheet == null ? "(none)" : styleSheets.SelectedStyleSheet.Name );
-				// Projects (issue 8). <project> is a project name, <master> a base-document id.
+				// Projects. <project> is a project name, <master> a base-document id.
 				case "choose-project":
 					Belmebex.Especs.Projects.Project chosenProject = Belmebex.Especs.Projects.Projects.ChooseProject();
 					Console.WriteLine( "Chosen: " + ( chosenProject == null ? "(none)" : chosenProject.GetClientName() + " / " + chosenProject.Name ) );
@@ -199,13 +199,13 @@ namespace Belmebex.Example
 					}
 					Console.WriteLine( "Done" );
 					return 0;
-				// Submissions (issue 12). <project> and <submission> are names; the host loads the submission first.
-				case "submission-preview": // V4: <project> <submission>
+				// Submissions. <project> and <submission> are names; the host loads the submission first.
+				case "submission-preview": // <project> <submission>
 					var preview = new VersionControl.Forms.SubmissionPreviewForm { Submission = GetSubmission( args[1], args[2] ), bLoadSubmission = true, bIncludeVolumes = true, bIncludeSubgroups = true, bIncludeDates = true, bIncludeAuthors = true, bIncludePageCounts = true };
 					preview.ShowDialog();
 					Console.WriteLine( preview.success ? "Previewed " + args[2] : "No entries" );
 					return 0;
-				case "submission-template": // V5: <project> <submission>; Save (or Yes on closing) stores the styles
+				case "submission-template": // <project> <submission>; Save (or Yes on closing) stores the styles
 					VersionControl.Submission template = GetSubmission( args[1], args[2] );
 					DialogResult saved = new VersionControl.Forms.SubmissionPreviewForm { Submission = template, bLoadTemplate = true }.ShowDialog();
 					if ( saved == DialogResult.Yes || saved == DialogResult.OK )
@@ -213,11 +213,11 @@ namespace Belmebex.Example
 							style.UpdateStyleSettings();
 					Console.WriteLine( saved + ": entry tabs " + string.Join( " ", template.EntryStyle.Tabs ) );
 					return 0;
-				case "submission-toc": // V6: <project> <submission> <rtf file>
+				case "submission-toc": // <project> <submission> <rtf file>
 					var toc = new VersionControl.Forms.SubmissionPreviewForm { Submission = GetSubmission( args[1], args[2] ), bLoadSubmission = true, bPreviewTOC = true, RTFOutputPath = args[3], bRetainRTF = true };
 					Console.WriteLine( toc.ShowDialog() + ": " + args[3] );
 					return 0;
-				case "submission-output": // V7: <project> <submission> <output folder>
+				case "submission-output": // <project> <submission> <output folder>
 					VersionControl.Submission manual = GetSubmission( args[1], args[2] );
 					var output = new VersionControl.Forms.SubmissionPreviewForm { Submission = manual, bLoadManual = true, RTFOutputPath = System.IO.Path.Combine( args[3], "manual.rtf" ), bRetainRTF = true,
 						itemCount = manual.Volumes.SubmissionVolumes.SelectMany( v => v.Subgroups.SubmissionSubgroups ).SelectMany( g => g.SubmissionDivisions.SubmissionDivisions ).Sum( d => d.entries.SubmissionEntries.Count ),
@@ -226,29 +226,29 @@ namespace Belmebex.Example
 					output.ShowDialog();
 					Console.WriteLine( string.Join( Environment.NewLine, System.IO.Directory.GetFiles( args[3] ) ) );
 					return 0;
-				// Assemblies and bindings (issue 10). <project> is a project name, <master> a base-document id, <section> a section number.
-				case "assembly-code": // A1: [code] [category]
+				// Assemblies and bindings. <project> is a project name, <master> a base-document id, <section> a section number.
+				case "assembly-code": // [code] [category]
 					var codeForm = new Integration.Assemblies.AssemblyCodeForm( args.Length > 1 ? args[1] : "", args.Length > 2 ? args[2] : "" );
 					Console.WriteLine( codeForm.ShowDialog() + ": " + ( codeForm.SelectedCode == null ? "(none)" : codeForm.SelectedCode.ToString() ) + " [" + codeForm.SelectedCategory + "]" );
 					return 0;
-				case "assembly-section-association": // A2: <project>
+				case "assembly-section-association": // <project>
 					new Integration.Assemblies.AssemblyToSectionAssociationForm { ProjectID = Especs.Projects.Projects.GetProject( args[1] ).GetId() }.ShowDialog();
 					foreach ( var association in Especs.Projects.Projects.GetProject( args[1] ).GetAllAssociatedSections() )
 						Console.WriteLine( association.Key + ": " + string.Join( ", ", association.Value ) );
 					return 0;
-				case "keynote-binding-add": // BI3: <master> <section>...
+				case "keynote-binding-add": // <master> <section>...
 					var addBinding = new Integration.Keynotes.KeynoteBindingAddForm( args.Skip( 2 ).Select( s => BaseDocuments.GetSection( Section.GetSectionIdFromDisplayNumber( s ), int.Parse( args[1] ) ) ).ToList() );
 					Console.WriteLine( addBinding.ShowDialog() + ": " + string.Join( ", ", addBinding.SelectedKeynotes.Select( k => k.Key ) ) );
 					return 0;
-				case "keynote-binding-change-key": // BI4: <master> <section> [key bound already]...
+				case "keynote-binding-change-key": // <master> <section> [key bound already]...
 					var changeKey = new Integration.Keynotes.KeynoteBindingChangeKeyForm( BaseDocuments.GetSection( Section.GetSectionIdFromDisplayNumber( args[2] ), int.Parse( args[1] ) ), args.Skip( 3 ).ToList() );
 					Console.WriteLine( changeKey.ShowDialog() + ": " + ( changeKey.SelectedKeynote == null ? "(none)" : changeKey.SelectedKeynote.Key ) );
 					return 0;
-				case "imported-binding-grid": // BI5: <base-document id of the imported bindings>...
+				case "imported-binding-grid": // <base-document id of the imported bindings>...
 					var importedGrid = new Integration.Bindings.ImportedBindingBaseDocSelectorGridView();
 					importedGrid.SetBaseDocumentIDs( MasterFormat.MF04, args.Skip( 1 ).Select( int.Parse ) );
 					return Host( importedGrid, () => string.Join( ", ", importedGrid.GetBaseDocumentAssociations().Select( a => a.Key + " -> " + a.Value ) ) );
-				case "binding-tree": // BI6: [master]...
+				case "binding-tree": // [master]...
 					BaseDocumentCollection bindingDocs = BaseDocuments.GetBaseDocuments();
 					if ( args.Length > 1 )
 					{
@@ -266,10 +266,10 @@ namespace Belmebex.Example
 							root.ForEachDescendant( n => { if ( n.Checked && n.Data is Tag ) checkedTags.Add( ( (Tag) n.Data ).Collection.Section.Id + ":" + ( (Tag) n.Data ).Id ); } );
 						return "Checked tags: " + string.Join( ", ", checkedTags );
 					} );
-				// Keynotes (issue 9). <project> is a project name, <master> a base-document id, <section> a section number;
+				// Keynotes. <project> is a project name, <master> a base-document id, <section> a section number;
 				// <author> is the host's author name (checkouts). Closing the window checks its sections in.
-				case "keynotes-project": // K1-K15: <project> [author] [section]
-				case "keynotes-master": // K1-K15: <master>
+				case "keynotes-project": // <project> [author] [section]
+				case "keynotes-master": // <master>
 					Especs.EspecsApplicationSettings.AuthorName = args.Length > 2 ? args[2] : Environment.UserName;
 					var hostWindow = new Form { Text = "Host" }; // the CAD host's main window, whose handle the host passes
 					if ( args[0] == "keynotes-master" )
@@ -284,18 +284,18 @@ namespace Belmebex.Example
 						keynotes.Show();
 					Application.Run();
 					return 0;
-				case "keynotes-control": // K1: <project> [author]
+				case "keynotes-control": // <project> [author]
 					Especs.EspecsApplicationSettings.AuthorName = args.Length > 2 ? args[2] : Environment.UserName;
 					var keynotesControl = new Integration.Keynotes.KeynotesFormControl();
 					keynotesControl.KeynotesForm.SetProject( Especs.Projects.Projects.GetProject( args[1] ) );
 					Host( keynotesControl, () => { keynotesControl.KeynotesForm.CheckInAllSections(); return "Checked in"; }, true );
 					return 0;
-				case "keynote-edit": // K4 (host API): <master> <section> <key, e.g. 092900.A01>
+				case "keynote-edit": // host API: <master> <section> <key, e.g. 092900.A01>
 					Integration.Keynotes.MasterKeynoteSet masterKeynotes = BaseDocuments.GetBaseDocument( int.Parse( args[1] ) ).GetKeynotes();
 					Integration.Keynotes.Keynote edited = masterKeynotes.GetKeynotesBySection( Section.GetSectionIdFromDisplayNumber( args[2] ) ).Single( k => k.Key == args[3] );
 					Console.WriteLine( masterKeynotes.EditKeynote( edited.SectionId, edited.Id ) + ": " + edited.Key + " " + edited.Value );
 					return 0;
-				case "keynotes-console": // K18: <project>
+				case "keynotes-console": // <project>
 					var consoleView = new Integration.Keynotes.KeynotesTreeView();
 					consoleView.SetKeynotes( Especs.Projects.Projects.GetProject( args[1] ).GetConsoleKeynotes() );
 					return Host( consoleView, () => consoleView.GetNodeCount( true ) + " nodes" );
