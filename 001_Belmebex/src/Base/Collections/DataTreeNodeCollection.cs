@@ -210,7 +210,7 @@ namespace Belmebex.Base.Collections
 		/// </summary>
 		public IEnumerator GetEnumerator()
 		{
-			return ((IEnumerator)nodes.GetEnumerator());
+			return nodes.GetEnumerator();
 		}
 
 		/// <summary>
@@ -401,7 +401,7 @@ namespace Belmebex.Base.Collections
 
 		System.Collections.Generic.IEnumerator<DataTreeNode> IEnumerable<DataTreeNode>.GetEnumerator()
 		{
-			return ((IEnumerator<DataTreeNode>)nodes.GetEnumerator());
+			return nodes.GetEnumerator();
 		}
 
 		#endregion

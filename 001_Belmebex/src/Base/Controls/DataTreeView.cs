@@ -1160,7 +1160,7 @@ namespace Belmebex.Base.Controls
       }
 
       // The parent is captured before removal, because a removed node is detached from its parent.
-      var newParentViewNode = GetViewNode(dataNode) as DataTreeViewNode;
+      var newParentViewNode = GetViewNode(dataNode);
       var viewNodeToRemove = (newParentViewNode == null) ? null : newParentViewNode.Parent as DataTreeViewNode;
 
       RemoveViewNodeWithChildren(dataNode);

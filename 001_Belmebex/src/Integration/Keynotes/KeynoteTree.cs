@@ -661,7 +661,7 @@ namespace Belmebex.Integration.Keynotes
                 return null;
             }
 			
-			DataTreeNode divisionNode = GetDivisionNode((Division)division);
+			DataTreeNode divisionNode = GetDivisionNode(division);
 	
 			if(divisionNode == null)
 			{

@@ -298,7 +298,7 @@ namespace Belmebex.Integration.Keynotes
                string upper = "ABCDEFGHJKLMNPQRSTUVWXYZ";
                for (int i = 0; i < upper.Length; i++)
                {
-                  char c = (char)upper[i];
+                  char c = upper[i];
                   this.comboBoxSuffix.Items.Add(c);
                }
                break;

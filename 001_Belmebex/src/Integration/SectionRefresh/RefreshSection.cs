@@ -52,7 +52,7 @@ namespace Belmebex.Integration.SectionRefresh
             }
             // RefreshAction depends on Status, so Status must be set before GetRefreshAction is
             // called.
-            Status = GetProjectSectionBimStatus(section as ProjectSection);
+            Status = GetProjectSectionBimStatus(section);
             RefreshAction = GetRefreshAction(SectionOrigin, IsSaved, Status);
         }
 

@@ -138,7 +138,7 @@ namespace Belmebex.Integration.SectionRefresh
                 int overallprogress = 30 + NumberUtilities.GetPercentOf(progress, 50);
                 string progressMsg = "Checking " + section.GetTitle() + "...";
                 bw.ReportProgress(overallprogress, progressMsg);
-                sections.Add(new RefreshSection(section as ProjectSection));
+                sections.Add(new RefreshSection(section));
                 sectionIndex++;
             }
             // get bound sections

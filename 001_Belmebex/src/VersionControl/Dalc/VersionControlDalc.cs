@@ -750,7 +750,7 @@ namespace Belmebex.VersionControl.Dalc
 
                         // Labels are built detached from any submission. vol.Submission stays null
                         // until the caller attaches one.
-                        SubmissionVolume vol = new SubmissionVolume((Submission)null);
+                        SubmissionVolume vol = new SubmissionVolume(null);
 
                         vol.ID = ID;
                         vol.Name = name;
@@ -1028,7 +1028,7 @@ namespace Belmebex.VersionControl.Dalc
                         int ID = Convert.ToInt32(sqlReader["id"]);
                         string name = Convert.ToString(sqlReader["Name"]).Trim();
 
-                        SubmissionSubgroup subgroup = new SubmissionSubgroup((SubmissionVolume)null);
+                        SubmissionSubgroup subgroup = new SubmissionSubgroup(null);
 
                         subgroup.ID = ID;
                         subgroup.Name = name;
@@ -2354,7 +2354,7 @@ namespace Belmebex.VersionControl.Dalc
                         string sectionnumber = Convert.ToString(sqlReader["SectionNumber"]);
                         string pagecount = Convert.ToString(sqlReader["PageCount"]).Trim();
 
-                        SubmissionEntry entry = new SubmissionEntry((SubmissionDivision)null);
+                        SubmissionEntry entry = new SubmissionEntry(null);
                         entry.Name = sect.GetDisplayTitle();
                         entry.Number = Section.ExtractSectionNumber(sectiontitle);
                         entry.PageCount = pagecount;

@@ -12,7 +12,7 @@ namespace Belmebex.Base.Synchronize.UI {
         [UserScopedSetting, DefaultSettingValue("true")]
         public bool ShowUpToDateItems {
             get { return ((bool)(this["ShowUpToDateItems"])); }
-            set { this["ShowUpToDateItems"] = (bool)value; }
+            set { this["ShowUpToDateItems"] = value; }
         }
         #endregion
 
