@@ -224,7 +224,7 @@ namespace Belmebex.Especs.Projects.Dalc
 
                     // Parameters are added in a different order from the placeholders in the SQL,
                     // so the text relies on name-based binding.
-                    Connection.AddParameter(comm, "@editTypeMarkupSave", "MARKUP SAVE");
+                    Connection.AddParameter(comm, "@editTypeMarkupSave", SectionEditTypeStrings.MarkupSave);
                     Connection.AddParameter(comm, "@projectId", projectID);
                     Connection.AddParameter(comm, "@sectionId", sectionID);
                     Connection.AddParameter(comm, "@author", doc.Author);

@@ -524,8 +524,8 @@ namespace Belmebex.Especs.Projects.Dalc
                 cmd.CommandText =
                     "SELECT TOP 1 Type FROM SectionEdits WHERE ProjectID = @ProjectID AND SectionID = @SectionID " +
                     "AND (Type = @EditTypeInsert OR Type = @EditTypeDelete) ORDER BY Date DESC";
-                Connection.AddParameter(cmd, "@EditTypeInsert", "MANUAL INSERT");
-                Connection.AddParameter(cmd, "@EditTypeDelete", "MANUAL DELETE");
+                Connection.AddParameter(cmd, "@EditTypeInsert", SectionEditTypeStrings.BaseDocumentInsert);
+                Connection.AddParameter(cmd, "@EditTypeDelete", SectionEditTypeStrings.Delete);
                 Connection.AddParameter(cmd, "@ProjectID", projectID);
                 Connection.AddParameter(cmd, "@SectionID", sectionID);
                 Connection.FormatParameters(cmd, ActiveServer.ConnectionSettings.ConnectionType);
@@ -534,7 +534,7 @@ namespace Belmebex.Especs.Projects.Dalc
 
                 // The "as string" cast yields null for a non-string result, and that case also
                 // falls through to AddedByBindings.
-                if (retVal != null && ((retVal as string) == "MANUAL INSERT"))
+                if (retVal != null && ((retVal as string) == SectionEditTypeStrings.BaseDocumentInsert))
                 {
                     return SectionOrigin.InsertedFromMaster;
                 }
@@ -1026,7 +1026,7 @@ namespace Belmebex.Especs.Projects.Dalc
                     // display number the caller passed, not from the trimmed or special stored
                     // string.
                     long sectionId = Section.GetSectionIdFromDisplayNumber(sectionNumber);  // Need to use the unaltered section number here
-                    UpdateSectionEditHistory(cmd, projectID, sectionId, "MANUAL SAVE");
+                    UpdateSectionEditHistory(cmd, projectID, sectionId, SectionEditTypeStrings.Save);
                 }
             }
         }
@@ -1436,7 +1436,7 @@ namespace Belmebex.Especs.Projects.Dalc
                                         FROM dbo.SectionEdits
                                         WHERE ProjectID = @projectID AND SectionID = @sectionID AND Type != @editTypeMarkupSave
                                         ORDER BY DATE DESC";
-            Connection.AddParameter(cmd, "@editTypeMarkupSave", "MARKUP SAVE");
+            Connection.AddParameter(cmd, "@editTypeMarkupSave", SectionEditTypeStrings.MarkupSave);
             Connection.AddParameter(cmd, "@projectID", projectID);
             Connection.AddParameter(cmd, "@sectionID", sectionID);
             Connection.FormatParameters(cmd, ActiveServer.ConnectionSettings.ConnectionType);
@@ -1450,7 +1450,7 @@ namespace Belmebex.Especs.Projects.Dalc
                     // A manual delete as the latest edit means the section has no current insert
                     // or save date. The minimum value is left so the caller can fall back to
                     // another source.
-                    if (false == String.IsNullOrEmpty(lastEditType) && lastEditType != "MANUAL DELETE")
+                    if (false == String.IsNullOrEmpty(lastEditType) && lastEditType != SectionEditTypeStrings.Delete)
                     {
                         retVal = OurConvert.ToDateTime(reader["LastEditDate"]);
                     }
