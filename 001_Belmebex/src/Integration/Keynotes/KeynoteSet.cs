@@ -252,7 +252,7 @@ namespace Belmebex.Integration.Keynotes
         /// </summary>
         public KeynoteSuffixDictionary GetAnnotations()
         {
-            return GetKeynotesBySection(-2L);
+            return GetKeynotesBySection(Keynote.AnnotationSectionID);
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace Belmebex.Integration.Keynotes
             if (!AreKeynotesLoaded(sectionId))
             {
                 SectionCollection sections = GetSections();
-                if ((sectionId != -2L) && !sections.ContainsSection(sectionId))
+                if ((sectionId != Keynote.AnnotationSectionID) && !sections.ContainsSection(sectionId))
                 {
                     return null;
                 }
@@ -417,7 +417,7 @@ namespace Belmebex.Integration.Keynotes
         public void NormalizeSuffixes(long sectionId, bool normalizeModifiers)
         {
             KeynoteSuffixDictionary keynotes = GetKeynotesBySection(sectionId);
-            if (sectionId != -2L)
+            if (sectionId != Keynote.AnnotationSectionID)
             {
                 List<string> suffixes = new List<string>();
                 foreach (string suffix in keynotes.Suffixes)
@@ -499,7 +499,7 @@ namespace Belmebex.Integration.Keynotes
         {
             RemoveKeynotes(sectionID, true);
             BaseDocuments.ReCacheBaseDocuments();
-            if (sectionID != -2L)
+            if (sectionID != Keynote.AnnotationSectionID)
             {
                 Section section = GetSection(sectionID);
                 section.StoreKeynoteStatus(SectionKeynoteStatus.NotYetGenerated);

@@ -249,7 +249,7 @@ namespace Belmebex.Integration.Keynotes
 
 			// A section ID of -2 stands for the annotations branch here and in the import and
 			// suffix handlers.
-			if (sectionID == -2)
+			if (sectionID == Keynote.AnnotationSectionID)
 			{
 				sectionNode = GetAnnotationsNode();
 			}
@@ -339,7 +339,7 @@ namespace Belmebex.Integration.Keynotes
 				{
 					DataTreeNode node = null;
 
-					if (sectionID == -2)
+					if (sectionID == Keynote.AnnotationSectionID)
 					{
 						node = GetAnnotationsNode();
 					}
@@ -381,7 +381,7 @@ namespace Belmebex.Integration.Keynotes
 		{
 			DataTreeNode node = null;
 
-			if (e.SectionID == -2)
+			if (e.SectionID == Keynote.AnnotationSectionID)
 			{
 				node = GetAnnotationsNode();
 			}
@@ -682,7 +682,7 @@ namespace Belmebex.Integration.Keynotes
 		{
 			DataTreeNode sectionNode = null;
 
-			if(sectionID == -2)
+			if(sectionID == Keynote.AnnotationSectionID)
 			{
 				sectionNode = GetAnnotationsNode();
 			}
@@ -822,7 +822,7 @@ namespace Belmebex.Integration.Keynotes
 			{
 				AddAnnotationsNode();
 			}
-			else if (Keynotes is FileKeynoteSet && Keynotes.AreKeynotesLoaded(-2))
+			else if (Keynotes is FileKeynoteSet && Keynotes.AreKeynotesLoaded(Keynote.AnnotationSectionID))
 			{
 				AddAnnotationsNode();
 			}

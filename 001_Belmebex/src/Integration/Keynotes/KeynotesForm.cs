@@ -475,7 +475,7 @@ namespace Belmebex.Integration.Keynotes
 			bool canAddFromTag = CurrentTagID != -1 && !String.IsNullOrEmpty(CurrentTagValue);
 			// When the current section is -2, master documents show the plain Add button instead
 			// of Add from Tag.
-			bool showAddButtons = haveDoc && enabled && currentSectionID == -2;
+			bool showAddButtons = haveDoc && enabled && currentSectionID == Keynote.AnnotationSectionID;
             bool inCurrentSection = keynotesTreeView.ActiveSection == currentSectionID;
 
             bool isMasterKeynotes = master != null;

@@ -226,7 +226,7 @@ namespace Belmebex.Integration.Keynotes
                 else if (dataNode.Name == "Z_ANNOTATIONS")
                 {
                     // If the root annotations node is selected, return the suffix of its first child.
-                    return GetFirstSuffix(-2);
+                    return GetFirstSuffix(Keynote.AnnotationSectionID);
                 }
                 
                 string text = dataNode.Data as string;
@@ -1720,7 +1720,7 @@ namespace Belmebex.Integration.Keynotes
             {
                 // -2 is the sentinel for the annotations root. It is used throughout in place of a
                 // real section id, for example in GetSectionNode and LoadKeynotes.
-                return -2;
+                return Keynote.AnnotationSectionID;
             }
 
             // A string payload is a suffix group node. Its section comes from its parent: a
@@ -1745,7 +1745,7 @@ namespace Belmebex.Integration.Keynotes
                     {
                         if (sectionDataNode.Name == "Z_ANNOTATIONS")
                         {
-                            return -2;
+                            return Keynote.AnnotationSectionID;
                         }
 
                         return -1;
@@ -1824,7 +1824,7 @@ namespace Belmebex.Integration.Keynotes
             bool isProject = (project != null);
             long sectionId = this.CurrentSection;
 
-            bool resetSelectionAvailable = UserCanCheckNodes && isProject && sectionId != -2;
+            bool resetSelectionAvailable = UserCanCheckNodes && isProject && sectionId != Keynote.AnnotationSectionID;
             this.contextMenuStripSection.Items["toolStripMenuItemResetSelection"].Available = resetSelectionAvailable;
             this.contextMenuStripSection.Items["toolStripSeparatorAfterResetSelection"].Available = resetSelectionAvailable;
 
@@ -1834,7 +1834,7 @@ namespace Belmebex.Integration.Keynotes
             
             // Regenerate is hidden for console sets. Outside a project, the annotations root
             // cannot regenerate either.
-            bool reloadAvailable = UserCanModifyNodes && !isConsole && (isProject || sectionId != -2);
+            bool reloadAvailable = UserCanModifyNodes && !isConsole && (isProject || sectionId != Keynote.AnnotationSectionID);
             this.contextMenuStripSection.Items["toolStripMenuItemRegenerateKeynotes"].Available = reloadAvailable;
             this.contextMenuStripSection.Items["toolStripSeparatorAfterNormalizeModifiersSection"].Available = reloadAvailable;
 
@@ -1900,7 +1900,7 @@ namespace Belmebex.Integration.Keynotes
         {
             // The annotations root is not kept in the section lookup, so -2 is routed to its own
             // node.
-            if (sectionId == -2) return GetAnnotationsNode();
+            if (sectionId == Keynote.AnnotationSectionID) return GetAnnotationsNode();
             return GetViewNode(this.KeynoteTree.GetSectionNode(sectionId));
         }
 
@@ -2014,7 +2014,7 @@ namespace Belmebex.Integration.Keynotes
             DataTreeNode node = null;
             // -2 loads the annotations root, and any other id is looked up as a section. Children
             // load only once; later calls skip loaded nodes.
-            if (sectionID == -2)
+            if (sectionID == Keynote.AnnotationSectionID)
             {
                 node = this.KeynoteTree.GetAnnotationsNode();
             }

@@ -86,7 +86,7 @@ namespace Belmebex.Integration.Keynotes
                 return;
             }
 
-            if (sectionId == -2L)
+            if (sectionId == Keynote.AnnotationSectionID)
             {
                 return;
             }

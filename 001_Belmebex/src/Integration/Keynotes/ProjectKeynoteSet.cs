@@ -152,7 +152,7 @@ namespace Belmebex.Integration.Keynotes
 
             // For any ID other than -2 the title comes from the sections indexer. A non-positive
             // ID other than -2 reaches that indexer without the existence check above.
-            Boolean projectKeynotes = (sectionID == -2);            
+            Boolean projectKeynotes = (sectionID == Keynote.AnnotationSectionID);            
             string sectionTitle = (projectKeynotes ? "Annotations" : sections[sectionID].GetTitle());
 
             SectionCheckoutResult checkout;
@@ -471,7 +471,7 @@ namespace Belmebex.Integration.Keynotes
             // The project-stored keynotes are either somehow missing or out-of-date, so now
             // we'll (re)load them from the master documents.
 
-            if (sectionId == -2)
+            if (sectionId == Keynote.AnnotationSectionID)
             {
                 LoadMasterAnnotations();
             }
@@ -669,7 +669,7 @@ namespace Belmebex.Integration.Keynotes
                 BaseDocument doc = Project.GetBaseDocument();
                 // For annotations the master keynotes come from the project's own base document. A
                 // missing base document is ignored.
-                AddMasterKeynotes(doc, -2);
+                AddMasterKeynotes(doc, Keynote.AnnotationSectionID);
             }
             catch (BaseDocumentNotFoundException)
             {

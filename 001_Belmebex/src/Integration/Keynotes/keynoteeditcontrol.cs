@@ -308,7 +308,7 @@ namespace Belmebex.Integration.Keynotes
                // Add existing N keynote suffixes.
                if(this.KeynoteSet != null)
                {
-                  KeynoteSuffixDictionary suffixes = this.KeynoteSet.GetKeynotesBySection(-2);
+                  KeynoteSuffixDictionary suffixes = this.KeynoteSet.GetKeynotesBySection(Keynote.AnnotationSectionID);
 
                   if(suffixes != null)
                   {
