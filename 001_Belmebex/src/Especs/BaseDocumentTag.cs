@@ -68,7 +68,7 @@ namespace Belmebex.Especs
 		public override string GetParentID()
 		{
 			// unusual case - the tag with id 4 has no parent id
-			if (Id != 4) {
+			if (Id != DefaultSectionTagId) {
 				return parentId.ToString();
 			} else {
 				return string.Empty;

@@ -50,7 +50,7 @@ namespace Belmebex.Integration.Bindings
                 this.LoadParentId();
             }
 
-            if (this.parentId == 4 || this.parentId == 0)
+            if (this.parentId == DefaultSectionTagId || this.parentId == 0)
             {
                 return string.Empty;
             }
