@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the spec server for the tests and the example: the private MariaDB instance (scripts/db.sh),
-# the schema (001_Belmebex/sql/load.sh, when present) and the SQL Server stand-in
+# the schema (Belmebex/sql/load.sh, when present) and the SQL Server stand-in
 # (stubs/SqlServerStandIn, built beforehand), which listens on 127.0.0.1 (port in its App.config).
 # Usage: scripts/spec-server.sh start | stop   (stop ends only what start started)
 set -e
@@ -16,7 +16,7 @@ start)
 		"$top/scripts/db.sh" start
 		touch "$dir/spec-server.db-started"
 	fi
-	if [ -x "$top/001_Belmebex/sql/load.sh" ]; then "$top/001_Belmebex/sql/load.sh"; fi
+	if [ -x "$top/Belmebex/sql/load.sh" ]; then "$top/Belmebex/sql/load.sh"; fi
 	if [ -f "$dir/standin.pid" ] && kill -0 "$(cat "$dir/standin.pid")" 2>/dev/null; then exit 0; fi
 	mono "$exe" >"$dir/standin.log" 2>&1 &
 	echo $! >"$dir/standin.pid"

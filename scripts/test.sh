@@ -10,6 +10,6 @@ if ! bash scripts/db.sh sql -e 'select 1' >/dev/null 2>&1; then
 	bash scripts/db.sh start
 	trap 'bash scripts/db.sh stop' EXIT   # stop only the instance this script started
 fi
-bash 001_Belmebex/sql/load.sh
-bash 002_BelmebexLicensingService/sql/load.sh
+bash Belmebex/sql/load.sh
+bash BelmebexLicensingService/sql/load.sh
 xvfb-run -a dotnet test tests/Belmebex.Tests.csproj --no-build -nologo

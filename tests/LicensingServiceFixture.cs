@@ -13,7 +13,7 @@ namespace Belmebex.Tests
 {
 	/// <summary>
 	/// Hosts the licensing service in this process as its console host does, at a free port, on the interweb
-	/// database (BELMEBEX_DB_PORT; 002_BelmebexLicensingService/sql/load.sh creates it), and points the registration
+	/// database (BELMEBEX_DB_PORT; BelmebexLicensingService/sql/load.sh creates it), and points the registration
 	/// program's endpoint in App.config at it. Puts in the licence rows a test asks for; takes them out at the end.
 	/// </summary>
 	public sealed class LicensingServiceFixture : IDisposable
@@ -102,7 +102,7 @@ namespace Belmebex.Tests
 		}
 
 		/// <summary>
-		/// Runs SQL on interweb with the SQL login of 001_Belmebex/sql/load.sh (the service's own login only reads).
+		/// Runs SQL on interweb with the SQL login of Belmebex/sql/load.sh (the service's own login only reads).
 		/// </summary>
 		private static void Execute( string sql, params object[] nameValues )
 		{

@@ -15,7 +15,7 @@ namespace Belmebex.Tests
 	/// Does the library caller's part for the tests: starts the SQL Server stand-in in this process on
 	/// a free port, in front of the private MariaDB instance that scripts/db.sh runs (port from
 	/// BELMEBEX_DB_PORT, default 13306), and points ActiveServer at it with the SQL login that
-	/// 001_Belmebex/sql/load.sh creates.
+	/// Belmebex/sql/load.sh creates.
 	/// </summary>
 	public sealed class SpecServerFixture : IDisposable
 	{

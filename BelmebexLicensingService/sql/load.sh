@@ -2,7 +2,7 @@
 # Creates the licensing service's database `interweb` (where missing; interweb.sql only adds missing
 # tables) and the service's own read-only login, as its App.config names it, in the private MariaDB
 # instance that scripts/db.sh runs.
-# Usage: 002_BelmebexLicensingService/sql/load.sh   (after scripts/db.sh start)
+# Usage: BelmebexLicensingService/sql/load.sh   (after scripts/db.sh start)
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 sql() { "$here/../../scripts/db.sh" sql "$@"; }

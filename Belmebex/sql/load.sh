@@ -2,7 +2,7 @@
 # Loads the spec server's schema into the private MariaDB instance that scripts/db.sh runs: creates
 # each database that is missing from its file(s) (a database already present is left alone), and
 # the SQL login the library's caller uses (BELMEBEX_SQL_LOGIN / BELMEBEX_SQL_PASSWORD).
-# Usage: 001_Belmebex/sql/load.sh   (after scripts/db.sh start)
+# Usage: Belmebex/sql/load.sh   (after scripts/db.sh start)
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 sql() { "$here/../../scripts/db.sh" sql "$@"; }
