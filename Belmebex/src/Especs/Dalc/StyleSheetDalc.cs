@@ -197,9 +197,7 @@ namespace Belmebex.Especs.Dalc
         {
             foreach (StyleSheetListLevelStyle listLevelStyle in format.ListLevelStyles)
             {
-                StyleSheetStyle style = listLevelStyle.Style;
-                style.Id = listLevelStyle.StyleId;
-                DeleteStyle(style, cmd);
+                DeleteStyle(listLevelStyle.Style, cmd);
                 DeleteListFormat(listLevelStyle.ListFormatId, cmd);
             }
 
@@ -406,8 +404,7 @@ namespace Belmebex.Especs.Dalc
                         listLevelStyle.ListLevel = OurConvert.ToInt(reader["OutlineLevel"]);
                         listLevelStyle.Name = OurConvert.ToString(reader["Name"]);
                         listLevelStyle.ListFormatId = OurConvert.ToInt(reader["ListStyleID"]);
-                        // Only IDs are set on each level. Style and ListFormat load on first read,
-                        // and a Style loaded that way has no Id of its own.
+                        // Only IDs are set on each level. Style and ListFormat load on first read.
                         listLevelStyle.StyleId = OurConvert.ToInt(reader["StyleID"]);
                         listLevelStyles.Add(listLevelStyle);
                     }
@@ -490,6 +487,7 @@ namespace Belmebex.Especs.Dalc
                 Connection.AddParameter(cmd, "@styleId", styleId);
                 Connection.FormatParameters(cmd, ActiveServer.ConnectionSettings.ConnectionType);
                 StyleSheetStyle styleSheetStyle = new StyleSheetStyle();
+                styleSheetStyle.Id = styleId;
                 using (IDataReader reader = cmd.ExecuteReader())
                 {
                     if (!reader.Read())
