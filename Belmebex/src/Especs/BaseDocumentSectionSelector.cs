@@ -213,14 +213,7 @@ namespace Belmebex.Especs
                     return sec.GetNormalizedNumber().Equals(searchNumber);
                 } );
 
-            if (foundNode == null)
-            {
-                this.sectionTreeView.SelectedNode = null;
-            }
-            else
-            {
-                this.sectionTreeView.SelectedNode = foundNode;
-            }
+            this.sectionTreeView.SelectedNode = foundNode;
         }
 
         /// <summary>

@@ -1186,20 +1186,19 @@ namespace Belmebex.VersionControl.Dalc
 
                         SubmissionDivision div = new SubmissionDivision(divID, subgroup, divName, divNumber);
 
-                        // Appendix rows are kept apart so that they follow the other divisions,
-                        // and each appendix division is kept once.
-                        if (div.Name.StartsWith("APPENDIX "))
-                        {
-                            if (!divNames.Contains(div.Name))
-                            {
-                                divNames.Add(div.Name);
-                                appendix.Add(div);
-                            }
-                        }
-                        else if (!divNames.Contains(div.Name))
+                        // Each division is kept once; appendix divisions are kept apart so that
+                        // they follow the other divisions.
+                        if (!divNames.Contains(div.Name))
                         {
                             divNames.Add(div.Name);
-                            divs.Add(div);
+                            if (div.Name.StartsWith("APPENDIX "))
+                            {
+                                appendix.Add(div);
+                            }
+                            else
+                            {
+                                divs.Add(div);
+                            }
                         }
                     }
                 }

@@ -1120,13 +1120,8 @@ namespace Belmebex.VersionControl.Forms
                     // One file per volume beside RTFOutputPath, named after the submission and the
                     // volume: "Bid" and "Vol 1" give "Bid - Vol 1.rtf".
                     string strfile = Path.Combine(fi.DirectoryName, Submission.Name + " - " + volume.Name + ".rtf");
-                    FileInfo fileinf = new FileInfo(strfile);
-                    // An existing file is replaced, so the conversions below read the current
+                    // An existing file is overwritten, so the conversions below read the current
                     // editor contents.
-                    if (fileinf.Exists)
-                    {
-                        fileinf.Delete();
-                    }
                     File.WriteAllText(strfile,ternPreviewView.Data);
                     if (bCreatePDF == true)
                     {
