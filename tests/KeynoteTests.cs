@@ -123,6 +123,35 @@ namespace Belmebex.Tests
 		}
 
 		[Fact]
+		public void KeynotesFormShowsAMasterAfterAProjectAndAddsFromATagOnlyWithCreatePermission()
+		{
+			BaseDocument doc = CreateMaster();
+			using ( var host = new System.Windows.Forms.Form() )
+			using ( var form = new KeynotesForm( CreateProject( doc ), host.Handle ) )
+			{
+				form.Show();
+				form.SetMaster( doc );
+				Assert.Same( doc, FormDriver.Get<KeynotesTreeView>( form, "keynotesTreeView" ).GetMaster() );
+
+				bool enabled = Belmebex.UserPermissions.Permission.PermissionsEnabled;
+				int user = Belmebex.UserPermissions.Permission.UserID;
+				try
+				{
+					// A user with no permission rows is refused before the new keynote dialog opens.
+					Belmebex.UserPermissions.Permission.PermissionsEnabled = true;
+					Belmebex.UserPermissions.Permission.UserID = -1;
+					Assert.StartsWith( "You do not have permission to Create Keynotes.",
+						Assert.Single( FormDriver.Answer( () => FormDriver.Call( form, "toolStripButtonAddFromTag_Click" ) ) ) );
+				}
+				finally
+				{
+					Belmebex.UserPermissions.Permission.PermissionsEnabled = enabled;
+					Belmebex.UserPermissions.Permission.UserID = user;
+				}
+			}
+		}
+
+		[Fact]
 		public void ProjectKeynotesComeFromTheMasterAndAreStoredAtCheckIn()
 		{
 			EspecsApplicationSettings.AuthorName = "author-one";

@@ -814,13 +814,13 @@ namespace Belmebex.Integration.Keynotes
 
 		private void RefreshKeynotesTree()
 		{
-			// Only one side is reset. A project change takes priority, and the master is compared
-			// only when the project is unchanged.
+			// Each side that differs is reset. The project comes first, so a switch from a project
+			// to a master clears the project and then loads the master.
 			if (project != keynotesTreeView.GetProject())
 			{
 				keynotesTreeView.SetProject(project);
 			}
-			else if (master != keynotesTreeView.GetMaster())
+			if (master != keynotesTreeView.GetMaster())
 			{
 				keynotesTreeView.SetMaster(master);
 			}
@@ -881,6 +881,11 @@ namespace Belmebex.Integration.Keynotes
 
 		private void toolStripButtonAddFromTag_Click(object sender, EventArgs e)
 		{
+			if (!Permission.HavePermission(PermissionsItemType.Keynotes, PermissionsActionType.Create, true))
+			{
+				return;
+			}
+
 			AddKeynoteFromCurrentTag();
 		}
 
