@@ -156,6 +156,8 @@ namespace Belmebex.Tests
 
 		[Theory]
 		[InlineData( TOCFontStyle.FS_NORMAL, "SECTION 01 10 00 - SUMMARY\t12", "Section 01 10 00 - summary\t12" )]
+		[InlineData( TOCFontStyle.FS_NORMAL, "", "" )]
+		[InlineData( TOCFontStyle.FS_NORMAL, "\tAuthor\t12", "\tAuthor\t12" )]
 		[InlineData( TOCFontStyle.FS_ALLCAP, "Section title\tpc", "SECTION TITLE\tpc" )]
 		[InlineData( TOCFontStyle.FS_FIRSTLETTERCAP, "SITE PLAN", "Site Plan" )]
 		public void FontStyleChangesOnlyTheTextBeforeTheFirstTab( TOCFontStyle fontStyle, string line, string expected )

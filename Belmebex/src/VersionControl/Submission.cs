@@ -694,14 +694,15 @@ namespace Belmebex.VersionControl
 		}
 
 		/// <summary>
-		/// Lowercases the text and then capitalises the first letter; an empty string throws on
-		/// Substring(0,1), and so does a line that starts with a tab.
+		/// Lowercases the text and then capitalises the first letter; an empty line, or one that
+		/// starts with a tab, is returned as it is.
 		/// </summary>
 		private void _prepNormalText(string Linetext, out string output) {
 			output = Linetext;
 			string temptext = Linetext;
 			int pos = Linetext.IndexOf("\t");
 			string ftext,ltext,newtext;
+			if(pos == 0 || Linetext.Length == 0) return;
 			if(pos>-1) {
 				//found a tabstop -- adjust only the textline before the tabstop
 				ftext = Linetext.Substring(pos);
