@@ -292,9 +292,9 @@ namespace Belmebex.Tests
 				var sections = FormDriver.Get<CheckedListBox>( form, "checkedListBoxSections" );
 				Assert.Equal( new[] { "B2010 - Exterior Walls" }, assemblies.Items.Cast<object>().Select( i => i.ToString() ) );
 				assemblies.SelectedIndex = 0;
-				int index = sections.FindStringExact( walls );
-				sections.SetItemChecked( index, true );
-				sections.SelectedIndex = index;
+				// The walls section is selected, then checked with the space bar.
+				sections.SelectedIndex = sections.FindStringExact( walls );
+				PressSpace( sections );
 				ChooseFile( FormDriver.Get<FileDialog>( form, "saveFileDialog1" ), file, () => FormDriver.Call( form, "buttonExport_Click" ) );
 				Assert.Equal( new[] { "Save Section Association changes?" }, FormDriver.Answer( () => FormDriver.Call( form, "buttonClose_Click" ), DialogResult.Yes ) );
 			}
@@ -311,6 +311,16 @@ namespace Belmebex.Tests
 			}
 			Assert.Equal( new[] { walls }, world.Project.GetAllAssociatedSections()["B2010"] );
 			File.Delete( file );
+		}
+
+		/// <summary>
+		/// Sends the space bar's key messages to the control, as the message loop hands them on.
+		/// </summary>
+		private static void PressSpace( Control control )
+		{
+			foreach ( int message in new[] { 0x100, 0x102, 0x101 } )   // WM_KEYDOWN, WM_CHAR, WM_KEYUP
+				typeof( Control ).GetMethod( "WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance )
+					.Invoke( control, new object[] { Message.Create( control.Handle, message, (IntPtr) Keys.Space, (IntPtr) 1 ) } );
 		}
 
 		/// <summary>

@@ -53,6 +53,7 @@ namespace Belmebex.Integration.Assemblies {
             this.checkedListBoxSections.Size = new System.Drawing.Size(249, 304);
             this.checkedListBoxSections.TabIndex = 3;
             this.checkedListBoxSections.SelectedIndexChanged += new System.EventHandler(this.checkedListBoxSections_SelectedIndexChanged);
+            this.checkedListBoxSections.KeyUp += new System.Windows.Forms.KeyEventHandler(this.checkedListBoxSections_KeyUp);
             // 
             // label1
             // 

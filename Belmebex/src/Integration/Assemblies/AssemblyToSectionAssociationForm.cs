@@ -304,6 +304,17 @@ namespace Belmebex.Integration.Assemblies {
             }
         }
 
+        /// <summary>
+        /// The space bar toggles the selected section's check without changing the selection, so
+        /// the link is added or removed here as for a click.
+        /// </summary>
+        private void checkedListBoxSections_KeyUp(object sender, KeyEventArgs e) {
+
+            if (e.KeyCode == Keys.Space && checkedListBoxSections.SelectedIndex > -1) {
+                checkedListBoxSections_SelectedIndexChanged(sender, e);
+            }
+        }
+
         private void buttonAddAssembly_Click(object sender, EventArgs e) {
 
             string code = "";
