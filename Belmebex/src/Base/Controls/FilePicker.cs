@@ -56,7 +56,7 @@ namespace Belmebex.Base.Controls
         {
             // Settings exist only after OnLoad, so calls before then do nothing.
             if (settings == null) { return; }
-            // DoNotPersist matches no case, so the stored name is left as it was, but Save still
+            // None matches no case, so the stored name is left as it was, but Save still
             // runs.
             switch (FilePathPersistence)
             {
